@@ -663,36 +663,36 @@ namespace FENLAFEN.Audio
         {
             string output = "";
 
-            output += string.Format("readerBaud\t= %f\n", readerBaud);
-            output += string.Format("inputSampleRateInHz\t= %d\n", inputSampleRateInHz);
-            output += string.Format("inputChannelConfig\t= %d\n", inputChannelConfig);
-            output += string.Format("inputAudioFormat\t= %d\n", inputAudioFormat);
-            output += string.Format("outputSampleRateInHz\t= %d\n", outputSampleRateInHz);
-            output += string.Format("outputChannelConfig\t= %d\n", outputChannelConfig);
-            output += string.Format("outputAudioFormat\t= %d\n", outputAudioFormat);
-            output += string.Format("samplePerBit\t= %d\n", samplesPerBit);
-            output += string.Format("halfBitLimit\t= %d\n", halfBitLimit);
-            output += string.Format("upper3BitLimit\t= %d\n", upper3BitLimit);
-            output += string.Format("lower3BitLimit\t= %d\n", lower3BitLimit);
-            output += string.Format("upperSyncSampleLimit\t= %d\n", upperSyncSampleLimit);
-            output += string.Format("lowerSyncSampleLimit\t= %d\n", lowerSyncSampleLimit);
-            output += string.Format("maxBitPosition\t= %d\n", maxBitPosition);
-            output += string.Format("highComparatorThreshold\t= %d\n", highComparatorThreshold);
-            output += string.Format("lowComparatorThreshold\t= %d\n", lowComparatorThreshold);
-            output += string.Format("highSample\t= %d\n", highSample);
-            output += string.Format("lowSample\t= %d\n", lowSample);
-            output += string.Format("logicHigh\t= %d\n", logicHigh);
-            output += string.Format("logicLow\t= %d\n", logicLow);
-            output += string.Format("logicInverted\t= %b\n", logicInverted);
-            output += string.Format("intraPacketTimeoutInMs\t= %d\n", intraPacketTimeoutInMs);
-            output += string.Format("interPacketTimeoutInMs\t= %d\n", interPacketTimeoutInMs);
-            output += string.Format("interTransactionTimeoutInMs\t= %d\n", interTransactionTimeoutInMs);
-            output += string.Format("commandOutputLogic\t= %d\n", commandOutputLogic);
+            output += string.Format("readerBaud\t= {0}\n", readerBaud);
+            output += string.Format("inputSampleRateInHz\t= {0}\n", inputSampleRateInHz);
+            output += string.Format("inputChannelConfig\t= {0}\n", inputChannelConfig);
+            output += string.Format("inputAudioFormat\t= {0}\n", inputAudioFormat);
+            output += string.Format("outputSampleRateInHz\t= {0}\n", outputSampleRateInHz);
+            output += string.Format("outputChannelConfig\t= {0}\n", outputChannelConfig);
+            output += string.Format("outputAudioFormat\t= {0}\n", outputAudioFormat);
+            output += string.Format("samplePerBit\t= {0}\n", samplesPerBit);
+            output += string.Format("halfBitLimit\t= {0}\n", halfBitLimit);
+            output += string.Format("upper3BitLimit\t= {0}\n", upper3BitLimit);
+            output += string.Format("lower3BitLimit\t= {0}\n", lower3BitLimit);
+            output += string.Format("upperSyncSampleLimit\t= {0}\n", upperSyncSampleLimit);
+            output += string.Format("lowerSyncSampleLimit\t= {0}\n", lowerSyncSampleLimit);
+            output += string.Format("maxBitPosition\t= {0}\n", maxBitPosition);
+            output += string.Format("highComparatorThreshold\t= {0}\n", highComparatorThreshold);
+            output += string.Format("lowComparatorThreshold\t= {0}\n", lowComparatorThreshold);
+            output += string.Format("highSample\t= {0}\n", highSample);
+            output += string.Format("lowSample\t= {0}\n", lowSample);
+            output += string.Format("logicHigh\t= {0}\n", logicHigh);
+            output += string.Format("logicLow\t= {0}\n", logicLow);
+            output += string.Format("logicInverted\t= {0}\n", logicInverted);
+            output += string.Format("intraPacketTimeoutInMs\t= {0}\n", intraPacketTimeoutInMs);
+            output += string.Format("interPacketTimeoutInMs\t= {0}\n", interPacketTimeoutInMs);
+            output += string.Format("interTransactionTimeoutInMs\t= {0}\n", interTransactionTimeoutInMs);
+            output += string.Format("commandOutputLogic\t= {0}\n", commandOutputLogic);
 
-            output += string.Format("increasingOutputInMs\t= %d\n", increasingOutputInMs);
-            output += string.Format("boostUsingEqualizer\t= %b\n", boostUsingEqualizer);
-            output += string.Format("swapLeftRight\t= %b\n", swapLeftRight);
-            output += string.Format("bothLeftRight\t= %b\n", bothLeftRight);
+            output += string.Format("increasingOutputInMs\t= {0}\n", increasingOutputInMs);
+            output += string.Format("boostUsingEqualizer\t= {0}\n", boostUsingEqualizer);
+            output += string.Format("swapLeftRight\t= {0}\n", swapLeftRight);
+            output += string.Format("bothLeftRight\t= {0}\n", bothLeftRight);
 
             return output;
         }

@@ -1,0 +1,39 @@
+// Stand-in for the SecurePayments SDK: the base types of every transaction message.
+using System.Xml;
+
+namespace SecurePayments.Schema.Messaging.Service
+{
+    public abstract partial class ActionBase
+    {
+        public static ActionBase Deserialize(XmlDocument document)
+        {
+            throw new System.NotImplementedException();
+        }
+    }
+
+    public abstract partial class ResponseBase
+    {
+    }
+}
+
+namespace SecurePayments.Schema.Messaging.Service.XPathDataCopier
+{
+    /// <summary>One data rule of a service: the field's label, default, whether it is required and its check.</summary>
+    public class DataRule
+    {
+        public string Label { get; set; }
+        public string DefaultValue { get; set; }
+        public string InvalidMsg { get; set; }
+        public bool IsRequired { get; set; }
+        public string Regex { get; set; }
+    }
+}
+
+namespace SecurePayments.Schema.Messaging.Service.BankCard.BCPDom
+{
+    public enum CVResult { NotProvided, Match, NoMatch, NotProcessed }
+
+    public enum AddrResult { NotProvided, Match, NoMatch, NotProcessed }
+
+    public enum PostalCodeResult { NotProvided, Match, NoMatch, NotProcessed }
+}
