@@ -27,5 +27,8 @@ namespace SecurePayments.Framework
         public Configuration.Settings Settings { get; set; }
 
         public Configuration.BinTable BinTable { get; set; }
+
+        /// <summary>The id of the session key that protects card and account numbers.</summary>
+        public System.Guid EncryptionKeyId { get; internal set; }
     }
 }

@@ -1,16 +1,6 @@
 // Stand-in for the SecurePayments SDK: the base types of every transaction message.
-using System.Xml;
-
 namespace SecurePayments.Schema.Messaging.Service
 {
-    public abstract partial class ActionBase
-    {
-        public static ActionBase Deserialize(XmlDocument document)
-        {
-            throw new System.NotImplementedException();
-        }
-    }
-
     public abstract partial class ResponseBase
     {
     }
