@@ -1,11 +1,41 @@
 // Stand-in for the SecurePayments SDK: socket settings, services and the BIN table.
 using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
 using SecurePayments.Schema.Messaging.Service.XPathDataCopier;
 
 namespace SecurePayments.Framework.Configuration
 {
+    /// <summary>
+    /// The settings the host hands out for one socket id: its services and BIN table, read from
+    /// SocketSettings.xml (embedded in this assembly).
+    /// </summary>
     public partial class Settings
     {
+        internal static XDocument Document
+        {
+            get
+            {
+                using (System.IO.Stream stream = typeof(Settings).Assembly.GetManifestResourceStream("SecurePayments.SocketSettings.xml"))
+                    return XDocument.Load(stream);
+            }
+        }
+
+        /// <summary>The socket element of that id in the settings file, or null.</summary>
+        internal static XElement FindSocket(string socketId)
+        {
+            return Document.Root.Elements("Socket").FirstOrDefault(e => (string)e.Attribute("id") == socketId);
+        }
+
+        internal Settings(XElement socket)
+        {
+            IppfSocketId = (string)socket.Attribute("id");
+            foreach (XElement service in socket.Elements("Service"))
+                Services.Add(new Service(service));
+        }
+
+        public string IppfSocketId { get; private set; }
+
         public List<Service> Services { get; } = new List<Service>();
 
         public List<Service> GetServices(string txnClass)
@@ -21,6 +51,33 @@ namespace SecurePayments.Framework.Configuration
 
     public partial class Service
     {
+        /// <summary>
+        /// A Service element: Class elements with Type elements holding Rule elements (key, label,
+        /// required, regex, invalidMsg, default); other children are the service's options.
+        /// </summary>
+        internal Service(XElement service)
+        {
+            Element = service;
+            IppfServiceId = (int)service.Attribute("id");
+            foreach (XElement txnClass in service.Elements("Class"))
+            {
+                Dictionary<string, Dictionary<string, DataRule>> types = new Dictionary<string, Dictionary<string, DataRule>>();
+                foreach (XElement txnType in txnClass.Elements("Type"))
+                    types[(string)txnType.Attribute("name")] = txnType.Elements("Rule").ToDictionary(r => (string)r.Attribute("key"), r => new DataRule
+                    {
+                        Label = (string)r.Attribute("label") ?? "",
+                        IsRequired = (bool?)r.Attribute("required") ?? false,
+                        Regex = (string)r.Attribute("regex"),
+                        InvalidMsg = (string)r.Attribute("invalidMsg") ?? "",
+                        DefaultValue = (string)r.Attribute("default") ?? ""
+                    });
+                Rules[(string)txnClass.Attribute("name")] = types;
+            }
+        }
+
+        /// <summary>The service's element in the settings file, for the options each part reads.</summary>
+        internal XElement Element { get; private set; }
+
         public int IppfServiceId { get; set; }
 
         /// <summary>Class -> type -> rules keyed by root aggregate and XPath.</summary>
@@ -51,6 +108,12 @@ namespace SecurePayments.Framework.Configuration
 
     public class BinTable
     {
+        internal BinTable(XElement socket)
+        {
+            foreach (XElement range in socket.Elements("BinRange"))
+                Ranges.Add(new BinRange { Low = (string)range.Attribute("low"), High = (string)range.Attribute("high"), CardType = (string)range.Attribute("cardType") });
+        }
+
         public List<BinRange> Ranges { get; } = new List<BinRange>();
 
         /// <summary>The range whose bounds hold the PAN's prefix of the same length, or null.</summary>
