@@ -87,7 +87,7 @@ namespace QuavaNor.CommonConfiguration
 
         public void ClearData()
         {
-            for (int i = _configData.Rows.Count - 1; i > 0; i--)
+            for (int i = _configData.Rows.Count - 1; i >= 0; i--)
                 _configData.Rows.RemoveAt(i);
 
             SetDataSource(_configData);
@@ -128,7 +128,7 @@ namespace QuavaNor.CommonConfiguration
         {
             try
             {
-                for (int i = dataGrid.Rows.Count - 1; i > 0 ; i--)
+                for (int i = dataGrid.Rows.Count - 1; i >= 0 ; i--)
                     dataGrid.Rows.RemoveAt(i);
 
                 // The table is replaced, so unsaved edits to the previous table are discarded.
@@ -161,7 +161,7 @@ namespace QuavaNor.CommonConfiguration
         /// <returns></returns>
         public bool SaveData(string txnClass, DataType type, List<TxnClassTypePair> actualTransactionsSupported)
         {
-            return SaveData(txnClass, type, actualTransactionsSupported, "");
+            return SaveData(txnClass, type, actualTransactionsSupported, _profileName);
         }
 
         /// <summary>
@@ -456,7 +456,7 @@ namespace QuavaNor.CommonConfiguration
             // An empty result means nothing has been saved for the first listed class yet. The
             // status message then explains the longer save, in which socket data is also written
             // for all supported transactions.
-            IDictionary<string, XPathDataCopier.DataItem> serverData = _paymentSolution.ApplicationSession.Settings.GetCommonConfigurationData(txnClassProvData.Items[0].ToString());
+            IDictionary<string, SecurePayments.Schema.Messaging.Service.XPathDataCopier.DataItem> serverData = _paymentSolution.ApplicationSession.Settings.GetCommonConfigurationData(txnClassProvData.Items[0].ToString());
             if (serverData.Count == 0)
             {
                 StatusMessage.Visible = true;
@@ -504,7 +504,7 @@ namespace QuavaNor.CommonConfiguration
             // which reloads the grid as merchant data.
             dataTypeCombo.SelectedIndex = 0;
 
-            IDictionary<string, XPathDataCopier.DataItem> serverData = _paymentSolution.ApplicationSession.Settings.GetCommonConfigurationData(txnClassProvData.Items[0].ToString());
+            IDictionary<string, SecurePayments.Schema.Messaging.Service.XPathDataCopier.DataItem> serverData = _paymentSolution.ApplicationSession.Settings.GetCommonConfigurationData(txnClassProvData.Items[0].ToString());
             // Only the first listed class is checked. With no saved server data the selectors are
             // hidden, so the first save applies to the default class and type.
             if (serverData.Count == 0)
@@ -523,7 +523,7 @@ namespace QuavaNor.CommonConfiguration
         {
             // Socket data is saved first when the server has no data for the first class, so that
             // both data types exist before the selected type is saved.
-            IDictionary<string, XPathDataCopier.DataItem> serverData = _paymentSolution.ApplicationSession.Settings.GetCommonConfigurationData(txnClassProvData.Items[0].ToString());
+            IDictionary<string, SecurePayments.Schema.Messaging.Service.XPathDataCopier.DataItem> serverData = _paymentSolution.ApplicationSession.Settings.GetCommonConfigurationData(txnClassProvData.Items[0].ToString());
             if (serverData.Count == 0)
             {
                 DataTypeSet = DataType.SocketData;

@@ -149,7 +149,7 @@ namespace QuavaNor.CommonConfiguration
         {
           paymentSolution.ApplicationSession.Settings.CommonConfigDataProfile = profileName;
             paymentSolution.ApplicationSession.Settings.SaveConfigurationData(configData, dataType, txnClass, actualTransactionsSupported);
-            paymentSolution.ApplicationSession.Settings.CommonConfigDataProfile = profileName;
+            paymentSolution.ApplicationSession.Settings.CommonConfigDataProfile = "";
         }
 
         public static void SaveConfigurationDataTable(DataTable configData, DataType type, string txnClass,
