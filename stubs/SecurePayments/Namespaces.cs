@@ -2,3 +2,4 @@
 // A namespace exists for the compiler only while it holds a type, so each holds an empty marker.
 namespace SecurePayments.Schema.Messaging.Service.Status { internal static class NamespaceMarker { } }
 namespace SecurePayments.Framework.BuiltInPlugins.ServiceProvider { internal static class NamespaceMarker { } }
+namespace SecurePayments.Framework.Applications.Keys { internal static class NamespaceMarker { } }

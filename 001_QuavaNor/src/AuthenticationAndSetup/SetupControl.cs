@@ -827,7 +827,7 @@ namespace QuavaNor.AuthenticationAndSetup
 
         private void OKButton_Click(object sender, EventArgs e)
         {
-            if ((this.ControlMode == ControlMode.None) || (this.ControlMode == ControlMode.LogonNewPassword))
+            if ((this.ControlMode == ControlMode.Logon) || (this.ControlMode == ControlMode.LogonNewPassword))
                 Logon();
             else
                 ConfigureSocket();

@@ -36,6 +36,13 @@ namespace SecurePayments.Framework.Configuration
 
         public string IppfSocketId { get; private set; }
 
+        /// <summary>The secure transport socket, as Base64.</summary>
+        public string PtlsSocketId { get; internal set; }
+
+        public bool UseSettingsCache { get; set; }
+
+        public CredentialManagement.CredentialManager CredentialManager { get; } = new CredentialManagement.CredentialManager();
+
         public List<Service> Services { get; } = new List<Service>();
 
         public List<Service> GetServices(string txnClass)
@@ -83,6 +90,30 @@ namespace SecurePayments.Framework.Configuration
         /// <summary>Class -> type -> rules keyed by root aggregate and XPath.</summary>
         public Dictionary<string, Dictionary<string, Dictionary<string, DataRule>>> Rules { get; } =
             new Dictionary<string, Dictionary<string, Dictionary<string, DataRule>>>();
+
+        internal bool CertificateRequired
+        {
+            get { return (bool?)Element.Attribute("certificateRequired") ?? false; }
+        }
+
+        internal bool ProviderCredentialsRequired
+        {
+            get { return (bool?)Element.Attribute("providerCredentials") ?? false; }
+        }
+
+        internal bool PlatformCredentialsRequired
+        {
+            get { return (bool?)Element.Attribute("platformCredentials") ?? false; }
+        }
+
+        /// <summary>The provider (merchant) credential set for the service.</summary>
+        public CredentialManagement.CredentialInfo Creds { get; set; }
+
+        internal bool Defines(string txnClass, string txnType)
+        {
+            Dictionary<string, Dictionary<string, DataRule>> types;
+            return Rules.TryGetValue(txnClass.ToUpperInvariant(), out types) && types.ContainsKey(txnType.ToUpperInvariant());
+        }
 
         internal bool Supports(string txnClass)
         {
