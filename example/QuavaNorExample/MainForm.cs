@@ -33,7 +33,7 @@ namespace QuavaNorExample
             };
             setup.ShowControlPanel = true;
             setup.Dock = DockStyle.Left;
-            setup.Width = 200;
+            setup.Width = 260;
             setup.OnSuccess += Setup_OnSuccess;
             setup.OnConfigureRequired += (sender, e) => status.Text = "Enter the IPPF socket id (e.g. 100001) and press OK.";
             setup.OnError += (sender, e) => status.Text = "Logon failed.";
