@@ -10,6 +10,9 @@ using System.Linq;
 using System.Xml.Linq;
 using SecurePayments.Schema.Messaging.Service.XPathDataCopier;
 
+// The tests read the saved values as the builders do.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("QuavaNor.Tests")]
+
 namespace SecurePayments.Framework.Configuration
 {
     /// <summary>Members that mean the same data share a value.</summary>
@@ -94,8 +97,9 @@ namespace SecurePayments.Framework.Configuration
 
         /// <summary>
         /// The same items as a table: the columns the grid binds (NodeName, Label, DefaultValue,
-        /// IsRequired), the allowed values as a list in the fourth column, and the grid's hidden
-        /// columns IsEnum, ReadOnly and SpecificLabel.
+        /// IsRequired), the allowed values as a list in the fourth column (a grid makes no column
+        /// of a list), and the columns the grid generates and hides: IsEnum, ReadOnly,
+        /// SpecificLabel and ValidationDataRetrieved.
         /// </summary>
         public DataTable GetConfigurationDataTable(string txnClass, DataType dataType)
         {
@@ -103,11 +107,12 @@ namespace SecurePayments.Framework.Configuration
             table.Columns.Add("NodeName", typeof(string));
             table.Columns.Add("Label", typeof(string));
             table.Columns.Add("DefaultValue", typeof(string));
-            table.Columns.Add("ValidationDataRetrieved", typeof(List<string>));
+            table.Columns.Add("Values", typeof(List<string>));
             table.Columns.Add("IsRequired", typeof(bool));
             table.Columns.Add("IsEnum", typeof(bool));
             table.Columns.Add("ReadOnly", typeof(bool));
             table.Columns.Add("SpecificLabel", typeof(string));
+            table.Columns.Add("ValidationDataRetrieved", typeof(bool));
             Dictionary<string, XElement> definitions = Definitions(dataType).ToDictionary(d => (string)d.Attribute("node"));
             foreach (CommonConfigurationDataItem item in GetConfigurationData(txnClass, dataType))
             {
@@ -115,7 +120,7 @@ namespace SecurePayments.Framework.Configuration
                 string values = (string)definition.Attribute("values");
                 List<string> allowed = values == null ? new List<string>() : values.Split(' ').ToList();
                 string label = (string)definition.Attribute("label") ?? item.NodeName;
-                table.Rows.Add(item.NodeName, label, item.DefaultValue, allowed, item.IsRequired, allowed.Count > 0, false, label);
+                table.Rows.Add(item.NodeName, label, item.DefaultValue, allowed, item.IsRequired, allowed.Count > 0, false, label, values != null);
             }
             table.AcceptChanges();
             return table;

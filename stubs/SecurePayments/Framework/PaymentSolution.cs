@@ -150,6 +150,7 @@ namespace SecurePayments.Framework
                     new ArgumentException("Unknown IPPF socket id " + socketId + "."));
             Settings settings = new Settings(socket);
             settings.PtlsSocketId = ApplicationSession.Settings.PtlsSocketId;
+            settings.ApplicationName = ApplicationName;
             List<TxnClassTypePair> supported = _expectations.Where(p => settings.GetServices(p.TxnClass).Any(s => s.Defines(p.TxnClass, p.TxnType))).ToList();
             if (supported.Count == 0)
             {
