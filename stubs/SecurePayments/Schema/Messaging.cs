@@ -18,12 +18,3 @@ namespace SecurePayments.Schema.Messaging.Service.XPathDataCopier
         public string Regex { get; set; }
     }
 }
-
-namespace SecurePayments.Schema.Messaging.Service.BankCard.BCPDom
-{
-    public enum CVResult { NotProvided, Match, NoMatch, NotProcessed }
-
-    public enum AddrResult { NotProvided, Match, NoMatch, NotProcessed }
-
-    public enum PostalCodeResult { NotProvided, Match, NoMatch, NotProcessed }
-}

@@ -350,6 +350,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                 // reported again.
                 __validationErrors = null;
                 __sendErrors = null;
+                __successArgs = null;
+                __batchOpenSuccessArgs = null;
 
                 // Kept so ErrorArgs.TxnType can report which request failed. The strings must
                 // match the ones the Send methods pass to RunWorkerAsync, or no branch below runs.
@@ -400,9 +402,9 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                     CCPaymentProcessor.ProcessBatchOpen(__batchOpenPaymentData, ((PaymentSolution)_paymentSolution), out __batchOpenSuccessArgs, out __serviceProviderErrors);
                 }
                 // A run counts as successful only when nothing was thrown and the processor filled
-                // __successArgs. Provider errors alone do not change this; ProcessResults reports
-                // them when the run is not successful.
-                if (__sendErrors == null && __successArgs != null)
+                // __successArgs (__batchOpenSuccessArgs for a batch open). Provider errors alone do
+                // not change this; ProcessResults reports them when the run is not successful.
+                if (__sendErrors == null && (__successArgs != null || __batchOpenSuccessArgs != null))
                 { __transactionSuccessful = true; }
                 else
                 { __transactionSuccessful = false; }
@@ -439,11 +441,10 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
             this.Cursor = Cursors.Default;
             if (__transactionSuccessful)
             {
-                // OnSuccess takes precedence. OnBatchOpenSuccess is raised only when nothing is
-                // subscribed to OnSuccess.
-                if (OnSuccess != null)
+                // A batch open raises OnBatchOpenSuccess; every other transaction raises OnSuccess.
+                if (__successArgs != null)
                 {
-                    OnSuccess(this, __successArgs);
+                    if (OnSuccess != null) OnSuccess(this, __successArgs);
                 }
                 else if (OnBatchOpenSuccess != null)
                 {
@@ -1219,12 +1220,12 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                 if (transactionOrderNumber.DataBindings.Count == 0) return;
                 // The number is stored only for MOTO. For any other industry type the setter only
                 // refreshes the box, and the getter returns null.
-                if (_industryType == IndustryType.MOTO) _paymentData.EcommerceData.OrderNum = value;
+                if (_industryType == IndustryType.MOTO) _paymentData.MOTOData.OrderNum = value;
                 transactionOrderNumber.DataBindings["Text"].ReadValue();
             }
             get
             {
-                if (_industryType == IndustryType.MOTO) return _paymentData.EcommerceData.OrderNum;
+                if (_industryType == IndustryType.MOTO) return _paymentData.MOTOData.OrderNum;
                 else return null;
             }
         }
