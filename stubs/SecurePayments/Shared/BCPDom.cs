@@ -35,11 +35,11 @@ namespace SecurePayments.Schema.Messaging.Service.BankCard.BCPDom
 
     public enum Interval { NONE }
 
-    public enum CVResult { Match, No_match, Not_processed, No_code_present, Should_have_been_present, Issuer_not_certified, Invalid, No_response, Not_applicable }
+    public enum CVResult { Not_processed, Match, No_match, No_code_present, Should_have_been_present, Issuer_not_certified, Invalid, No_response, Not_applicable }
 
-    public enum AddrResult { Match, No_match, Bad_format, Issuer_not_certified, No_response, Address_not_included_not_checked, Unavailable_not_verified }
+    public enum AddrResult { Address_not_included_not_checked, Match, No_match, Bad_format, Issuer_not_certified, No_response, Unavailable_not_verified }
 
-    public enum PostalCodeResult { Match, No_match, Bad_format, Issuer_not_certified, No_response, Address_data_not_included, Unavailable_not_verified }
+    public enum PostalCodeResult { Address_data_not_included, Match, No_match, Bad_format, Issuer_not_certified, No_response, Unavailable_not_verified }
 
     public class MerchantData_TPasType
     {

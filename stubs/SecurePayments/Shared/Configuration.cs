@@ -97,7 +97,7 @@ namespace SecurePayments.Framework.Configuration
 
         public bool IsSupported(string txnClass, string txnType)
         {
-            return Supports(txnClass) && Rules[txnClass.ToUpperInvariant()].ContainsKey(txnType.ToUpperInvariant());
+            return Defines(txnClass, txnType);
         }
 
         /// <summary>The option element of that name read as T, or a new T when the service has none.</summary>

@@ -2606,6 +2606,16 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                         successArgs.AVSPostalCodeResult = ((CreditIncAuth)transaction).Response.SuccessRespData.AVSResult.PostalCodeResult;
                     }
                 }
+                else if (transaction is CreditAvsOnly)
+                {
+                    // CreditAvsOnly response
+                    successArgs.CVResult = ((CreditAvsOnly)transaction).Response.SuccessRespData.CVResult;
+                    if (((CreditAvsOnly)transaction).Response.SuccessRespData.AVSResult != null)
+                    {
+                        successArgs.AVSAddrResult = ((CreditAvsOnly)transaction).Response.SuccessRespData.AVSResult.AddrResult;
+                        successArgs.AVSPostalCodeResult = ((CreditAvsOnly)transaction).Response.SuccessRespData.AVSResult.PostalCodeResult;
+                    }
+                }
                 else if (transaction is CreditReversalAuth)
                 {
                     // CreditReversalAuth response

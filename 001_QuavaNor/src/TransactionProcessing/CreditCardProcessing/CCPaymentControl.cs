@@ -853,7 +853,9 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                 cardExpYear.SelectedItem = "20" + _paymentData.Expiration.Substring(2);
             }
             // Binding.Add throws ArgumentException when the property is already bound. Callers
-            // must run ClearControlBindings before calling this again.
+            // must run ClearControlBindings before calling this again. A new model gets the field
+            // rd, as in the constructor, so the RestaurantData binding has a target.
+            if (_paymentData.RestaurantData == null) _paymentData.RestaurantData = rd;
             cardNumber.DataBindings.Add(new Binding("Text", _paymentData, "PAN"));
             cardCVData.DataBindings.Add("Text", _paymentData, "CVData");
             addressCardholderName.DataBindings.Add(new Binding("Text", _paymentData, "AVSData.CardholderName"));

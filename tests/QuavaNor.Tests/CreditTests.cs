@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Windows.Forms;
+using QuavaNor.Common;
+using QuavaNor.TransactionProcessing.CreditCardProcessing;
+using SecurePayments.Framework;
+using SecurePayments.Schema.Messaging.Service.BankCard.BCPDom;
+using Xunit;
+
+namespace QuavaNor.Tests
+{
+    public class CreditTests
+    {
+        private const string Visa = "4111111111111111";
+        private const string MasterCard = "5500000000000004";
+        private static readonly Lazy<PaymentSolution> Session = new Lazy<PaymentSolution>(() => TestSession.LogOn());
+        private static PaymentSolution Solution { get { return Session.Value; } }
+
+        private delegate void Send(out SuccessArgs success, out SPErrorArgs error);
+
+        private static string Id() { return Guid.NewGuid().ToString("N").Substring(0, 12); }
+
+        private static CCPaymentData Card(string pan, decimal amt, string cvData = "123", string postalCode = "94105")
+        {
+            return new CCPaymentData { PAN = pan, Amt = amt, Expiration = "1230", TransactionId = Id(), CVDataInd = CVDataInd.CVDATAPROVIDED, CVData = cvData,
+                AVSData = new AVSData("Jo Buyer", "1 Main St", "Springfield", "CA", postalCode, "US", "") };
+        }
+
+        private static SuccessArgs Approved(Send send)
+        {
+            SuccessArgs success;
+            SPErrorArgs error;
+            send(out success, out error);
+            Assert.True(success != null, error == null ? "no answer" : error.TxnStatusMessage);
+            return success;
+        }
+
+        private static string Declined(Send send)
+        {
+            SuccessArgs success;
+            SPErrorArgs error;
+            send(out success, out error);
+            Assert.Null(success);
+            return error.TxnStatusMessage;
+        }
+
+        private static SuccessArgs Sale(string pan, decimal amt)
+        {
+            return Approved((out SuccessArgs s, out SPErrorArgs e) => CCPaymentProcessor.ProcessAuth(Card(pan, amt), Solution, out s, out e));
+        }
+
+        /// <summary>A loaded control on a shown form, with its events recorded.</summary>
+        private static CCPaymentControl ShowControl(Form form, List<object> events)
+        {
+            CCPaymentControl control = new CCPaymentControl { PaymentSolution = Solution };
+            control.OnSuccess += (s, e) => events.Add(e);
+            control.OnError += (s, e) => events.Add(e);
+            control.OnBatchOpenSuccess += (s, e) => events.Add(e);
+            form.Controls.Add(control);
+            form.Show();
+            return control;
+        }
+
+        /// <summary>Runs a Send method and pumps messages until the control raised an event.</summary>
+        private static T Raised<T>(List<object> events, Action send)
+        {
+            events.Clear();
+            send();
+            Stopwatch watch = Stopwatch.StartNew();
+            while (events.Count == 0 && watch.Elapsed < TimeSpan.FromSeconds(10))
+                Application.DoEvents();
+            Assert.Single(events);
+            return Assert.IsType<T>(events[0]);
+        }
+
+        [Fact]
+        public void SaleIsApprovedForVisaAndMasterCard()
+        {
+            foreach (string pan in new[] { Visa, MasterCard })
+            {
+                SuccessArgs sale = Sale(pan, 12.34m);
+                Assert.Equal("AUTH", sale.TxnType);
+                Assert.Equal(12.34m, sale.Amt);
+                Assert.Matches("^[0-9]{6}$", sale.ApprovalCode);
+                Assert.False(string.IsNullOrEmpty(sale.ProcTxnId));
+                Assert.EndsWith(pan.Substring(12), sale.OCDSData.Token);
+                Assert.Equal(CVResult.Match, sale.CVResult);
+                Assert.Equal(PostalCodeResult.Match, sale.AVSPostalCodeResult);
+            }
+        }
+
+        [Fact]
+        public void ControlMarksTheCardNumberOnAValidationError()
+        {
+            using (Form form = new Form())
+            {
+                List<object> events = new List<object>();
+                CCPaymentControl control = ShowControl(form, events);
+                Control cardNumber = control.Controls.Find("cardNumber", true)[0];
+                ErrorProvider marks = (ErrorProvider)typeof(CCPaymentControl).GetField("errorProvider1", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(control);
+                foreach (string pan in new[] { "", "4111-1111" })
+                {
+                    control.PAN = pan;
+                    ErrorArgs error = Raised<ErrorArgs>(events, control.SendAuth);
+                    Assert.Equal(ErrorArgs.ErrorType.Validation, error.Error);
+                    Assert.Equal("TenderData/ppbcp:CardData/ppbcp:PAN", error.ValidationError[0].RuleKey);
+                    Assert.NotEqual("", marks.GetError(cardNumber));
+                }
+                control.PAN = Visa;
+                control.Amt = 5m;
+                Assert.Equal(5m, Raised<SuccessArgs>(events, control.SendAuth).Amt);
+            }
+        }
+
+        [Fact]
+        public void AuthOnlyIsCapturedOnceForAtMostItsAmount()
+        {
+            SuccessArgs authOnly = Approved((out SuccessArgs s, out SPErrorArgs e) => CCPaymentProcessor.ProcessAuthOnly(Card(Visa, 50m), Solution, out s, out e));
+            Assert.Contains("exceeds", Declined((out SuccessArgs s, out SPErrorArgs e) =>
+                CCPaymentProcessor.ProcessAuth(authOnly.Transaction, new AuthFromAuthOnly { SocketTxnId = Id(), Amt = 60m }, null, Solution, out s, out e)));
+            SuccessArgs capture = Approved((out SuccessArgs s, out SPErrorArgs e) =>
+                CCPaymentProcessor.ProcessAuth(authOnly.Transaction, new AuthFromAuthOnly { SocketTxnId = Id(), Amt = 40m }, null, Solution, out s, out e));
+            Assert.Equal(40m, capture.Amt);
+            Assert.Equal("AUTH", capture.TxnType);
+            Assert.Contains("not an open auth-only", Declined((out SuccessArgs s, out SPErrorArgs e) =>
+                CCPaymentProcessor.ProcessAuth(authOnly.Transaction, new AuthFromAuthOnly { SocketTxnId = Id() }, null, Solution, out s, out e)));
+            Assert.Throws<SecurePaymentsInvalidTxnTypeException>(() => Approved((out SuccessArgs s, out SPErrorArgs e) =>
+                CCPaymentProcessor.ProcessAuth(capture.Transaction, new AuthFromAuthOnly { SocketTxnId = Id() }, null, Solution, out s, out e)));
+        }
+
+        [Fact]
+        public void VoidOfASaleAndOfAnAuthOnlyThenASecondVoidIsDeclined()
+        {
+            SuccessArgs sale = Sale(Visa, 20m);
+            SuccessArgs authOnly = Approved((out SuccessArgs s, out SPErrorArgs e) => CCPaymentProcessor.ProcessAuthOnly(Card(MasterCard, 30m), Solution, out s, out e));
+            using (Form form = new Form())
+            {
+                List<object> events = new List<object>();
+                CCPaymentControl control = ShowControl(form, events);
+                Assert.Equal(20m, Raised<SuccessArgs>(events, () => control.SendVoid(sale.Transaction, Id())).Amt);
+                Assert.Equal(30m, Raised<SuccessArgs>(events, () => control.SendVoidFromAuthOnly(authOnly.Transaction, Id())).Amt);
+                ErrorArgs again = Raised<ErrorArgs>(events, () => control.SendVoid(sale.Transaction, Id()));
+                Assert.Equal(ErrorArgs.ErrorType.ServiceProvider, again.Error);
+                Assert.Contains("already been voided", again.ServiceProviderError.TxnStatusMessage);
+            }
+        }
+
+        [Fact]
+        public void ReturnStandaloneAndAgainstASaleUpToWhatRemains()
+        {
+            SuccessArgs standalone = Approved((out SuccessArgs s, out SPErrorArgs e) => CCPaymentProcessor.ProcessReturn(Card(MasterCard, 7.5m), Solution, out s, out e));
+            Assert.Equal("RETURN", standalone.TxnType);
+            Assert.Equal(7.5m, standalone.Amt);
+            SuccessArgs sale = Sale(Visa, 25m);
+            Assert.Equal(15m, Approved((out SuccessArgs s, out SPErrorArgs e) =>
+                CCPaymentProcessor.ProcessReturn(sale.Transaction, new ReturnFromAuth { SocketTxnId = Id(), ReturnAmt = 15m }, null, Solution, out s, out e)).Amt);
+            Assert.Contains("exceeds", Declined((out SuccessArgs s, out SPErrorArgs e) =>
+                CCPaymentProcessor.ProcessReturn(sale.Transaction, new ReturnFromAuth { SocketTxnId = Id(), ReturnAmt = 15m }, null, Solution, out s, out e)));
+        }
+
+        [Fact]
+        public void ReversalAndIncrementalAuthAnswerTheNewAmount()
+        {
+            SuccessArgs sale = Sale(Visa, 100m);
+            Assert.Equal(70m, Approved((out SuccessArgs s, out SPErrorArgs e) =>
+                CCPaymentProcessor.ProcessRevAuth(sale.Transaction, new RevAuthFromAuth { SocketTxnId = Id(), Amt = 30m }, null, Solution, out s, out e)).Amt);
+            Assert.Equal(90m, Approved((out SuccessArgs s, out SPErrorArgs e) =>
+                CCPaymentProcessor.ProcessIncAuth(sale.Transaction, new IncAuthFromAuth { SocketTxnId = Id(), Amt = 20m }, null, Solution, out s, out e)).Amt);
+            Assert.Contains("exceeds", Declined((out SuccessArgs s, out SPErrorArgs e) =>
+                CCPaymentProcessor.ProcessRevAuth(sale.Transaction, new RevAuthFromAuth { SocketTxnId = Id(), Amt = 95m }, null, Solution, out s, out e)));
+        }
+
+        [Fact]
+        public void AvsOnlyAnswersTheAddressResult()
+        {
+            SuccessArgs avs = Approved((out SuccessArgs s, out SPErrorArgs e) => CCPaymentProcessor.ProcessAvsOnly(Card(Visa, 0m, postalCode: "9410"), Solution, out s, out e));
+            Assert.Equal("AVSONLY", avs.TxnType);
+            Assert.Equal(AddrResult.Match, avs.AVSAddrResult);
+            Assert.Equal(PostalCodeResult.Bad_format, avs.AVSPostalCodeResult);
+        }
+
+        [Fact]
+        public void BatchOpenRaisesOnBatchOpenSuccessWithTheBatchId()
+        {
+            using (Form form = new Form())
+            {
+                List<object> events = new List<object>();
+                CCPaymentControl control = ShowControl(form, events);
+                Raised<SuccessArgs>(events, () => { control.PAN = Visa; control.Amt = 1m; control.SendAuth(); });
+                BatchOpenSuccessArgs batch = Raised<BatchOpenSuccessArgs>(events, () => control.SendBatchOpen(new BatchOpenPaymentData { SocketTxnId = Id() }));
+                Assert.Matches("^[0-9]+$", batch.BatchId);
+            }
+        }
+
+        [Fact]
+        public void ControlShowsRulesAndReloadsAStoredSale()
+        {
+            using (Form form = new Form())
+            {
+                CCPaymentControl control = ShowControl(form, new List<object>());
+                control.UpdateDataRules("AUTH", "");
+                Assert.Equal("Expiration (MMYY)", control.Controls.Find("CardExpirationDateLabel", true)[0].Text);
+                Assert.Equal("Card Verification Value", control.Controls.Find("cvDataLabel", true)[0].Text);
+
+                control.SetTransaction(Sale(MasterCard, 42m).Transaction);
+                Assert.Equal(MasterCard, control.Controls.Find("cardNumber", true)[0].Text);
+                Assert.Equal(42m, control.Amt);
+                Assert.Equal("Jo Buyer", control.CardholderName);
+
+                control.IndustryType = IndustryType.MOTO;
+                control.OrderNum = "A-17";
+                Assert.Equal("A-17", control.OrderNum);
+                Assert.Equal("A-17", control.Controls.Find("transactionOrderNumber", true)[0].Text);
+            }
+        }
+
+        [Fact]
+        public void RiskAssessmentFailsOnlyWhenAnIndicatorMatchesTheStoredResult()
+        {
+            string badCv = Approved((out SuccessArgs s, out SPErrorArgs e) => CCPaymentProcessor.ProcessAuth(Card(Visa, 9m, cvData: "12"), Solution, out s, out e)).Transaction;
+            Assert.False(CCPaymentProcessor.FailsRiskAssessment(badCv, new PaymentRiskIndicators(), Solution));
+            Assert.True(CCPaymentProcessor.FailsRiskAssessment(badCv, new PaymentRiskIndicators { CVResult_VoidOnInvalid = true }, Solution));
+            Assert.False(CCPaymentProcessor.FailsRiskAssessment(Sale(Visa, 9m).Transaction, new PaymentRiskIndicators { CVResult_VoidOnInvalid = true, AVSResultVoidOnBadFormat = true }, Solution));
+        }
+    }
+}
