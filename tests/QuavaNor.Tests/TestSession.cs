@@ -52,7 +52,7 @@ namespace QuavaNor.Tests
         }
 
         /// <summary>Runs the action, closing each message box it shows; returns the boxes' texts.</summary>
-        public static List<string> MessageBoxes(Action action)
+        public static List<string> MessageBoxes(Action action, DialogResult answer = DialogResult.OK)
         {
             List<string> texts = new List<string>();
             using (Timer timer = new Timer { Interval = 50 })
@@ -66,7 +66,7 @@ namespace QuavaNor.Tests
                             List<string> parts = new List<string>();
                             Collect(form, parts);
                             texts.Add(string.Join("\n", parts));
-                            form.Close();
+                            form.DialogResult = answer;
                             break;
                         }
                     }

@@ -52,7 +52,7 @@ namespace SecurePayments.Framework.Configuration
 
         public List<Service> GetServicesByServiceId(string ippfServiceId)
         {
-            return Services.FindAll(s => s.IppfServiceId.ToString() == ippfServiceId);
+            return Services.FindAll(s => s.IppfServiceId == ippfServiceId);
         }
     }
 
@@ -65,7 +65,7 @@ namespace SecurePayments.Framework.Configuration
         internal Service(XElement service)
         {
             Element = service;
-            IppfServiceId = (int)service.Attribute("id");
+            IppfServiceId = (string)service.Attribute("id");
             foreach (XElement txnClass in service.Elements("Class"))
             {
                 Dictionary<string, Dictionary<string, DataRule>> types = new Dictionary<string, Dictionary<string, DataRule>>();
@@ -85,7 +85,7 @@ namespace SecurePayments.Framework.Configuration
         /// <summary>The service's element in the settings file, for the options each part reads.</summary>
         internal XElement Element { get; private set; }
 
-        public int IppfServiceId { get; set; }
+        public string IppfServiceId { get; set; }
 
         /// <summary>Class -> type -> rules keyed by root aggregate and XPath.</summary>
         public Dictionary<string, Dictionary<string, Dictionary<string, DataRule>>> Rules { get; } =

@@ -144,11 +144,11 @@ namespace SecurePayments.Framework
         /// </summary>
         private bool Configure(string socketId)
         {
-            XElement socket = Settings.FindSocket(socketId);
+            XElement socket = Configuration.Settings.FindSocket(socketId);
             if (socket == null)
                 throw new SecurePaymentSocketConfigurationFailedException("The socket could not be configured.",
                     new ArgumentException("Unknown IPPF socket id " + socketId + "."));
-            Settings settings = new Settings(socket);
+            Configuration.Settings settings = new Configuration.Settings(socket);
             settings.PtlsSocketId = ApplicationSession.Settings.PtlsSocketId;
             List<TxnClassTypePair> supported = _expectations.Where(p => settings.GetServices(p.TxnClass).Any(s => s.Defines(p.TxnClass, p.TxnType))).ToList();
             if (supported.Count == 0)
@@ -234,10 +234,10 @@ namespace SecurePayments.Framework
         internal ApplicationSession(PaymentSolution solution)
         {
             _solution = solution;
-            Settings = new Settings(new XElement("Socket", new XAttribute("id", "")));
+            Settings = new Configuration.Settings(new XElement("Socket", new XAttribute("id", "")));
         }
 
-        public Settings Settings { get; internal set; }
+        public Configuration.Settings Settings { get; internal set; }
 
         public BinTable BinTable { get; internal set; }
 

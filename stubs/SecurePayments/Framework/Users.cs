@@ -17,13 +17,13 @@ namespace SecurePayments.Framework.UserManagement
 
     public class User : IUser
     {
-        private readonly PaymentSolution _solution;
+        internal readonly PaymentSolution Solution;
 
         internal User(string username, bool isAdmin, PaymentSolution solution)
         {
             Username = username;
             IsAdmin = isAdmin;
-            _solution = solution;
+            Solution = solution;
         }
 
         public string Username { get; private set; }
@@ -32,8 +32,8 @@ namespace SecurePayments.Framework.UserManagement
         /// <summary>Ends the session: the solution must log on again before it transacts.</summary>
         public void Logout()
         {
-            _solution.Status = PaymentSolutionStatus.NotConfigured;
-            _solution.ApplicationSession.CurrentUser = null;
+            Solution.Status = PaymentSolutionStatus.NotConfigured;
+            Solution.ApplicationSession.CurrentUser = null;
         }
     }
 
@@ -144,9 +144,10 @@ namespace SecurePayments.Framework.UserManagement
             return user;
         }
 
-        internal IUser[] GetUsers(PaymentSolution solution)
+        /// <summary>The users as the current user sees them.</summary>
+        internal IUser[] GetUsers(User currentUser)
         {
-            return Load().Root.Elements("User").Select(u => (IUser)new User((string)u.Attribute("name"), (bool)u.Attribute("admin"), solution)).ToArray();
+            return Load().Root.Elements("User").Select(u => (IUser)new User((string)u.Attribute("name"), (bool)u.Attribute("admin"), currentUser.Solution)).ToArray();
         }
     }
 }

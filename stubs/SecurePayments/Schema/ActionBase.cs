@@ -92,6 +92,7 @@ namespace SecurePayments.Schema.Messaging.Service
             serializer.Serialize(writer, this);
             XmlDocument document = new XmlDocument();
             document.LoadXml(writer.ToString());
+            KeyRing.Protect(document, EncryptionKeyId);
             return document;
         }
 
@@ -101,6 +102,9 @@ namespace SecurePayments.Schema.Messaging.Service
             Type type = ActionTypes.FirstOrDefault(t => t.Name == name);
             if (type == null)
                 throw new Framework.Exceptions.SecurePaymentException("Unknown transaction type " + name + ".");
+            document = (XmlDocument)document.CloneNode(true);
+            XmlNode keyId = document.DocumentElement["EncryptionKeyId"];
+            KeyRing.Unprotect(document, keyId == null ? Guid.Empty : new Guid(keyId.InnerText));
             XmlSerializer serializer = new XmlSerializer(type);
             using (XmlNodeReader reader = new XmlNodeReader(document))
                 return (ActionBase)serializer.Deserialize(reader);

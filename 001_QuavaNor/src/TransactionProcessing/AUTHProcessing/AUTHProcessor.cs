@@ -125,8 +125,8 @@ namespace QuavaNor.TransactionProcessing.AUTHProcessing
 
             paymentSolution.ApplicationSession.SendTxn(transaction);
 
-            // A sign-on counts as successful only when the response is OK.
-            if (transaction is AUTHSignOn && transaction.IsResponseOk)
+            // A sign-on or credential change counts as successful only when the response is OK.
+            if ((transaction is AUTHSignOn || transaction is AUTHChangeCredentials) && transaction.IsResponseOk)
             {
                 successArgs = new SuccessArgs();
                 successArgs.Transaction = transaction.Serialize().InnerXml;
