@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using QuavaNor.Common;
 using QuavaNor.TransactionProcessing.CreditCardProcessing;
 using SecurePayments.Framework;
+using SecurePayments.Framework.Messaging.Service.BCP.BankCard;
 using SecurePayments.Schema.Messaging.Service.BankCard.BCPDom;
 using Xunit;
 
@@ -222,6 +223,86 @@ namespace QuavaNor.Tests
             Assert.False(CCPaymentProcessor.FailsRiskAssessment(badCv, new PaymentRiskIndicators(), Solution));
             Assert.True(CCPaymentProcessor.FailsRiskAssessment(badCv, new PaymentRiskIndicators { CVResult_VoidOnInvalid = true }, Solution));
             Assert.False(CCPaymentProcessor.FailsRiskAssessment(Sale(Visa, 9m).Transaction, new PaymentRiskIndicators { CVResult_VoidOnInvalid = true, AVSResultVoidOnBadFormat = true }, Solution));
+        }
+
+        private static SuccessArgs Return(PaymentSolution solution, decimal amt)
+        {
+            return Approved((out SuccessArgs s, out SPErrorArgs e) => CCPaymentProcessor.ProcessReturn(Card(MasterCard, amt), solution, out s, out e));
+        }
+
+        [Fact]
+        public void SettlementSendsTheNetOfSalesAndReturnsOnce()
+        {
+            List<string> stored = new List<string> { Sale(Visa, 20m).Transaction, Sale(MasterCard, 30m).Transaction, Return(Solution, 10m).Transaction };
+            CCSettlementControl control = new CCSettlementControl { PaymentSolution = Solution, TransactionsToSettle = stored, TransactionId = Id() };
+            List<SuccessArgs> events = new List<SuccessArgs>();
+            control.OnSuccess += (s, e) => events.Add(new SuccessArgs { Amt = e.Amt, TxnStatusCode = e.TxnStatusCode, TxnStatusMessage = e.TxnStatusMessage });
+
+            string summary = Assert.Single(TestSession.MessageBoxes(control.SettleTransactions));
+            Assert.Contains("Batch Count:  3", summary);
+            Assert.Contains("Total Returns:  10", summary);
+            Assert.Contains("Batch Net Amt:  40", summary);
+            Assert.Matches("Batch Id:  [0-9]+", summary);
+            Assert.Equal(40m, Assert.Single(events).Amt);
+
+            string refusal = Assert.Single(TestSession.MessageBoxes(control.SettleTransactions));
+            Assert.Contains("SETTLE - The transactions have already been settled.", refusal);
+            Assert.DoesNotContain("Batch Id", refusal);
+            Assert.NotEqual("0", events[1].TxnStatusCode);
+        }
+
+        [Fact]
+        public void BatchReleaseAnswersTheTotalsOfTheOpenBatch()
+        {
+            PaymentSolution solution = TestSession.LogOn();
+            Assert.Throws<SecurePaymentsTxnTypeNotSupportedException>(() => CCSettlementProcessor.SettleTransactionsWithBatchRelease(solution, Id(), IndustryType.Retail, ""));
+            solution.ApplicationSession.Settings.GetServices("BANKCARD")[0].BankcardConfiguration.SettlementControl.BatchMethod = BCPConfigSettlementControlBatchMethod.BatchRelease;
+            CCSettlementProcessor.SettleTransactionsWithBatchRelease(solution, Id(), IndustryType.Retail, "");
+            Approved((out SuccessArgs s, out SPErrorArgs e) => CCPaymentProcessor.ProcessAuth(Card(Visa, 30m), solution, out s, out e));
+            Return(solution, 10m);
+
+            List<BankCardSettlementResponse> responses = CCSettlementProcessor.SettleTransactionsWithBatchRelease(solution, Id(), IndustryType.Retail, "");
+            Assert.Equal(2, responses.Count);
+            Assert.Matches("^[0-9]+$", responses[0].SuccessResponseData.BatchId);
+            SummaryData totals = responses[1].SuccessResponseData.BatchSummaryData;
+            Assert.Equal(2, totals.BatchCnt);
+            Assert.Equal(30m, totals.BatchTotals.TotalSales.NetAmt);
+            Assert.Equal(10m, totals.BatchTotals.TotalReturns.NetAmt);
+            Assert.Equal(20m, totals.NetAmt);
+        }
+
+        [Fact]
+        public void SettlementGroupsByServiceAndIndustryAndAnswersFromTheSettings()
+        {
+            CCPaymentData moto = Card(Visa, 8m);
+            moto.IndustryType = IndustryType.Moto;
+            SuccessArgs voided = Sale(Visa, 5m);
+            List<string> stored = new List<string>
+            {
+                Sale(Visa, 4m).Transaction, voided.Transaction,
+                Approved((out SuccessArgs s, out SPErrorArgs e) => CCPaymentProcessor.ProcessVoid(voided.Transaction, new VoidFromAuth { SocketTxnId = Id() }, null, Solution, out s, out e)).Transaction,
+                Approved((out SuccessArgs s, out SPErrorArgs e) => CCPaymentProcessor.ProcessAuthOnly(Card(Visa, 6m), Solution, out s, out e)).Transaction,
+                Approved((out SuccessArgs s, out SPErrorArgs e) => CCPaymentProcessor.ProcessAuth(moto, Solution, out s, out e)).Transaction
+            };
+            BankCardSettlement settlement;
+            Dictionary<string, List<SettlementTxn>> groups = CCSettlementProcessor.CreateSettlement(stored, Id(), Solution, out settlement);
+            Assert.Equal(new[] { "201-Retail", "201-" + IndustryType.Moto }, groups.Keys);
+            Assert.Equal(4m, Assert.Single(groups["201-Retail"]).SettleTxn.TxnData.Amt);
+            Assert.Equal(new[] { "AUTH", "AUTH", "VOID", "AUTHONLY", "AUTH" }, CCSettlementProcessor.BuildBankcardTxnList(stored).ConvertAll(t => t.TxnType));
+
+            PaymentSolution solution = TestSession.LogOn();
+            BCPConfig config = solution.ApplicationSession.Settings.GetServices("BANKCARD")[0].BankcardConfiguration;
+            Assert.True(CCSettlementProcessor.IsBankcardSettlementSupported(solution));
+            Assert.False(CCSettlementProcessor.IsBatchRelease(solution) || CCSettlementProcessor.IsHostCapture(solution) || CCSettlementProcessor.IsAcquirerIdRequired(solution));
+            config.SettlementControl.BatchMethod = BCPConfigSettlementControlBatchMethod.BatchRelease;
+            config.SettlementControl.AutoBatch = BCPConfigSettlementControlAutoBatch.AutoPreserveAll;
+            config.SettlementControl.AcquirerId = BCPConfigSettlementControlAcquirerId.Required;
+            Assert.True(CCSettlementProcessor.IsBatchRelease(solution) && CCSettlementProcessor.IsHostCapture(solution) && CCSettlementProcessor.IsAcquirerIdRequired(solution));
+
+            CCSettlementControl control = new CCSettlementControl { PaymentSolution = solution, TransactionsToSettle = new List<string>() };
+            Assert.Contains("There are no transactions requiring settlement", Assert.Single(TestSession.MessageBoxes(control.SettleTransactions)));
+            control.TransactionsToSettle = stored;
+            Assert.Contains("Gateway Managed", Assert.Single(TestSession.MessageBoxes(control.SettleTransactions)));
         }
     }
 }

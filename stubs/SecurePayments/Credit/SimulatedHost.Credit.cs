@@ -26,6 +26,7 @@ namespace SecurePayments.Framework
             public string Token;
             public bool Voided;
             public bool Captured;
+            public bool Settled;
         }
 
         internal readonly List<CreditEntry> CreditLedger = new List<CreditEntry>();
@@ -79,12 +80,17 @@ namespace SecurePayments.Framework
                 }
                 AVSData avs = action.Customer.AVSData;
                 if (avs != null)
-                    response.SuccessRespData.AVSResult = new AVSResult
+                {
+                    AVSResult result = new AVSResult
                     {
                         AddrResult = string.IsNullOrEmpty(avs.Street) ? AddrResult.Address_not_included_not_checked : AddrResult.Match,
                         PostalCodeResult = string.IsNullOrEmpty(avs.PostalCode) ? PostalCodeResult.Address_data_not_included
                             : Regex.IsMatch(avs.PostalCode, @"^\d{5}(-\d{4})?$") ? PostalCodeResult.Match : PostalCodeResult.Bad_format
                     };
+                    bool addr = result.AddrResult == AddrResult.Match, postal = result.PostalCodeResult == PostalCodeResult.Match;
+                    result.ActualResult = addr && postal ? "Y" : addr ? "A" : postal ? "Z" : "N";
+                    response.SuccessRespData.AVSResult = result;
+                }
                 Approve(action, null);
                 return response;
             }

@@ -8,7 +8,7 @@ using SecurePayments.Schema.Messaging.Service.PTLSDom;
 
 namespace SecurePayments.Schema.Messaging.Service.BankCard.BCPDom
 {
-    public enum IndustryType { Unspecified, NONE = Unspecified, Retail, Restaurant, Moto, MOTO = Moto, Ecommerce }
+    public enum IndustryType { Unspecified, NONE = Unspecified, Retail, Restaurant, Moto, MOTO = Moto, Ecommerce, Mail, Tax }
 
     public enum POSEntryMode { NotSpecified, UNSPECIFIED = NotSpecified }
 
@@ -23,13 +23,17 @@ namespace SecurePayments.Schema.Messaging.Service.BankCard.BCPDom
 
     public enum CustPresentFlag { Present, TelephoneOrder, Ecommerce, RecurringPayment }
 
-    public enum TypeTxnCode { Normal, Store_And_Forward, Auth, AVS_only, Return }
+    public enum TypeTxnCode { Normal, Authorization = Normal, Store_And_Forward, Auth, AVS_only, Return, BR }
 
     public enum AdviceReq { NotSet, No_Payment_Processor_Involvement }
 
     public enum PayTypeInd { NotSet }
 
-    public enum BillPayInd { NotPayment, UNSPECIFIED = NotPayment }
+    public enum BillPayInd { NotPayment, UNSPECIFIED = NotPayment, Yes, LastRecurringTxn }
+
+    public enum ChargeType { NotSet, Tax, MailOrder }
+
+    public enum ConfStatus { PINBlockPresent, PINBlockVerifiedByTerminalDRBValidated }
 
     public enum ExistingDebt { NoDebt, NONE = NoDebt }
 
@@ -44,14 +48,34 @@ namespace SecurePayments.Schema.Messaging.Service.BankCard.BCPDom
     public class MerchantData_TPasType
     {
         public IndustryType IndustryType { get; set; }
+        public string MerchId { get; set; }
+        public string MerchName { get; set; }
+        public CTypeAddress MerchAddress { get; set; }
         public string MerchPhone { get; set; }
+        public string CustServicePhone { get; set; }
         public string CustServiceInternet { get; set; }
+        public string MerchLocation { get; set; }
+        public string MerchTaxId { get; set; }
+        public string MerchType { get; set; }
+        public string StoreId { get; set; }
+        public string SIC { get; set; }
+        public string AcquirerBIN { get; set; }
+        public string AgentBank { get; set; }
+        public string AgentChain { get; set; }
+        public string ClientNum { get; set; }
+        public string QualCodes { get; set; }
+        public string ReimbAttribute { get; set; }
+        public string SocketId { get; set; }
+        public string SocketNum { get; set; }
+        public string LangInd { get; set; }
+        public string TimeZoneDifferential { get; set; }
+        public TypeISOCountryCode_A3 CntryCode { get; set; }
+        public TypeISOCurrencyCode_A3 CurrencyCode { get; set; }
 
         internal void CopyFrom(MerchantData_TPasType other)
         {
-            IndustryType = other.IndustryType;
-            MerchPhone = other.MerchPhone;
-            CustServiceInternet = other.CustServiceInternet;
+            foreach (System.Reflection.PropertyInfo property in typeof(MerchantData_TPasType).GetProperties())
+                property.SetValue(this, property.GetValue(other));
         }
     }
 
@@ -129,14 +153,18 @@ namespace SecurePayments.Schema.Messaging.Service.BankCard.BCPDom
         }
     }
 
-    public class TxnData_TPasType
+    public class CommonTxnData
+    {
+        public TypeTxnCode TxnCode { get; set; }
+    }
+
+    public class TxnData_TPasType : CommonTxnData
     {
         public long SeqNum { get; set; }
         public string SocketTxnId { get; set; }
         public string TargetTxnId { get; set; }
         public Order Order { get; set; }
         public string ApprovalCode { get; set; }
-        public TypeTxnCode TxnCode { get; set; }
         public AdviceReq AdviceReq { get; set; }
         public DateTime TxnDateTime { get; set; }
         public decimal Amt { get; set; }
@@ -149,6 +177,8 @@ namespace SecurePayments.Schema.Messaging.Service.BankCard.BCPDom
         public int MultiClearSeqCnt { get; set; }
         public int MultiClearSeqNum { get; set; }
         public ExistingDebt ExistingDebt { get; set; }
+        public ConfStatus ConfStatus { get; set; }
+        public bool ConfStatusSpecified { get; set; }
         public string PromotionCodes { get; set; }
         public Level2Data Level2Data { get; set; }
         public ReportingData ReportingData { get; set; }
@@ -326,6 +356,8 @@ namespace SecurePayments.Schema.Messaging.Service.BankCard.BCPDom
 
     public class AVSResult
     {
+        /// <summary>The one-letter code of both results: Y both match, A address only, Z postal code only, N neither.</summary>
+        public string ActualResult { get; set; }
         public AddrResult AddrResult { get; set; }
         public PostalCodeResult PostalCodeResult { get; set; }
     }

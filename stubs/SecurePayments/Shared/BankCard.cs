@@ -1,5 +1,5 @@
-// Stand-in for the SecurePayments SDK: bankcard batch messages (batch open) shared by credit card
-// and PIN debit, their builder, and the simulated host's open batches.
+// Stand-in for the SecurePayments SDK: bankcard batch messages (batch open, batch release) shared
+// by credit card and PIN debit, their builder, and the simulated host's open batches.
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
@@ -27,24 +27,42 @@ namespace SecurePayments.Schema.Messaging.Service.BankCard
             batchOpen.Request.MerchantData.CopyFrom(_service.MerchantData);
             return batchOpen;
         }
+
+        public BankCardBatchRelease BuildBatchRelease()
+        {
+            BankCardBatchRelease release = new BankCardBatchRelease { ServiceId = _ippfServiceId };
+            release.Request.MerchantData.CopyFrom(_service.MerchantData);
+            return release;
+        }
     }
 
     public class BANKCARDBATCHOPENMerchantData : MerchantData_TPasType
     {
     }
 
-    public class BANKCARDBATCHOPENTxnData
+    public class BANKCARDBATCHRELEASEMerchantData : MerchantData_TPasType
+    {
+    }
+
+    public class SettlementMerchantData : MerchantData_TPasType
+    {
+    }
+
+    /// <summary>The transaction data of a batch message (open, release, settlement).</summary>
+    public class BankCardBatchTxnData
     {
         public string SocketTxnId { get; set; }
+        public TypeTxnCode TxnCode { get; set; }
         public DateTime BatchDate { get; set; }
         public string BatchId { get; set; }
         public string AcquirerId { get; set; }
+        public PTLSDom.TypeISOCurrencyCode_A3 CurrencyCode { get; set; }
     }
 
     public class BANKCARDBATCHOPENRequest
     {
         public BANKCARDBATCHOPENMerchantData MerchantData { get; set; } = new BANKCARDBATCHOPENMerchantData();
-        public BANKCARDBATCHOPENTxnData TxnData { get; set; } = new BANKCARDBATCHOPENTxnData();
+        public BankCardBatchTxnData TxnData { get; set; } = new BankCardBatchTxnData();
     }
 
     public class BANKCARDBATCHOPENSuccessRespData
@@ -88,6 +106,131 @@ namespace SecurePayments.Schema.Messaging.Service.BankCard
             string batchId = host.OpenBatch(ServiceId, Request.TxnData.BatchId);
             Response = new BANKCARDBATCHOPENResponse { Item = new BANKCARDBATCHOPENSuccessRespData { SocketTxnId = Request.TxnData.SocketTxnId, BatchId = batchId } };
             SimulatedHost.Approve(this, "Batch " + batchId + " opened.");
+            Response.SetStatus(this);
+        }
+    }
+
+    public class BANKCARDBATCHRELEASERequest
+    {
+        public BANKCARDBATCHRELEASEMerchantData MerchantData { get; set; } = new BANKCARDBATCHRELEASEMerchantData();
+        public BankCardBatchTxnData TxnData { get; set; } = new BankCardBatchTxnData();
+    }
+
+    public class BatchTotals
+    {
+        public BatchTotal TotalSales { get; set; } = new BatchTotal();
+        public BatchTotal TotalReturns { get; set; } = new BatchTotal();
+    }
+
+    public class BatchTotal
+    {
+        public int Cnt { get; set; }
+        public decimal NetAmt { get; set; }
+    }
+
+    /// <summary>A closed batch: its id, counts and totals.</summary>
+    public class BANKCARDBATCHRELEASESuccessRespData
+    {
+        public string SocketTxnId { get; set; }
+        public string BatchId { get; set; }
+        public int BatchCnt { get; set; }
+        public BatchTotals BatchTotals { get; set; }
+        public int PINDebitItemsCnt { get; set; }
+        public int EBTItemsCnt { get; set; }
+        public decimal NetAmt { get; set; }
+        public decimal HashedAmt { get; set; }
+        public decimal CashBackTotal { get; set; }
+        public BatchTotals CardTotals { get; set; }
+    }
+
+    public class BANKCARDBATCHRELEASEErrorRespData
+    {
+        public string SocketTxnId { get; set; }
+    }
+
+    /// <summary>The answer to a batch release or a settlement.</summary>
+    public class BANKCARDBATCHRELEASEResponse : ResponseBase
+    {
+        [XmlElement("SuccessRespData", typeof(BANKCARDBATCHRELEASESuccessRespData))]
+        [XmlElement("ErrorRespData", typeof(BANKCARDBATCHRELEASEErrorRespData))]
+        public object Item { get; set; }
+
+        [XmlIgnore]
+        public BANKCARDBATCHRELEASESuccessRespData SuccessRespData { get { return Item as BANKCARDBATCHRELEASESuccessRespData; } }
+
+        [XmlIgnore]
+        public BANKCARDBATCHRELEASEErrorRespData ErrorRespData { get { return Item as BANKCARDBATCHRELEASEErrorRespData; } }
+    }
+
+    /// <summary>Closes the service's open batch: the host answers the totals of what it holds unsettled.</summary>
+    public class BankCardBatchRelease : ActionBase
+    {
+        public override string TxnClass { get { return "BANKCARD"; } }
+
+        public override string TxnType { get { return "BATCHRELEASE"; } }
+
+        public BANKCARDBATCHRELEASERequest Request { get; set; } = new BANKCARDBATCHRELEASERequest();
+
+        public BANKCARDBATCHRELEASEResponse Response { get; set; }
+
+        internal override void Answer(SimulatedHost host, ApplicationSession session)
+        {
+            Response = host.ReleaseBatch(this, Request.TxnData);
+        }
+    }
+}
+
+namespace SecurePayments.Schema.Messaging.Service
+{
+    public abstract partial class ResponseBase
+    {
+        public string StatusCode { get; set; }
+        public string StatusMsg { get; set; }
+
+        /// <summary>Copies the host's status of the action.</summary>
+        internal void SetStatus(ActionBase action)
+        {
+            StatusCode = action.TxnStatusCode;
+            StatusMsg = action.TxnStatusMsg;
+        }
+    }
+}
+
+namespace SecurePayments.Framework.Configuration
+{
+    public class ServiceBundle
+    {
+        public List<Service> Services { get; } = new List<Service>();
+    }
+
+    public partial class Settings
+    {
+        private readonly Dictionary<string, long> _nextBatchNumbers = new Dictionary<string, long>();
+
+        /// <summary>The socket's services, as one bundle.</summary>
+        public List<ServiceBundle> ServiceBundles
+        {
+            get
+            {
+                ServiceBundle bundle = new ServiceBundle();
+                bundle.Services.AddRange(Services);
+                return new List<ServiceBundle> { bundle };
+            }
+        }
+
+        /// <summary>The batch number to use now for the service (from 1); the next call answers the one after.</summary>
+        public long GetNextBatchNumber(string ippfServiceId)
+        {
+            long number;
+            _nextBatchNumbers.TryGetValue(ippfServiceId, out number);
+            number = Math.Max(number, 1);
+            _nextBatchNumbers[ippfServiceId] = number + 1;
+            return number;
+        }
+
+        public void SetNextBatchNumber(string ippfServiceId, long batchNumber)
+        {
+            _nextBatchNumbers[ippfServiceId] = batchNumber;
         }
     }
 }

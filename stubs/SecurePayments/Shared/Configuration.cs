@@ -4,7 +4,7 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 using SecurePayments.Schema.Messaging.Service.BankCard.BCPDom;
 
-namespace SecurePayments.Framework.Configuration
+namespace SecurePayments.Schema.Messaging.Service.BankCard.BCPDom
 {
     public enum BCPConfigPurchaseCardLevel { None, Level2 }
 
@@ -12,13 +12,15 @@ namespace SecurePayments.Framework.Configuration
 
     public enum TypeTxnIdSupport { None, NoSocketTransactionId, UseProcTxnId }
 
-    public enum BCPConfigSettlementControlAcquirerId { NOT_SET, AcquirerIdSupported }
+    public enum BCPConfigSettlementControlAcquirerId { NOT_SET, AcquirerIdSupported, Required }
 
-    public enum BCPConfigSettlementControlBatchIdMgt { Host, BatchIdMgtByClient }
+    public enum BCPConfigSettlementControlBatchIdMgt { Host, BatchIdMgtByClient, Received }
 
-    public enum BCPConfigSettlementControlAutoBatch { Disabled }
+    public enum BCPConfigSettlementControlAutoBatch { Disabled, AutoPreserveAll }
 
-    public enum BCPConfigSettlementControlBatchCaptureMethod { Host, BatchCaptureMethodServerSide = Host }
+    public enum BCPConfigSettlementControlBatchCaptureMethod { Host, BatchCaptureMethodServerSide = Host, Both }
+
+    public enum BCPConfigSettlementControlBatchMethod { Settlement, BatchRelease }
 
     public class BCPConfig
     {
@@ -67,6 +69,7 @@ namespace SecurePayments.Framework.Configuration
         public bool BatchOpen { get; set; }
         public BCPConfigSettlementControlAutoBatch AutoBatch { get; set; }
         public BCPConfigSettlementControlBatchCaptureMethod BatchCaptureMethod { get; set; }
+        public BCPConfigSettlementControlBatchMethod BatchMethod { get; set; }
     }
 
     public class BCPConfigNumberRanges
@@ -75,6 +78,10 @@ namespace SecurePayments.Framework.Configuration
         public long BatchMaxItems { get; set; }
     }
 
+}
+
+namespace SecurePayments.Framework.Configuration
+{
     public partial class Settings
     {
         public string CommonConfigDataProfile { get; set; }

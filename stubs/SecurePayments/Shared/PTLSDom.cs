@@ -8,6 +8,28 @@ namespace SecurePayments.Schema.Messaging.Service.PTLSDom
 
     public enum TypeISOCountryCode_A3 { USA }
 
+    public class CTypeAddress
+    {
+        public CTypeAddress() { }
+
+        public CTypeAddress(string street1, string street2, string city, string stateProv, string postalCode, TypeISOCountryCode_A3 cntryCode)
+        {
+            Street1 = street1;
+            Street2 = street2;
+            City = city;
+            StateProv = stateProv;
+            PostalCode = postalCode;
+            CntryCode = cntryCode;
+        }
+
+        public string Street1 { get; set; }
+        public string Street2 { get; set; }
+        public string City { get; set; }
+        public string StateProv { get; set; }
+        public string PostalCode { get; set; }
+        public TypeISOCountryCode_A3 CntryCode { get; set; }
+    }
+
     public class AddendumType
     {
         public UserCred UserCred { get; set; }

@@ -230,12 +230,14 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                 {
                     foreach (BankCardSettlementResponse response in bankcardSettlementResponses)
                     {
-                        eventArgs.Amt = response.SuccessResponseData.BatchSummaryData.BatchTotals.TotalSales.NetAmt;
                         eventArgs.Transaction = response.SettlementMessage;
                         eventArgs.TxnStatusCode = response.StatusCode;
                         eventArgs.TxnStatusMessage = response.StatusMsg;
                         if (response.SuccessResponseData != null)
+                        {
+                            eventArgs.Amt = response.SuccessResponseData.BatchSummaryData.NetAmt;
                             eventArgs.SocketTxnId = response.SuccessResponseData.SocketTxnId;
+                        }
                         eventArgs.RequiresSettlement = false;
 
                         eventArgs.TxnClass = "BCP";
@@ -389,7 +391,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                     r.StatusMsg + Environment.NewLine;
                 // Totals lines appear only for batches that contain at least one transaction.
                 // Otherwise the summary shows just the transaction type and status message.
-                if (r.SuccessResponseData.BatchSummaryData.BatchCnt > 0)
+                if (r.SuccessResponseData != null && r.SuccessResponseData.BatchSummaryData.BatchCnt > 0)
                 {
                     message += "Batch Id:  " + r.SuccessResponseData.BatchId + Environment.NewLine;
                     message += "Batch Count:  " + r.SuccessResponseData.BatchSummaryData.BatchCnt + Environment.NewLine;

@@ -446,7 +446,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 
 		public static bool IsBankcardSettlementSupported(PaymentSolution paymentSolution)
 		{
-			List<Service> services = paymentSolution.ApplicationSession.Settings.GetServices("Bankcard");
+			List<Service> services = paymentSolution.ApplicationSession.Settings.GetServices("BANKCARD");
 			if (services.Count == 0)
 				return false;
 			return true;
