@@ -12,7 +12,7 @@ namespace QuavaNorExample
         /// <summary>Every transaction the credit tab completed, in order; the settlement tab settles them.</summary>
         private readonly List<string> creditTransactions = new List<string>();
 
-        /// <summary>A "Credit card" tab: CCPaymentControl and buttons for its Send methods. Follow-ups use the tab's last success.</summary>
+        /// <summary>A "Credit card" tab: CCPaymentControl and buttons for its Send methods. Follow-ups use the tab's last approved sale or auth-only.</summary>
         partial void AddCreditTab(TabControl tabs, PaymentSolution solution)
         {
             CCPaymentControl control = new CCPaymentControl { PaymentSolution = solution, Dock = DockStyle.Fill, ShowReturnAmount = true };
@@ -23,7 +23,8 @@ namespace QuavaNorExample
 
             control.OnSuccess += (sender, e) =>
             {
-                last = e;
+                if (e.TxnType == "AUTH" || e.TxnType == "AUTHONLY")
+                    last = e;
                 creditTransactions.Add(e.Transaction);
                 results.AppendText(e.TxnType + " approved: code " + e.ApprovalCode + ", ProcTxnId " + e.ProcTxnId + ", amount " + e.Amt +
                     ", CV " + e.CVResult + ", AVS " + e.AVSAddrResult + "/" + e.AVSPostalCodeResult + ", token " + e.OCDSData.Token + Environment.NewLine);
