@@ -286,8 +286,8 @@ namespace QuavaNor.Tests
             };
             BankCardSettlement settlement;
             Dictionary<string, List<SettlementTxn>> groups = CCSettlementProcessor.CreateSettlement(stored, Id(), Solution, out settlement);
-            Assert.Equal(new[] { "201-Retail", "201-" + IndustryType.Moto }, groups.Keys);
-            Assert.Equal(4m, Assert.Single(groups["201-Retail"]).SettleTxn.TxnData.Amt);
+            Assert.Equal(new[] { "201-" + IndustryType.Retail, "201-" + IndustryType.Moto }, groups.Keys);
+            Assert.Equal(4m, Assert.Single(groups["201-" + IndustryType.Retail]).SettleTxn.TxnData.Amt);
             Assert.Equal(new[] { "AUTH", "AUTH", "VOID", "AUTHONLY", "AUTH" }, CCSettlementProcessor.BuildBankcardTxnList(stored).ConvertAll(t => t.TxnType));
 
             PaymentSolution solution = TestSession.LogOn();

@@ -176,7 +176,7 @@ namespace SecurePayments.Schema.Messaging.Service.BankCard.Credit
             return action;
         }
 
-        private static T Copy<T>(T value)
+        internal static T Copy<T>(T value)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(T));
             StringWriter writer = new StringWriter();

@@ -8,22 +8,22 @@ using SecurePayments.Schema.Messaging.Service.PTLSDom;
 
 namespace SecurePayments.Schema.Messaging.Service.BankCard.BCPDom
 {
-    public enum IndustryType { Unspecified, NONE = Unspecified, Retail, Restaurant, Moto, MOTO = Moto, Ecommerce, Mail, Tax }
+    public enum IndustryType { Unspecified, NONE = Unspecified, NOT_SET = Unspecified, Retail, RETAIL = Retail, Restaurant, RESTAURANT = Restaurant, Moto, MOTO = Moto, Ecommerce, ECOMMERCE = Ecommerce, Mail, Tax, DIRECTMARKET }
 
-    public enum POSEntryMode { NotSpecified, UNSPECIFIED = NotSpecified }
+    public enum POSEntryMode { NotSpecified, UNSPECIFIED = NotSpecified, NOT_SET = NotSpecified, UNKNOWN, TRACK_DATA }
 
     /// <summary>The card types the BIN table names.</summary>
-    public enum TypeCardType { NONE, CREDIT, DEBIT }
+    public enum TypeCardType { NONE, UNKNOWN = NONE, CREDIT, DEBIT }
 
-    public enum CVDataInd { NoCVDataPresent, NONE = NoCVDataPresent, CVDATAPROVIDED }
+    public enum CVDataInd { NoCVDataPresent, NONE = NoCVDataPresent, NO_DATA = NoCVDataPresent, CVDATAPROVIDED }
 
     public enum PhoneType { Unspecified, UNSPECIFIED = Unspecified }
 
-    public enum ReqACI { NO }
+    public enum ReqACI { NO, NOT_PRESENT_USED }
 
-    public enum CustPresentFlag { Present, TelephoneOrder, Ecommerce, RecurringPayment }
+    public enum CustPresentFlag { Present, PRESENT = Present, TelephoneOrder, Ecommerce, RecurringPayment }
 
-    public enum TypeTxnCode { Normal, Authorization = Normal, Store_And_Forward, Auth, AVS_only, Return, BR }
+    public enum TypeTxnCode { Normal, Authorization = Normal, Store_And_Forward, Auth, AUTH = Auth, AVS_only, Return, RETURN = Return, BR, BALINQ }
 
     public enum AdviceReq { NotSet, No_Payment_Processor_Involvement }
 

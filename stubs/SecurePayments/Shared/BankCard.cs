@@ -206,6 +206,7 @@ namespace SecurePayments.Framework.Configuration
     public partial class Settings
     {
         private readonly Dictionary<string, long> _nextBatchNumbers = new Dictionary<string, long>();
+        private readonly Dictionary<string, long> _nextItemNumbers = new Dictionary<string, long>();
 
         /// <summary>The socket's services, as one bundle.</summary>
         public List<ServiceBundle> ServiceBundles
@@ -221,10 +222,21 @@ namespace SecurePayments.Framework.Configuration
         /// <summary>The batch number to use now for the service (from 1); the next call answers the one after.</summary>
         public long GetNextBatchNumber(string ippfServiceId)
         {
+            return Next(_nextBatchNumbers, ippfServiceId);
+        }
+
+        /// <summary>The debit item number to use now for the service (from 1); the next call answers the one after.</summary>
+        public long GetNextItemNumber(string ippfServiceId)
+        {
+            return Next(_nextItemNumbers, ippfServiceId);
+        }
+
+        private static long Next(Dictionary<string, long> numbers, string ippfServiceId)
+        {
             long number;
-            _nextBatchNumbers.TryGetValue(ippfServiceId, out number);
+            numbers.TryGetValue(ippfServiceId, out number);
             number = Math.Max(number, 1);
-            _nextBatchNumbers[ippfServiceId] = number + 1;
+            numbers[ippfServiceId] = number + 1;
             return number;
         }
 

@@ -8,15 +8,15 @@ namespace SecurePayments.Schema.Messaging.Service.BankCard.BCPDom
 {
     public enum BCPConfigPurchaseCardLevel { None, Level2 }
 
-    public enum TypeTxnSupport { None, Supported }
+    public enum TypeTxnSupport { None, Supported, REQUIRED }
 
-    public enum TypeTxnIdSupport { None, NoSocketTransactionId, UseProcTxnId }
+    public enum TypeTxnIdSupport { None, NOT_SUPPORTED = None, NoSocketTransactionId, UseProcTxnId, ALTERNATIVE = UseProcTxnId, REQUIRED }
 
     public enum BCPConfigSettlementControlAcquirerId { NOT_SET, AcquirerIdSupported, Required }
 
-    public enum BCPConfigSettlementControlBatchIdMgt { Host, BatchIdMgtByClient, Received }
+    public enum BCPConfigSettlementControlBatchIdMgt { Host, NOT_REQUIRED = Host, BatchIdMgtByClient, Received, EXPLICIT = Received }
 
-    public enum BCPConfigSettlementControlAutoBatch { Disabled, AutoPreserveAll }
+    public enum BCPConfigSettlementControlAutoBatch { Disabled, NOT_REQUIRED = Disabled, AutoPreserveAll }
 
     public enum BCPConfigSettlementControlBatchCaptureMethod { Host, BatchCaptureMethodServerSide = Host, Both }
 
@@ -45,6 +45,8 @@ namespace SecurePayments.Schema.Messaging.Service.BankCard.BCPDom
         public BCPConfigTxnIdRequest Return { get; set; } = new BCPConfigTxnIdRequest();
         public TypeTxnSupport RevAuth { get; set; }
         public TypeTxnSupport IncAuth { get; set; }
+        /// <summary>How a PIN debit reversal names the auth it reverses.</summary>
+        public TypeTxnIdSupport Reversal { get; set; }
     }
 
     public class BCPConfigAuthOnly
@@ -59,6 +61,7 @@ namespace SecurePayments.Schema.Messaging.Service.BankCard.BCPDom
     public class BCPConfigTxnIdRequest
     {
         public TypeTxnIdSupport RequestByTxnId { get; set; }
+        public TypeTxnSupport OfflineTxn { get; set; }
     }
 
     public class BCPConfigSettlementControl
@@ -76,6 +79,7 @@ namespace SecurePayments.Schema.Messaging.Service.BankCard.BCPDom
     {
         public long BatchNumRange { get; set; }
         public long BatchMaxItems { get; set; }
+        public long DebitItemNumRange { get; set; }
     }
 
 }

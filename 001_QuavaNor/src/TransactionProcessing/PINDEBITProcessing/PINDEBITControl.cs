@@ -502,7 +502,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
         /// </summary>
         public void UpdateDataRules(string txnType, string industryType)
         {
-            Dictionary<string, XPathDataCopier.DataRule> datarules = PINDEBITPaymentProcessor.GetDataRules(txnType, industryType, (PaymentSolution)_paymentSolution);
+            Dictionary<string, SecurePayments.Schema.Messaging.Service.XPathDataCopier.DataRule> datarules = PINDEBITPaymentProcessor.GetDataRules(txnType, industryType, (PaymentSolution)_paymentSolution);
             // The public entry applies rules to each child container's contents before the
             // container itself. The private overload does the reverse. Controls sharing a Tag all
             // receive the same rule.
@@ -533,7 +533,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
 
         }
 
-        private void UpdateDataRules(Control.ControlCollection controls, Dictionary<string, XPathDataCopier.DataRule> datarules)
+        private void UpdateDataRules(Control.ControlCollection controls, Dictionary<string, SecurePayments.Schema.Messaging.Service.XPathDataCopier.DataRule> datarules)
         {
             foreach (Control c in controls)
             {
