@@ -168,6 +168,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
         public void SendAuth()
         {
             ClearStatusArgs();
+            _txnType = "AUTH";
             try
             {
                 this.Cursor = Cursors.WaitCursor;
@@ -208,6 +209,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
         public void SendReversal(string serializedTransaction, PinDebitReversalFromAuth diffObject)
         {
             ClearStatusArgs();
+            _txnType = "REVERSAL";
             try
             {
                 this.Cursor = Cursors.WaitCursor;
@@ -243,6 +245,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
         public void SendReturn()
         {
             ClearStatusArgs();
+            _txnType = "RETURN";
             try
             {
                 this.Cursor = Cursors.WaitCursor;
@@ -276,6 +279,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
         public void SendReturn(string serializedTransaction, PinDebitReturnFromAuth diffObject)
         {
             ClearStatusArgs();
+            _txnType = "RETURN";
             try
             {
                 this.Cursor = Cursors.WaitCursor;
@@ -306,6 +310,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
         public void SendBalInq()
         {
             ClearStatusArgs();
+            _txnType = "BALINQ";
             try
             {
                 this.Cursor = Cursors.WaitCursor;
@@ -344,16 +349,15 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
             this.Cursor = Cursors.Default;
             if (__transactionSuccessful)
             {
-                // Batch-open success reaches OnBatchOpenSuccess only through this branch. So it is
-                // raised only when OnSuccess also has a subscriber and __successArgs is null,
-                // which ClearStatusArgs ensures for SendBatchOpen.
-                if (OnSuccess != null)
+                // A batch open raises OnBatchOpenSuccess (ClearStatusArgs leaves __successArgs
+                // null for it); every other transaction raises OnSuccess.
+                if (__successArgs != null)
                 {
-                    if (__successArgs != null)
+                    if (OnSuccess != null)
                         OnSuccess(this, __successArgs);
-                    else if (OnBatchOpenSuccess != null)
-                        OnBatchOpenSuccess(this, __batchOpenSuccessArgs);
                 }
+                else if (OnBatchOpenSuccess != null)
+                    OnBatchOpenSuccess(this, __batchOpenSuccessArgs);
             }
             else
             {
@@ -649,7 +653,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
 
 
             cardNumber.DataBindings.Add(new Binding("Text", _paymentData, "PAN"));
-            cardType.SelectedItem = _paymentData.CardType;
+            cardType.SelectedItem = _paymentData.CardType.ToString();
             batchId.DataBindings.Add(new Binding("Text", _paymentData, "BatchId"));
             // _batchId survives SetTransaction replacing _paymentData. Reapplying it here copies
             // it into the new payment data once the batchId binding exists.
@@ -1109,6 +1113,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
         public void SendBatchOpen(BatchOpenPaymentData paymentData)
         {
             ClearStatusArgs();
+            _txnType = "BATCHOPEN";
             // ClearStatusArgs does not reset the batch-open result, so it is cleared here.
             // Otherwise a previous batch open could count as success.
             __batchOpenSuccessArgs = null;

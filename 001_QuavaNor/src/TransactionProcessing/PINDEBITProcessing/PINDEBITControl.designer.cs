@@ -266,7 +266,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
             this.batchIdlbl.Name = "batchIdlbl";
             this.batchIdlbl.Size = new System.Drawing.Size(49, 13);
             this.batchIdlbl.TabIndex = 50;
-            this.batchIdlbl.Tag = "PAN";
+            this.batchIdlbl.Tag = "BatchId";
             this.batchIdlbl.Text = "Batch ID";
             // 
             // batchId
@@ -276,7 +276,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
             this.batchId.Name = "batchId";
             this.batchId.Size = new System.Drawing.Size(169, 20);
             this.batchId.TabIndex = 49;
-            this.batchId.Tag = "PAN";
+            this.batchId.Tag = "BatchId";
             // 
             // PINDEBITControl
             // 
