@@ -70,6 +70,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
             this.label12.Size = new System.Drawing.Size(57, 13);
             this.label12.TabIndex = 51;
             this.label12.Text = "First Name";
+            this.label12.Tag = "Name.FirstName";
             // 
             // label13
             // 
@@ -81,6 +82,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
             this.label13.Size = new System.Drawing.Size(58, 13);
             this.label13.TabIndex = 52;
             this.label13.Text = "Last Name";
+            this.label13.Tag = "Name.LastName";
             // 
             // lastNameTxtBox
             // 
@@ -136,6 +138,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
             this.label4.Size = new System.Drawing.Size(64, 13);
             this.label4.TabIndex = 60;
             this.label4.Text = "Postal Code";
+            this.label4.Tag = "Address.PostalCode";
             // 
             // custPostalCode
             // 
@@ -156,6 +159,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
             this.addressLbl.Size = new System.Drawing.Size(45, 13);
             this.addressLbl.TabIndex = 57;
             this.addressLbl.Text = "Address";
+            this.addressLbl.Tag = "Address.Addr1";
             // 
             // city
             // 
@@ -167,6 +171,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
             this.city.Size = new System.Drawing.Size(24, 13);
             this.city.TabIndex = 58;
             this.city.Text = "City";
+            this.city.Tag = "Address.City";
             // 
             // custCity
             // 
@@ -186,6 +191,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
             this.stateLbl.Size = new System.Drawing.Size(32, 13);
             this.stateLbl.TabIndex = 54;
             this.stateLbl.Text = "State";
+            this.stateLbl.Tag = "Address.State";
             // 
             // custState
             // 
@@ -376,6 +382,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
             this.custPhoneLbl.Size = new System.Drawing.Size(58, 13);
             this.custPhoneLbl.TabIndex = 62;
             this.custPhoneLbl.Text = "Telephone";
+            this.custPhoneLbl.Tag = "ContactInfo.Telephone";
             // 
             // custPhone
             // 

@@ -2,7 +2,6 @@ using System;
 using SecurePayments.Schema.Messaging.Service.PTLSDom;
 using SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom;
 using QuavaNor.Common;
-using QuavaNor.Common.GlobalCollectionClasses;
 using System.Xml.XPath;
 
 namespace QuavaNor.TransactionProcessing.ACHProcessing

@@ -1141,7 +1141,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
 
         /// <summary>
         /// Either sends the transaction or, for checks in offline batch mode, only records it. A
-        /// failed non-check send fills serviceProviderErrors and leaves successArgs null.
+        /// failed send fills serviceProviderErrors and leaves successArgs null.
         /// </summary>
         private static void ProcessTransaction(ActionBase transaction, string socketTxnId, PaymentSolution paymentSolution, out SuccessArgs successArgs, out SPErrorArgs serviceProviderErrors)
         {
@@ -1267,6 +1267,20 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
 
                             break;
                         }
+                }
+
+                // A check the host declined is reported as the other transactions are.
+                if (transaction.TxnStatusCode != null && !transaction.IsResponseOk)
+                {
+                    successArgs = null;
+                    serviceProviderErrors = new SPErrorArgs();
+                    serviceProviderErrors.TxnStatusMessage = transaction.TxnStatusMsg;
+                    serviceProviderErrors.TxnStatusCode = transaction.TxnStatusCode;
+                    serviceProviderErrors.Key = transaction.Key;
+                    serviceProviderErrors.TxnGuid = transaction.TxnGUID;
+                    serviceProviderErrors.SocketTxnId = socketTxnId;
+                    serviceProviderErrors.Transaction = transaction.Serialize().InnerXml;
+                    return;
                 }
             }
             else
