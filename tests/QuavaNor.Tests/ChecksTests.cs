@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using QuavaNor.Common;
+using QuavaNor.TransactionProcessing.ACHProcessing;
+using SecurePayments.Framework;
+using SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom;
+using Xunit;
+
+namespace QuavaNor.Tests
+{
+    public class ChecksTests
+    {
+        private const string GoodRouting = "021000021";
+        private const string BadRouting = "021000022";
+
+        private readonly PaymentSolution solution = TestSession.LogOn();
+        private readonly ACHControl ach;
+        private SuccessArgs success;
+        private ErrorArgs error;
+
+        public ChecksTests()
+        {
+            ach = NewAch();
+            ach.AccountNumber = "123456789";
+            ach.CheckNumber = "1001";
+            ach.Amount = 25.50m;
+        }
+
+        private ACHControl NewAch()
+        {
+            ACHControl control = new ACHControl { PaymentSolution = solution };
+            control.CreateControl();
+            control.OnSuccess += (s, e) => success = e;
+            control.OnError += (s, e) => error = e;
+            control.RoutingNumber = GoodRouting;
+            return control;
+        }
+
+        /// <summary>Runs a send; the success args, or null when OnError came (its args in error).</summary>
+        private SuccessArgs Send(Action send)
+        {
+            success = null;
+            error = null;
+            send();
+            return success;
+        }
+
+        private static CheckSuccessRespData Answer(SuccessArgs args)
+        {
+            return ((CheckResponse)ACHProcessor.GetResponseBase(args.Transaction)).SuccessRespData;
+        }
+
+        [Fact]
+        public void AchAccountValidationApprovesAGoodRoutingNumberOnly()
+        {
+            Assert.NotNull(Send(ach.SendAcctVal));
+            ach.RoutingNumber = BadRouting;
+            Assert.Null(Send(ach.SendAcctVal));
+            Assert.Equal(ErrorArgs.ErrorType.ServiceProvider, error.Error);
+            Assert.Contains(BadRouting, error.ServiceProviderError.TxnStatusMessage);
+
+            Assert.Null(Send(NewAch().SendAcctVal));
+            Assert.Equal(ErrorArgs.ErrorType.Validation, error.Error);
+            Assert.Equal("TenderData/ppeck:ReceiverAcctInfo/ppeck:AcctNum", error.ValidationError[0].RuleKey);
+        }
+
+        [Fact]
+        public void AchCheckIsVoidedOnceAndADeclinedCheckReachesOnError()
+        {
+            SuccessArgs check = Send(ach.SendCheck);
+            Assert.Equal(25.50m, check.Amt);
+            Assert.False(string.IsNullOrEmpty(check.ProcTxnId));
+            Assert.NotNull(Send(() => ach.SendVoid(check.Transaction, "V1")));
+            Assert.Null(Send(() => ach.SendVoid(check.Transaction, "V2")));
+            Assert.Contains("already voided", error.ServiceProviderError.TxnStatusMessage);
+
+            ach.RoutingNumber = BadRouting;
+            Assert.Null(Send(ach.SendCheck));
+            Assert.Equal(ErrorArgs.ErrorType.ServiceProvider, error.Error);
+        }
+
+        [Fact]
+        public void AchReversalOfAStoredCheck()
+        {
+            string stored = Send(ach.SendCheck).Transaction;
+            SuccessArgs reversal = Send(() => ach.SendReversal(stored, "R1"));
+            Assert.Equal("REVERSAL", reversal.TxnType);
+            Assert.Equal(25.50m, reversal.Amt);
+        }
+
+        [Fact]
+        public void AchBatchOfTwoStoredChecksThenVoidBatchAndReversalBatch()
+        {
+            List<string> stored = new List<string> { Send(ach.SendCheck).Transaction };
+            ach.Amount = 10m;
+            stored.Add(Send(ach.SendCheck).Transaction);
+
+            SuccessArgs batch = Send(() => ach.SendBatch(stored));
+            Assert.Equal(35.50m, batch.Amt);
+            Assert.Equal(2, Answer(batch).BatchSummary.Cnt);
+            Assert.NotNull(Send(() => ach.SendVoidBatch(batch.Transaction, "VB1")));
+            Assert.Null(Send(() => ach.SendRevBatch(batch.Transaction, "RB1")));
+
+            SuccessArgs second = Send(() => ach.SendBatch(stored));
+            Assert.NotNull(Send(() => ach.SendRevBatch(second.Transaction, "RB2")));
+        }
+
+        [Fact]
+        public void AchQueriesAndEventsAnswerFromTheLedger()
+        {
+            SuccessArgs check = Send(ach.SendCheck);
+            Send(() => ach.SendVoid(check.Transaction, "V1"));
+            Assert.Equal("VOIDED", Answer(Send(() => ach.SendQueryTxn(check.Transaction, "Q1"))).TxnState);
+
+            Assert.Contains(Answer(Send(ach.SendQueryTxns)).Txns, t => t.ProcTxnId == check.ProcTxnId);
+
+            ACHPaymentData events = new ACHPaymentData { SearchByEventId = true, EventId = check.ProcTxnId };
+            SuccessArgs byId;
+            SPErrorArgs errors;
+            ACHProcessor.ProcessEvents(events, solution, out byId, out errors);
+            Assert.Equal(check.ProcTxnId, Assert.Single(Answer(byId).Txns).ProcTxnId);
+            events = new ACHPaymentData { StartDate = DateTime.Today.AddDays(1), EndDate = DateTime.Today.AddDays(2) };
+            ACHProcessor.ProcessEvents(events, solution, out byId, out errors);
+            Assert.Empty(Answer(byId).Txns);
+        }
+
+        [Fact]
+        public void AchUpdateDataRulesShowsTheRulesLabels()
+        {
+            ach.UpdateDataRules("ACCTVAL");
+            Control label = ach.Controls.Find("label12", true)[0];
+            Assert.Equal("Consumer First Name", label.Text);
+            Assert.Equal("ZIP Code", ach.Controls.Find("label4", true)[0].Text);
+        }
+    }
+}
