@@ -10,7 +10,7 @@ namespace SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom
 {
     public enum SECCode { WEB, PPD, CCD, TEL }
 
-    public enum CheckCntryCode { USA, CAN }
+    public enum CheckCntryCode { USA, US, CAN }
 
     public enum OwnerType { Personal, Business }
 
@@ -164,6 +164,80 @@ namespace SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom
         public MICRFields MICRFields { get; set; }
     }
 
+    /// <summary>The MICR font a raw MICR line was read in.</summary>
+    public enum MICRCharacters { E13B, CMC7 }
+
+    public class RawMICRFormat
+    {
+        [XmlElement("MICRCharacters", typeof(MICRCharacters))]
+        public object Item { get; set; }
+
+        [XmlIgnore]
+        public MICRCharacters MICRCharacters
+        {
+            get { return (MICRCharacters)Item; }
+            set { Item = value; }
+        }
+    }
+
+    /// <summary>A check's MICR line as read, and its format.</summary>
+    public class MICRLines
+    {
+        public string RawMICRLine { get; set; }
+        public RawMICRFormat RawMICRFormat { get; set; }
+    }
+
+    public enum DocType { Personal, Business }
+
+    public enum ImgFormatType { TIFF, JPEG, PNG }
+
+    public enum ImgCompressionType { None, Group4 }
+
+    public class CTypeImg
+    {
+        public ImgCompressionType CompressionType { get; set; }
+        public DocType DocType { get; set; }
+        public ImgFormatType FormatType { get; set; }
+        public byte[] ImgData { get; set; }
+        public int ImgSize { get; set; }
+    }
+
+    public class ImgViews
+    {
+        public CTypeImg Front { get; set; }
+        public CTypeImg Back { get; set; }
+    }
+
+    /// <summary>The check of an ECK account validation or check.</summary>
+    public class ECheck
+    {
+        public decimal Amt { get; set; }
+        public CheckCntryCode CheckCntryCode { get; set; }
+        public MICRFields MICRFields { get; set; }
+        public MICRLines MICRLines { get; set; }
+        public CTypeAccountType AcctType { get; set; }
+        public string CheckNumber { get; set; }
+        public Name Name { get; set; }
+        public ConsumerInfo ConsumerInfo { get; set; }
+        public ImgViews ImgViews { get; set; }
+
+        /// <summary>The routing number of the MICR fields, or else the transit field of the raw MICR line.</summary>
+        internal string RoutingNumber
+        {
+            get
+            {
+                if (MICRFields != null)
+                    return MICRFields.RoutingNumber;
+                return MICRLines == null ? null : System.Text.RegularExpressions.Regex.Match(MICRLines.RawMICRLine ?? "", "[0-9]{9}").Value;
+            }
+        }
+
+        internal string AccountNumber
+        {
+            get { return MICRFields != null ? MICRFields.AccountNumber : MICRLines == null ? null : MICRLines.RawMICRLine; }
+        }
+    }
+
     public class CTypeDateRange
     {
         public DateTime StartDate { get; set; }
@@ -201,6 +275,7 @@ namespace SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom
         }
     }
 
+    [XmlInclude(typeof(ElectronicChecking.ECKCHECKSuccessRespData)), XmlInclude(typeof(ElectronicChecking.ECKVOIDSuccessRespData)), XmlInclude(typeof(ElectronicChecking.ECKREVERSALSuccessRespData))]
     public class CheckSuccessRespData
     {
         public string ProcTxnId { get; set; }
@@ -221,6 +296,7 @@ namespace SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom
     }
 
     /// <summary>The host's answer to a check message: success data when approved, error data otherwise.</summary>
+    [XmlInclude(typeof(ElectronicChecking.ECKCheckResponse)), XmlInclude(typeof(ElectronicChecking.ECKVoidResponse)), XmlInclude(typeof(ElectronicChecking.ECKReversalResponse))]
     public class CheckResponse : ResponseBase
     {
         public string StatusCode { get; set; }

@@ -4,3 +4,5 @@ namespace SecurePayments.Framework.Crypto { internal static class NamespaceMarke
 namespace SecurePayments.Schema.Messaging.Service.Xml { internal static class NamespaceMarker { } }
 namespace SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKConstants { internal static class NamespaceMarker { } }
 namespace SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKPayload { internal static class NamespaceMarker { } }
+namespace SecurePayments.SecurePaymentsAPI.Client { internal static class NamespaceMarker { } }
+namespace SecurePayments.Schema.Messaging.Security { internal static class NamespaceMarker { } }

@@ -353,43 +353,43 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
             this.Cursor = Cursors.Default;
             if (__transactionSuccessful)
             {
-                if (v != null)
+                if (OnSuccess != null)
                 {
-                    v(this, __successArgs);
+                    OnSuccess(this, __successArgs);
                 }
             }
             else
             {
-                // When w is null, a failure is not reported at all. A single ErrorArgs instance is
+                // When OnError has no handler, a failure is not reported at all. A single ErrorArgs instance is
                 // filled and passed for each kind of error.
-                if (w != null)
+                if (OnError != null)
                 {
                     ErrorArgs errorArgs = new ErrorArgs();
                     errorArgs.TxnClass = "ECK";
                     errorArgs.TxnType = txnType;
                     // Validation and send errors are tested by separate ifs, so both could be
                     // passed in turn. Service provider errors are passed only when there are no
-                    // send errors. If a failure leaves all three null, w is never called.
+                    // send errors. If a failure leaves all three null, OnError is not raised.
                     if (__validationErrors != null)
                     {
-                        // Marks the offending fields before w is called with the validation
+                        // Marks the offending fields before OnError is raised with the validation
                         // result.
                         ProcessErrors();
                         errorArgs.Error = ErrorArgs.ErrorType.Validation;
                         errorArgs.ValidationError = __validationErrors;
-                        w(this, errorArgs);
+                        OnError(this, errorArgs);
                     }
                     if (__sendErrors != null)
                     {
                         errorArgs.Error = ErrorArgs.ErrorType.Send;
                         errorArgs.SendError = __sendErrors;
-                        w(this, errorArgs);
+                        OnError(this, errorArgs);
                     }
                     else if (__serviceProviderErrors != null)
                     {
                         errorArgs.Error = ErrorArgs.ErrorType.ServiceProvider;
                         errorArgs.ServiceProviderError = __serviceProviderErrors;
-                        w(this, errorArgs);
+                        OnError(this, errorArgs);
                     }
                 }
             }

@@ -23,7 +23,7 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
         /// </summary>
         private object _paymentSolution;
         public event SuccessEventHandler OnSuccess;
-        public event ErrorEventHandler OnError;
+        public event QuavaNor.Common.ErrorEventHandler OnError;
         private EventsDataType _eventsData;
 
         /// <summary>
@@ -575,7 +575,7 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
         {
             // This runs before the try, so it happens on every send before any result field is
             // set.
-            this.ClearStatusArgs();
+            ClearStatusArgs();
             try
             {
                 Cursor = Cursors.WaitCursor;

@@ -1,7 +1,6 @@
 using System;
 using System.Net.Sockets;
 using QuavaNor.Common;
-using QuavaNor.RecordFileProcessing.DataObjects;
 using SecurePayments.SecurePaymentsAPI.Client;
 using SecurePayments.Schema.Messaging.Security;
 using SecurePayments.Schema.Messaging.Service.ElectronicChecking;
