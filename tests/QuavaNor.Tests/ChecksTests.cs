@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using QuavaNor.Common;
 using QuavaNor.TransactionProcessing.ACHProcessing;
+using QuavaNor.TransactionProcessing.ECKProcessing;
 using SecurePayments.Framework;
+using SecurePayments.Schema.Messaging.Service.PTLSDom;
 using SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom;
 using Xunit;
 
@@ -132,6 +134,114 @@ namespace QuavaNor.Tests
             Control label = ach.Controls.Find("label12", true)[0];
             Assert.Equal("Consumer First Name", label.Text);
             Assert.Equal("ZIP Code", ach.Controls.Find("label4", true)[0].Text);
+        }
+
+        private ECKControl NewEck(string routing = GoodRouting)
+        {
+            ECKControl control = new ECKControl { PaymentSolution = solution };
+            control.CreateControl();
+            control.OnSuccess += (s, e) => success = e;
+            control.OnError += (s, e) => error = e;
+            control.MICRFields = new MICRFields { RoutingNumber = routing, AccountNumber = "987654321" };
+            control.Amount = 40m;
+            control.TransactionId = "E1";
+            return control;
+        }
+
+        private static byte[] Picture()
+        {
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(4, 2))
+            using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
+            {
+                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                return stream.ToArray();
+            }
+        }
+
+        [Fact]
+        public void EckAccountValidationAnswersApprovalCodeAndIdOrAValidationError()
+        {
+            SuccessArgs acctVal = Send(NewEck().SendAcctVal);
+            Assert.False(string.IsNullOrEmpty(acctVal.ApprovalCode));
+            Assert.False(string.IsNullOrEmpty(acctVal.ProcTxnId));
+            Assert.Null(Send(NewEck("").SendAcctVal));
+            Assert.Equal(ErrorArgs.ErrorType.Validation, error.Error);
+            Assert.Contains("Routing Number", error.ValidationError[0].RuleMessage);
+        }
+
+        [Fact]
+        public void EckCheckRealTimeOfflineAndFromAStoredAccountValidationWithImages()
+        {
+            ECKControl eck = NewEck();
+            Assert.False(Send(eck.SendCheck).RequiresSettlement);
+            Assert.Null(Send(NewEck(BadRouting).SendCheck));
+            Assert.Equal(ErrorArgs.ErrorType.ServiceProvider, error.Error);
+            solution.ApplicationSession.Settings.GetServices("ECK")[0].ElectronicCheckingConfiguration.BatchType = ECKConfigBatchType.Store_and_forward;
+            SuccessArgs offline = Send(eck.SendCheck);
+            Assert.True(offline.RequiresSettlement);
+            Assert.Equal("OFFLINE - Send in BATCH", offline.TxnStatusMessage);
+            Assert.Equal(40m, offline.Amt);
+
+            solution.ApplicationSession.Settings.GetServices("ECK")[0].ElectronicCheckingConfiguration.BatchType = ECKConfigBatchType.Realtime;
+            string acctVal = Send(eck.SendAcctVal).Transaction;
+            SuccessArgs check;
+            SPErrorArgs errors;
+            ECKProcessor.ProcessCheck(acctVal, new ECKCheckFromAcctVal { SocketTxnId = "C1", FrontImgData = Picture(), BackImgData = Picture() }, solution, out check, out errors);
+            Assert.Equal(40m, check.Amt);
+            Assert.Contains("<Back>", check.Transaction);
+            eck.SetCheckImage(Picture(), true);
+            Assert.NotNull(eck.checkFrontImg.Image);
+        }
+
+        [Fact]
+        public void EckVoidWholeAndPartialReversalAndVoidOfAnUnknownCheck()
+        {
+            ECKControl eck = NewEck();
+            string check = Send(eck.SendCheck).Transaction;
+            Assert.Equal(15m, Send(() => eck.SendVoid(check, new ECKVoidDiff { SocketTxnId = "V1", Amount = 15m })).Amt);
+            Assert.NotNull(Send(() => eck.SendVoid(check, new ECKVoidDiff { SocketTxnId = "V2" })));
+            Assert.Null(Send(() => eck.SendVoid(check, new ECKVoidDiff { SocketTxnId = "V3" })));
+
+            string reversed = Send(eck.SendCheck).Transaction;
+            Assert.Equal(40m, Send(() => eck.SendReversal(reversed, new ECKReversalFromCheck { SocketTxnId = "R1" })).Amt);
+
+            solution.ApplicationSession.Settings.GetServices("ECK")[0].ElectronicCheckingConfiguration.BatchType = ECKConfigBatchType.Store_and_forward;
+            string neverSent = Send(eck.SendCheck).Transaction;
+            solution.ApplicationSession.Settings.GetServices("ECK")[0].ElectronicCheckingConfiguration.BatchType = ECKConfigBatchType.Realtime;
+            Assert.Null(Send(() => eck.SendVoid(neverSent, new ECKVoidDiff { SocketTxnId = "V4" })));
+            Assert.Contains("not found", error.ServiceProviderError.TxnStatusMessage);
+        }
+
+        [Fact]
+        public void EckBatchOfStoredChecksThenVoidBatchAndQueryBatch()
+        {
+            ECKControl eck = NewEck();
+            List<string> stored = new List<string> { Send(eck.SendCheck).Transaction };
+            eck.Amount = 2.25m;
+            stored.Add(Send(eck.SendCheck).Transaction);
+
+            SuccessArgs batch = Send(() => eck.SendBatch(stored));
+            Assert.Equal(42.25m, batch.Amt);
+            Assert.Equal(2, ((CheckResponse)ECKProcessor.GetResponseBase(batch.Transaction)).SuccessRespData.BatchSummary.Cnt);
+            Assert.NotNull(Send(() => eck.SendVoidBatch(batch.Transaction, new ECKVoidBatchFromBatch { SocketTxnId = "VB1" })));
+            SuccessArgs query = Send(() => eck.SendQueryBatch(batch.Transaction, new ECKQueryBatchFromBatch { SocketTxnId = "QB1" }));
+            Assert.Equal("VOIDED", ((CheckResponse)ECKProcessor.GetResponseBase(query.Transaction)).SuccessRespData.TxnState);
+        }
+
+        [Fact]
+        public void EckQueriesAndEventsAnswerFromTheLedger()
+        {
+            ECKControl eck = NewEck();
+            SuccessArgs check = Send(eck.SendCheck);
+            Assert.Equal("APPROVED", ((CheckResponse)ECKProcessor.GetResponseBase(Send(() => eck.SendQueryTxn(check.Transaction, new ECKQueryDiff { SocketTxnId = "Q1" })).Transaction)).SuccessRespData.TxnState);
+            Assert.Contains(((CheckResponse)ECKProcessor.GetResponseBase(Send(eck.SendQueryTxns).Transaction)).SuccessRespData.Txns, t => t.ProcTxnId == check.ProcTxnId);
+
+            eck.ShowEventsInfo = EventsDataType.ShowIDonly;
+            eck.EventId = check.ProcTxnId;
+            Assert.Single(((CheckResponse)ECKProcessor.GetResponseBase(Send(eck.SendEvents).Transaction)).SuccessRespData.Txns);
+            eck.ShowEventsInfo = EventsDataType.ShowDateOnly;
+            eck.StartDate = eck.EndDate = DateTime.Today.AddDays(-1);
+            Assert.Empty(((CheckResponse)ECKProcessor.GetResponseBase(Send(eck.SendEvents).Transaction)).SuccessRespData.Txns);
         }
     }
 }

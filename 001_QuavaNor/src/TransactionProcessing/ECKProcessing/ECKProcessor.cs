@@ -1271,6 +1271,19 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
                             successArgs.RequiresSettlement = false;
                             successArgs.TxnDateTime = (DateTime)transaction.ResponseHeaderData.PtlsHeader.SocketTime;
                         }
+                        else
+                        {
+                            // A check the host declined is reported as the other transactions are.
+                            successArgs = null;
+                            serviceProviderErrors = new SPErrorArgs();
+                            serviceProviderErrors.TxnStatusMessage = transaction.TxnStatusMsg;
+                            serviceProviderErrors.TxnStatusCode = transaction.TxnStatusCode;
+                            serviceProviderErrors.Key = transaction.Key;
+                            serviceProviderErrors.TxnGuid = transaction.TxnGUID;
+                            serviceProviderErrors.SocketTxnId = socketTxnId;
+                            serviceProviderErrors.Transaction = transaction.Serialize().InnerXml;
+                            return;
+                        }
                         break;
                     case SecurePayments.Schema.Messaging.Service.PTLSDom.ECKConfigBatchType.Store_and_forward:
                         CreateOfflineResponse(transaction, socketTxnId, paymentSolution, out successArgs, out serviceProviderErrors);
