@@ -39,7 +39,7 @@ namespace QuavaNorExample
             };
 
             Action<string, Func<string>, Action<string>> followUp = (text, last, send) =>
-                AddButton(buttons, text, () => { if (last() == null) results.AppendText("Nothing to " + text.ToLower() + " yet." + Environment.NewLine); else send(last()); });
+                AddButton(buttons, text, () => { if (last() == null) results.AppendText("Nothing for " + text.ToLower() + " yet." + Environment.NewLine); else send(last()); });
             AddButton(buttons, "Account validation", () => { control.TransactionId = newId(); control.SendAcctVal(); });
             AddButton(buttons, "Check", () => { control.TransactionId = newId(); control.SendCheck(); });
             followUp("Void", () => lastCheck, t => control.SendVoid(t, newId()));
