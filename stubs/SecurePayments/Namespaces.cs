@@ -3,3 +3,6 @@
 namespace SecurePayments.Schema.Messaging.Service.Status { internal static class NamespaceMarker { } }
 namespace SecurePayments.Framework.BuiltInPlugins.ServiceProvider { internal static class NamespaceMarker { } }
 namespace SecurePayments.Framework.Applications.Keys { internal static class NamespaceMarker { } }
+namespace SecurePayments.Common { internal static class NamespaceMarker { } }
+namespace SecurePayments.Schema.Messaging.Service.CompletionProcessing { internal static class NamespaceMarker { } }
+namespace SecurePayments.Framework.ExceptionHandling { internal static class NamespaceMarker { } }

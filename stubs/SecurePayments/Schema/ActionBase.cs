@@ -13,7 +13,7 @@ namespace SecurePayments.Schema.Messaging.Service
 {
     public class RequestHeader
     {
-        public int SeqNum { get; set; }
+        public long SeqNum { get; set; }
         public TxnMeta TxnMeta { get; set; } = new TxnMeta();
         public ServiceHeader ServiceHeader { get; set; } = new ServiceHeader();
     }

@@ -850,7 +850,7 @@ namespace QuavaNor.TransactionProcessing.SVAProcessing
 
         private void SetupControlBindings()
         {
-            this.txnId.DataBindings.Add(new Binding("Text", _paymentData, "SocketTxnId"));
+            this.txnId.DataBindings.Add(new Binding("Text", _paymentData, "TransactionId"));
             this.svaClerkID.DataBindings.Add(new Binding("Text", _paymentData, "ClerkId"));
             this.svaAccountNumber.DataBindings.Add(new Binding("Text", _paymentData, "AcctNumber"));
             this.cardCVData.DataBindings.Add(new Binding("Text", this._paymentData, "CVData"));
