@@ -110,11 +110,26 @@ namespace QuavaNor.Tests
         }
 
         [Fact]
-        public void BinLookupFromTheSession()
+        public void BinLookupAndDataRulesFromTheSession()
         {
             PaymentSolution solution = TestSession.LogOn();
             Assert.Equal("CREDIT", Utilities.GetBINLookup(solution, "4111111111111111"));
             Assert.Equal("", Utilities.GetBINLookup(solution, "9111111111111111"));
+
+            AmountData data = new AmountData();
+            data.Initialize(solution, "AUTH", "");
+            Assert.Equal("Sale Amount", data.DataRules["Amt"].Label);
+            Assert.Null(data.DataRules["VoidAmt"]);
+        }
+
+        /// <summary>Payment data as an application derives it, with one property per scope.</summary>
+        private class AmountData : PaymentData
+        {
+            [Payment("CREDIT", "AUTH|RETURN|", "TxnData", "/ppbcp:Amt")]
+            public decimal Amt { get; set; }
+
+            [Payment("CREDIT", "VOID|", "TxnData", "/ppbcp:Amt")]
+            public decimal VoidAmt { get; set; }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -8,7 +9,10 @@ using QuavaNor.Common;
 using QuavaNor.CreditCardProcessing;
 using QuavaNor.DataRotation;
 using QuavaNor.TransactionProcessing.AUTHProcessing;
+using QuavaNor.TransactionProcessing.CreditCardProcessing;
 using QuavaNor.UserManagement;
+using SecurePayments.Schema.Messaging.Service;
+using SecurePayments.Schema.Messaging.Service.BankCard.Credit;
 using SecurePayments.Framework;
 using SecurePayments.Framework.Exceptions;
 using Xunit;
@@ -87,18 +91,38 @@ namespace QuavaNor.Tests
             PaymentSolution solution = TestSession.LogOn();
             SuccessArgs success;
             SPErrorArgs error;
-            AUTHProcessor.SignOn(new AUTHData { AUTHUserName = "rdcuser", AUTHUserPassword = "Rdc12345" }, solution, out success, out error);
+            CCPaymentProcessor.ProcessAuth(new CCPaymentData { PAN = "4111111111111111", Amt = 5m, Expiration = "1230", TransactionId = Guid.NewGuid().ToString("N").Substring(0, 12) },
+                solution, out success, out error);
             Guid oldKey = success.EncryptionKey;
+            Assert.DoesNotContain("4111111111111111", success.Transaction);
             Assert.Empty(DataRotationProcessor.GetExpiredEncryptionKeys(solution));
 
             SecurePayments.Framework.Security.DataRotator rotator = DataRotationProcessor.RotateKey(solution);
             Assert.Equal(new List<Guid> { oldKey }, DataRotationProcessor.GetExpiredEncryptionKeys(solution));
             List<string> rotated = DataRotationProcessor.RotateData(new List<string> { success.Transaction }, rotator);
-            Assert.Contains("<EncryptionKeyId>" + solution.ApplicationSession.EncryptionKeyId + "</EncryptionKeyId>", rotated[0]);
-            Assert.NotEqual(oldKey, solution.ApplicationSession.EncryptionKeyId);
+            string single = success.Transaction;
+            DataRotationProcessor.RotateData(ref single, rotator);
+            DataSet set = new DataSet();
+            set.Tables.Add("Stored").Columns.Add("Txn");
+            set.Tables["Stored"].Rows.Add(success.Transaction);
+            DataRotationProcessor.RotateData(set, "Stored", "Txn", rotator);
 
             DataRotationProcessor.DestroyKey(oldKey, solution);
             Assert.Empty(DataRotationProcessor.GetExpiredEncryptionKeys(solution));
+            Assert.Throws<SecurePaymentEncryptionKeyExpiredException>(() => Deserialize(success.Transaction));
+            foreach (string stored in new[] { rotated[0], single, (string)set.Tables["Stored"].Rows[0]["Txn"] })
+            {
+                ActionBase action = Deserialize(stored);
+                Assert.Equal(solution.ApplicationSession.EncryptionKeyId, action.EncryptionKeyId);
+                Assert.Equal("4111111111111111", ((CreditAuth)action).Request.TenderData.CardData.PAN);
+            }
+        }
+
+        private static ActionBase Deserialize(string stored)
+        {
+            System.Xml.XmlDocument document = new System.Xml.XmlDocument();
+            document.LoadXml(stored);
+            return ActionBase.Deserialize(document);
         }
 
         [Fact]
