@@ -1,6 +1,5 @@
 // Stand-in for the SecurePayments SDK: the electronic-checking options of a service, read from its
 // <ElectronicCheckingConfiguration> element in SocketSettings.xml (attributes; ACH and ECK children).
-using System.Xml.Linq;
 using System.Xml.Serialization;
 using SecurePayments.Schema.Messaging.Service.PTLSDom;
 
@@ -18,7 +17,6 @@ namespace SecurePayments.Schema.Messaging.Service.PTLSDom
 
 namespace SecurePayments.Framework.Configuration
 {
-    [XmlRoot("ElectronicCheckingConfiguration")]
     public partial class ElectronicCheckingConfiguration
     {
         [XmlAttribute]
@@ -98,16 +96,7 @@ namespace SecurePayments.Framework.Configuration
         /// <summary>Read once per session; an application may change it for the session.</summary>
         public ElectronicCheckingConfiguration ElectronicCheckingConfiguration
         {
-            get
-            {
-                if (_electronicCheckingConfiguration != null)
-                    return _electronicCheckingConfiguration;
-                XElement option = Element.Element("ElectronicCheckingConfiguration");
-                if (option == null)
-                    return _electronicCheckingConfiguration = new ElectronicCheckingConfiguration();
-                using (System.Xml.XmlReader reader = option.CreateReader())
-                    return _electronicCheckingConfiguration = (ElectronicCheckingConfiguration)new XmlSerializer(typeof(ElectronicCheckingConfiguration)).Deserialize(reader);
-            }
+            get { return _electronicCheckingConfiguration ?? (_electronicCheckingConfiguration = Option<ElectronicCheckingConfiguration>("ElectronicCheckingConfiguration")); }
         }
     }
 }
