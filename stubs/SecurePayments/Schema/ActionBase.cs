@@ -36,6 +36,7 @@ namespace SecurePayments.Schema.Messaging.Service
     public class ResponseHeader
     {
         public PtlsHeader PtlsHeader { get; set; } = new PtlsHeader();
+        public ServiceHeader ServiceHeader { get; set; } = new ServiceHeader();
     }
 
     public abstract partial class ActionBase

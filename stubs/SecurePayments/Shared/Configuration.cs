@@ -3,14 +3,13 @@
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using SecurePayments.Schema.Messaging.Service.BankCard.BCPDom;
+using SecurePayments.Schema.Messaging.Service.PTLSDom;
 
 namespace SecurePayments.Schema.Messaging.Service.BankCard.BCPDom
 {
     public enum BCPConfigPurchaseCardLevel { None, Level2 }
 
     public enum TypeTxnSupport { None, Supported, REQUIRED }
-
-    public enum TypeTxnIdSupport { None, NOT_SUPPORTED = None, NoSocketTransactionId, UseProcTxnId, ALTERNATIVE = UseProcTxnId, REQUIRED }
 
     public enum BCPConfigSettlementControlAcquirerId { NOT_SET, AcquirerIdSupported, Required }
 

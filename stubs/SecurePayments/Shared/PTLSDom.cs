@@ -1,5 +1,5 @@
 // Stand-in for the SecurePayments SDK: the platform-wide schema types (currency and country codes,
-// the addendum that carries user credentials).
+// how a follow-up names the transaction it refers to, the addendum that carries user credentials).
 using SecurePayments.Schema.Messaging.Service.TxnBodyAddenda;
 
 namespace SecurePayments.Schema.Messaging.Service.PTLSDom
@@ -7,6 +7,13 @@ namespace SecurePayments.Schema.Messaging.Service.PTLSDom
     public enum TypeISOCurrencyCode_A3 { USD }
 
     public enum TypeISOCountryCode_A3 { USA }
+
+    /// <summary>Which id a follow-up carries as its target (the names differ by service).</summary>
+    public enum TypeTxnIdSupport
+    {
+        Undefined, None, Unsupported, NotSupported, NoSocketTransactionId, UseProcTxnId, MerchantTxnId, SocketTxnId, SocketOnly, IppfId, ProcTxnId, ProcId, BothAccepted, BothMustMatch,
+        NOT_SUPPORTED = None, ALTERNATIVE = UseProcTxnId, REQUIRED
+    }
 
     public class CTypeAddress
     {

@@ -1,0 +1,247 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using QuavaNor.Common;
+using QuavaNor.TransactionProcessing.ACHProcessing;
+using QuavaNor.TransactionProcessing.ECKProcessing;
+using SecurePayments.Framework;
+using SecurePayments.Schema.Messaging.Service.PTLSDom;
+using SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom;
+using Xunit;
+
+namespace QuavaNor.Tests
+{
+    public class ChecksTests
+    {
+        private const string GoodRouting = "021000021";
+        private const string BadRouting = "021000022";
+
+        private readonly PaymentSolution solution = TestSession.LogOn();
+        private readonly ACHControl ach;
+        private SuccessArgs success;
+        private ErrorArgs error;
+
+        public ChecksTests()
+        {
+            ach = NewAch();
+            ach.AccountNumber = "123456789";
+            ach.CheckNumber = "1001";
+            ach.Amount = 25.50m;
+        }
+
+        private ACHControl NewAch()
+        {
+            ACHControl control = new ACHControl { PaymentSolution = solution };
+            control.CreateControl();
+            control.OnSuccess += (s, e) => success = e;
+            control.OnError += (s, e) => error = e;
+            control.RoutingNumber = GoodRouting;
+            return control;
+        }
+
+        /// <summary>Runs a send; the success args, or null when OnError came (its args in error).</summary>
+        private SuccessArgs Send(Action send)
+        {
+            success = null;
+            error = null;
+            send();
+            return success;
+        }
+
+        private static CheckSuccessRespData Answer(SuccessArgs args)
+        {
+            return ((CheckResponse)ACHProcessor.GetResponseBase(args.Transaction)).SuccessRespData;
+        }
+
+        [Fact]
+        public void AchAccountValidationApprovesAGoodRoutingNumberOnly()
+        {
+            Assert.NotNull(Send(ach.SendAcctVal));
+            ach.RoutingNumber = BadRouting;
+            Assert.Null(Send(ach.SendAcctVal));
+            Assert.Equal(ErrorArgs.ErrorType.ServiceProvider, error.Error);
+            Assert.Contains(BadRouting, error.ServiceProviderError.TxnStatusMessage);
+
+            Assert.Null(Send(NewAch().SendAcctVal));
+            Assert.Equal(ErrorArgs.ErrorType.Validation, error.Error);
+            Assert.Equal("TenderData/ppeck:ReceiverAcctInfo/ppeck:AcctNum", error.ValidationError[0].RuleKey);
+        }
+
+        [Fact]
+        public void AchCheckIsVoidedOnceAndADeclinedCheckReachesOnError()
+        {
+            SuccessArgs check = Send(ach.SendCheck);
+            Assert.Equal(25.50m, check.Amt);
+            Assert.False(string.IsNullOrEmpty(check.ProcTxnId));
+            Assert.NotNull(Send(() => ach.SendVoid(check.Transaction, "V1")));
+            Assert.Null(Send(() => ach.SendVoid(check.Transaction, "V2")));
+            Assert.Contains("already voided", error.ServiceProviderError.TxnStatusMessage);
+
+            ach.RoutingNumber = BadRouting;
+            Assert.Null(Send(ach.SendCheck));
+            Assert.Equal(ErrorArgs.ErrorType.ServiceProvider, error.Error);
+        }
+
+        [Fact]
+        public void AchReversalOfAStoredCheck()
+        {
+            string stored = Send(ach.SendCheck).Transaction;
+            SuccessArgs reversal = Send(() => ach.SendReversal(stored, "R1"));
+            Assert.Equal("REVERSAL", reversal.TxnType);
+            Assert.Equal(25.50m, reversal.Amt);
+        }
+
+        [Fact]
+        public void AchBatchOfTwoStoredChecksThenVoidBatchAndReversalBatch()
+        {
+            List<string> stored = new List<string> { Send(ach.SendCheck).Transaction };
+            ach.Amount = 10m;
+            stored.Add(Send(ach.SendCheck).Transaction);
+
+            SuccessArgs batch = Send(() => ach.SendBatch(stored));
+            Assert.Equal(35.50m, batch.Amt);
+            Assert.Equal(2, Answer(batch).BatchSummary.Cnt);
+            Assert.NotNull(Send(() => ach.SendVoidBatch(batch.Transaction, "VB1")));
+            Assert.Null(Send(() => ach.SendRevBatch(batch.Transaction, "RB1")));
+
+            SuccessArgs second = Send(() => ach.SendBatch(stored));
+            Assert.NotNull(Send(() => ach.SendRevBatch(second.Transaction, "RB2")));
+        }
+
+        [Fact]
+        public void AchQueriesAndEventsAnswerFromTheLedger()
+        {
+            SuccessArgs check = Send(ach.SendCheck);
+            Send(() => ach.SendVoid(check.Transaction, "V1"));
+            Assert.Equal("VOIDED", Answer(Send(() => ach.SendQueryTxn(check.Transaction, "Q1"))).TxnState);
+
+            Assert.Contains(Answer(Send(ach.SendQueryTxns)).Txns, t => t.ProcTxnId == check.ProcTxnId);
+
+            ACHPaymentData events = new ACHPaymentData { SearchByEventId = true, EventId = check.ProcTxnId };
+            SuccessArgs byId;
+            SPErrorArgs errors;
+            ACHProcessor.ProcessEvents(events, solution, out byId, out errors);
+            Assert.Equal(check.ProcTxnId, Assert.Single(Answer(byId).Txns).ProcTxnId);
+            events = new ACHPaymentData { StartDate = DateTime.Today.AddDays(1), EndDate = DateTime.Today.AddDays(2) };
+            ACHProcessor.ProcessEvents(events, solution, out byId, out errors);
+            Assert.Empty(Answer(byId).Txns);
+        }
+
+        [Fact]
+        public void AchUpdateDataRulesShowsTheRulesLabels()
+        {
+            ach.UpdateDataRules("ACCTVAL");
+            Control label = ach.Controls.Find("label12", true)[0];
+            Assert.Equal("Consumer First Name", label.Text);
+            Assert.Equal("ZIP Code", ach.Controls.Find("label4", true)[0].Text);
+        }
+
+        private ECKControl NewEck(string routing = GoodRouting)
+        {
+            ECKControl control = new ECKControl { PaymentSolution = solution };
+            control.CreateControl();
+            control.OnSuccess += (s, e) => success = e;
+            control.OnError += (s, e) => error = e;
+            control.MICRFields = new MICRFields { RoutingNumber = routing, AccountNumber = "987654321" };
+            control.Amount = 40m;
+            control.TransactionId = "E1";
+            return control;
+        }
+
+        private static byte[] Picture()
+        {
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(4, 2))
+            using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
+            {
+                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                return stream.ToArray();
+            }
+        }
+
+        [Fact]
+        public void EckAccountValidationAnswersApprovalCodeAndIdOrAValidationError()
+        {
+            SuccessArgs acctVal = Send(NewEck().SendAcctVal);
+            Assert.False(string.IsNullOrEmpty(acctVal.ApprovalCode));
+            Assert.False(string.IsNullOrEmpty(acctVal.ProcTxnId));
+            Assert.Null(Send(NewEck("").SendAcctVal));
+            Assert.Equal(ErrorArgs.ErrorType.Validation, error.Error);
+            Assert.Contains("Routing Number", error.ValidationError[0].RuleMessage);
+        }
+
+        [Fact]
+        public void EckCheckRealTimeOfflineAndFromAStoredAccountValidationWithImages()
+        {
+            ECKControl eck = NewEck();
+            Assert.False(Send(eck.SendCheck).RequiresSettlement);
+            Assert.Null(Send(NewEck(BadRouting).SendCheck));
+            Assert.Equal(ErrorArgs.ErrorType.ServiceProvider, error.Error);
+            solution.ApplicationSession.Settings.GetServices("ECK")[0].ElectronicCheckingConfiguration.BatchType = ECKConfigBatchType.Store_and_forward;
+            SuccessArgs offline = Send(eck.SendCheck);
+            Assert.True(offline.RequiresSettlement);
+            Assert.Equal("OFFLINE - Send in BATCH", offline.TxnStatusMessage);
+            Assert.Equal(40m, offline.Amt);
+
+            solution.ApplicationSession.Settings.GetServices("ECK")[0].ElectronicCheckingConfiguration.BatchType = ECKConfigBatchType.Realtime;
+            string acctVal = Send(eck.SendAcctVal).Transaction;
+            SuccessArgs check;
+            SPErrorArgs errors;
+            ECKProcessor.ProcessCheck(acctVal, new ECKCheckFromAcctVal { SocketTxnId = "C1", FrontImgData = Picture(), BackImgData = Picture() }, solution, out check, out errors);
+            Assert.Equal(40m, check.Amt);
+            Assert.Contains("<Back>", check.Transaction);
+            eck.SetCheckImage(Picture(), true);
+            Assert.NotNull(eck.checkFrontImg.Image);
+        }
+
+        [Fact]
+        public void EckVoidWholeAndPartialReversalAndVoidOfAnUnknownCheck()
+        {
+            ECKControl eck = NewEck();
+            string check = Send(eck.SendCheck).Transaction;
+            Assert.Equal(15m, Send(() => eck.SendVoid(check, new ECKVoidDiff { SocketTxnId = "V1", Amount = 15m })).Amt);
+            Assert.NotNull(Send(() => eck.SendVoid(check, new ECKVoidDiff { SocketTxnId = "V2" })));
+            Assert.Null(Send(() => eck.SendVoid(check, new ECKVoidDiff { SocketTxnId = "V3" })));
+
+            string reversed = Send(eck.SendCheck).Transaction;
+            Assert.Equal(40m, Send(() => eck.SendReversal(reversed, new ECKReversalFromCheck { SocketTxnId = "R1" })).Amt);
+
+            solution.ApplicationSession.Settings.GetServices("ECK")[0].ElectronicCheckingConfiguration.BatchType = ECKConfigBatchType.Store_and_forward;
+            string neverSent = Send(eck.SendCheck).Transaction;
+            solution.ApplicationSession.Settings.GetServices("ECK")[0].ElectronicCheckingConfiguration.BatchType = ECKConfigBatchType.Realtime;
+            Assert.Null(Send(() => eck.SendVoid(neverSent, new ECKVoidDiff { SocketTxnId = "V4" })));
+            Assert.Contains("not found", error.ServiceProviderError.TxnStatusMessage);
+        }
+
+        [Fact]
+        public void EckBatchOfStoredChecksThenVoidBatchAndQueryBatch()
+        {
+            ECKControl eck = NewEck();
+            List<string> stored = new List<string> { Send(eck.SendCheck).Transaction };
+            eck.Amount = 2.25m;
+            stored.Add(Send(eck.SendCheck).Transaction);
+
+            SuccessArgs batch = Send(() => eck.SendBatch(stored));
+            Assert.Equal(42.25m, batch.Amt);
+            Assert.Equal(2, ((CheckResponse)ECKProcessor.GetResponseBase(batch.Transaction)).SuccessRespData.BatchSummary.Cnt);
+            Assert.NotNull(Send(() => eck.SendVoidBatch(batch.Transaction, new ECKVoidBatchFromBatch { SocketTxnId = "VB1" })));
+            SuccessArgs query = Send(() => eck.SendQueryBatch(batch.Transaction, new ECKQueryBatchFromBatch { SocketTxnId = "QB1" }));
+            Assert.Equal("VOIDED", ((CheckResponse)ECKProcessor.GetResponseBase(query.Transaction)).SuccessRespData.TxnState);
+        }
+
+        [Fact]
+        public void EckQueriesAndEventsAnswerFromTheLedger()
+        {
+            ECKControl eck = NewEck();
+            SuccessArgs check = Send(eck.SendCheck);
+            Assert.Equal("APPROVED", ((CheckResponse)ECKProcessor.GetResponseBase(Send(() => eck.SendQueryTxn(check.Transaction, new ECKQueryDiff { SocketTxnId = "Q1" })).Transaction)).SuccessRespData.TxnState);
+            Assert.Contains(((CheckResponse)ECKProcessor.GetResponseBase(Send(eck.SendQueryTxns).Transaction)).SuccessRespData.Txns, t => t.ProcTxnId == check.ProcTxnId);
+
+            eck.ShowEventsInfo = EventsDataType.ShowIDonly;
+            eck.EventId = check.ProcTxnId;
+            Assert.Single(((CheckResponse)ECKProcessor.GetResponseBase(Send(eck.SendEvents).Transaction)).SuccessRespData.Txns);
+            eck.ShowEventsInfo = EventsDataType.ShowDateOnly;
+            eck.StartDate = eck.EndDate = DateTime.Today.AddDays(-1);
+            Assert.Empty(((CheckResponse)ECKProcessor.GetResponseBase(Send(eck.SendEvents).Transaction)).SuccessRespData.Txns);
+        }
+    }
+}
