@@ -349,15 +349,16 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
             this.Cursor = Cursors.Default;
             if (__transactionSuccessful)
             {
-                // A batch open raises OnBatchOpenSuccess (ClearStatusArgs leaves __successArgs
-                // null for it); every other transaction raises OnSuccess.
-                if (__successArgs != null)
+                // Batch-open success reaches OnBatchOpenSuccess only through this branch. So it is
+                // raised only when OnSuccess also has a subscriber and __successArgs is null,
+                // which ClearStatusArgs ensures for SendBatchOpen.
+                if (OnSuccess != null)
                 {
-                    if (OnSuccess != null)
+                    if (__successArgs != null)
                         OnSuccess(this, __successArgs);
+                    else if (OnBatchOpenSuccess != null)
+                        OnBatchOpenSuccess(this, __batchOpenSuccessArgs);
                 }
-                else if (OnBatchOpenSuccess != null)
-                    OnBatchOpenSuccess(this, __batchOpenSuccessArgs);
             }
             else
             {
