@@ -21,7 +21,7 @@ namespace SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom
     public enum ItemChoiceType { Tag1 }
 
     /// <summary>Tells which element a MICR account number is sent as.</summary>
-    public enum ItemChoiceType1 { Tag18 }
+    public enum ItemChoiceType1 { Tag18, b }
 
     public class Name
     {
@@ -142,12 +142,15 @@ namespace SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom
         {
             RoutingNumber = routingNumber;
             AccountNumber = accountNumber;
+            AuxOnUs = auxOnUs;
             CheckNumber = checkNumber;
         }
 
         public string RoutingNumber { get; set; }
         public string AccountNumber { get; set; }
         public string CheckNumber { get; set; }
+        public string OnUs { get; set; }
+        public string AuxOnUs { get; set; }
     }
 
     public class CTypeBaseCheck
@@ -187,11 +190,11 @@ namespace SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom
         public RawMICRFormat RawMICRFormat { get; set; }
     }
 
-    public enum DocType { Personal, Business }
+    public enum DocType { Personal, Business, False }
 
-    public enum ImgFormatType { TIFF, JPEG, PNG }
+    public enum ImgFormatType { TIFF, JPEG, PNG, TIFFG4_CONT }
 
-    public enum ImgCompressionType { None, Group4 }
+    public enum ImgCompressionType { None, Group4, NONE }
 
     public class CTypeImg
     {

@@ -260,7 +260,7 @@ namespace SecurePayments.Schema.Messaging.Service.ElectronicChecking
             _ippfServiceId = ippfServiceId;
         }
 
-        private T Build<T>(ActionBase parent) where T : ActionBase, new()
+        internal T Build<T>(ActionBase parent) where T : ActionBase, new()
         {
             T action = new T { ServiceId = _ippfServiceId };
             action.RequestHeaderData.SeqNum = Interlocked.Increment(ref _lastSeqNum);

@@ -92,7 +92,7 @@ namespace SecurePayments.Framework
         private static readonly Dictionary<Guid, byte[]> Keys = new Dictionary<Guid, byte[]>();
 
         /// <summary>The elements that hold card and account numbers.</summary>
-        private static readonly string[] Protected = { "PAN", "AcctNum" };
+        private static readonly string[] Protected = { "PAN", "AcctNum", "AccountNumber" };
 
         internal static void Add(Guid id, byte[] secret)
         {

@@ -47,6 +47,9 @@ namespace SecurePayments.Schema.Messaging.Service.TxnBodyAddenda
 {
     public class Addendum : PTLSDom.AddendumType
     {
+        public System.Collections.Generic.List<string> AddtlDataColl { get; set; }
+        public System.Collections.Generic.List<string> Imgs { get; set; }
+        public System.Collections.Generic.List<string> Msgs { get; set; }
     }
 
     public class UserCred

@@ -175,7 +175,9 @@ namespace QuavaNor.TransactionProcessing.RDCProcessing
             ProcessTransaction(transaction, paymentData.TransactionId, paymentSolution, out successArgs, out serviceProviderErrors);
 
             // Each depositor config adds six "label : value" lines ending in CRLF, followed by two
-            // extra CRLFs. The depositor IDs are also collected in order.
+            // extra CRLFs. The depositor IDs are also collected in order. A failed fetch leaves both
+            // empty; the host's error is in serviceProviderErrors.
+            if (successArgs != null)
             for (int i = 0; i < transaction.Response.SuccessRespData.DepositorIdCfgs.Count; i++)
             {
                 DepositorID.Add(transaction.Response.SuccessRespData.DepositorIdCfgs[i].DepositorId);
@@ -959,9 +961,8 @@ namespace QuavaNor.TransactionProcessing.RDCProcessing
             SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom.Deposit deposit = new SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom.Deposit();
             deposit.DepositId = check.Request.TenderData.Deposit.DepositId;
             deposit.CheckImg = new SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom.CheckImg();
-            // Which name fields are copied depends on whether reading BusinessName throws.
-            // Failures in either step leave the deposit without that data and do not stop the
-            // build.
+            // The business name and the customer name are both copied. Failures in either step
+            // leave the deposit without that data and do not stop the build.
             try
             {
                 if (!string.IsNullOrEmpty(check.Request.TenderData.Deposit.CheckImg.BusinessName))
@@ -969,6 +970,7 @@ namespace QuavaNor.TransactionProcessing.RDCProcessing
             }
             catch
             {
+            }
                 try
                 {
 
@@ -982,13 +984,13 @@ namespace QuavaNor.TransactionProcessing.RDCProcessing
                 catch
                 {
                 }
-            }
             deposit.CheckImg.MICRLines = new SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom.MICRLines();
             deposit.CheckImg.MICRLines.RawMICRLine = check.Request.TenderData.Deposit.CheckImg.MICRLines.RawMICRLine;
             deposit.CheckImg.MICRFields = new SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom.MICRFields();
             deposit.CheckImg.MICRFields.AccountNumber = check.Request.TenderData.Deposit.CheckImg.MICRFields.AccountNumber;
             deposit.CheckImg.MICRFields.RoutingNumber = check.Request.TenderData.Deposit.CheckImg.MICRFields.RoutingNumber;
             deposit.CheckImg.MICRFields.OnUs = check.Request.TenderData.Deposit.CheckImg.MICRFields.OnUs;
+            deposit.CheckImg.MICRFields.AuxOnUs = check.Request.TenderData.Deposit.CheckImg.MICRFields.AuxOnUs;
             deposit.CheckImg.MICRFields.CheckNumber = check.Request.TenderData.Deposit.CheckImg.MICRFields.CheckNumber;
             deposit.CheckImg.Amt = check.Request.TenderData.Deposit.CheckImg.Amt;
             deposit.CheckImg.Date = check.Request.TenderData.Deposit.CheckImg.Date;
