@@ -1,5 +1,5 @@
 // Stand-in for the SecurePayments SDK: the electronic-checking options of a service, read from its
-// <ElectronicCheckingConfiguration> element in SocketSettings.xml (attributes; ACH and ECK children).
+// <ElectronicCheckingConfiguration> element in SocketSettings.xml (attributes; ACH, ECK and RDC children).
 using System.Xml.Serialization;
 using SecurePayments.Schema.Messaging.Service.PTLSDom;
 

@@ -1,4 +1,4 @@
-// Stand-in for the SecurePayments SDK: the electronic-checking records shared by ACH and ECK
+// Stand-in for the SecurePayments SDK: the electronic-checking records shared by ACH, ECK and RDC
 // messages (consumer, account, check and MICR data, date ranges, batch summaries) and the answer
 // the simulated host gives a check message.
 using System;
