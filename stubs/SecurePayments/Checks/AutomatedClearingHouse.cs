@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using System.Xml.Serialization;
 using SecurePayments.Framework;
 using SecurePayments.Schema.Messaging.Service.ElectronicChecking.AutomatedClearingHouse;
@@ -350,21 +349,16 @@ namespace SecurePayments.Schema.Messaging.Service.ElectronicChecking.AutomatedCl
     /// <summary>Builds ACH messages for one service; a follow-up names the message it derives from as parent.</summary>
     public class ACHActionBuilder
     {
-        private static long _lastSeqNum;
-        private readonly string _ippfServiceId;
+        private readonly ECKActionBuilder _builder;
 
         internal ACHActionBuilder(string ippfServiceId)
         {
-            _ippfServiceId = ippfServiceId;
+            _builder = new ECKActionBuilder(ippfServiceId);
         }
 
         private T Build<T>(ActionBase parent) where T : ActionBase, new()
         {
-            T action = new T { ServiceId = _ippfServiceId };
-            action.RequestHeaderData.SeqNum = Interlocked.Increment(ref _lastSeqNum);
-            if (parent != null)
-                action.ParentKey = parent.Key;
-            return action;
+            return _builder.Build<T>(parent);
         }
 
         public ACHAccountValidation BuildAccountValidation() { return Build<ACHAccountValidation>(null); }
