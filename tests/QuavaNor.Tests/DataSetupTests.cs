@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
+using QuavaNor.Common;
 using QuavaNor.CommonConfiguration;
+using QuavaNor.TransactionProcessing.CreditCardProcessing;
 using SecurePayments.Framework;
 using SecurePayments.Framework.Configuration;
 using Xunit;
@@ -44,6 +46,12 @@ namespace QuavaNor.Tests
                 Assert.Equal(new[] { "Merchant Name", "Merchant Id", "Industry Type", "Merchant Phone", "Customer Service Phone" }, Labels(control));
                 Assert.Equal(new[] { "Retail", "Restaurant", "MOTO", "Ecommerce" }, ((DataGridViewComboBoxCell)control.dataGrid.Rows[2].Cells["ValueList"]).Items.Cast<string>());
 
+                Enter(control, "MerchName", "Acme Books");
+                control.SaveData("CREDIT", DataType.MerchantData);
+                Enter(control, "MerchName", "not saved");
+                control.txnClassProvData.SelectedItem = "CREDIT";
+                Assert.Equal("Acme Books", control.dataGrid.Rows[0].Cells["DefaultValue"].Value);
+
                 ((ComboBox)control.Controls.Find("dataTypeCombo", true)[0]).SelectedIndex = 1;
                 Assert.Equal(new[] { "Socket Id" }, Labels(control));
                 control.ClearData();
@@ -74,10 +82,16 @@ namespace QuavaNor.Tests
                     for (DateTime end = DateTime.Now.AddSeconds(10); control.Cursor != Cursors.Default && DateTime.Now < end; )
                         Application.DoEvents();
                 }));
+                Assert.NotEmpty(settings.GetCommonConfigurationData(txnClass));
                 TxnClassTypePair pair = solution.SupportedTransactions.Last();
                 Assert.Equal("Acme Books", settings.GetSavedValue(pair.TxnClass, pair.TxnType, "MerchName"));
-                Assert.Equal("Retail", settings.GetSavedValue(pair.TxnClass, pair.TxnType, "IndustryType"));
-                Assert.NotEmpty(settings.GetCommonConfigurationData(txnClass));
+
+                SuccessArgs success;
+                SPErrorArgs error;
+                CCPaymentProcessor.ProcessAuth(new CCPaymentData { PAN = "4111111111111111", Amt = 12m, Expiration = "1230", TransactionId = Guid.NewGuid().ToString("N").Substring(0, 12) },
+                    solution, out success, out error);
+                Assert.Contains("<MerchName>Acme Books</MerchName>", success.Transaction);
+                Assert.Contains("<MerchId>M-1001</MerchId>", success.Transaction);
             }
         }
 

@@ -39,9 +39,6 @@ namespace SecurePayments.Framework.Configuration
 
     public partial class Settings
     {
-        /// <summary>The profile saved data is read from and written to; "" is the default profile.</summary>
-        public string CommonConfigDataProfile { get; set; } = "";
-
         /// <summary>The application whose folder holds the saved data.</summary>
         internal string ApplicationName { get; set; }
 
@@ -248,14 +245,14 @@ namespace SecurePayments.Framework.Configuration
         }
 
         /// <summary>
-        /// For the builders: the saved value of a node for a new request of the class and type under
-        /// the current profile (what was saved for that type, else for the whole class), or null.
+        /// For the builders: the saved value of a node (of any data type) for a new request of the
+        /// class and type under the current profile: what was saved for that type, else for the
+        /// whole class, else for another type of the class; null when nothing was saved.
         /// </summary>
         internal string GetSavedValue(string txnClass, string txnType, string nodeName)
         {
             XElement item = SavedRecords(LoadSavedData(), txnClass)
-                .Where(d => (string)d.Attribute("type") == txnType || (string)d.Attribute("type") == "")
-                .OrderBy(d => (string)d.Attribute("type") == "" ? 1 : 0)
+                .OrderBy(d => (string)d.Attribute("type") == txnType ? 0 : (string)d.Attribute("type") == "" ? 1 : 2)
                 .SelectMany(d => d.Elements("Item")).FirstOrDefault(i => (string)i.Attribute("node") == nodeName);
             return item == null ? null : (string)item.Attribute("value");
         }

@@ -168,6 +168,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
         public void SendAuth()
         {
             ClearStatusArgs();
+            _txnType = "AUTH";
             try
             {
                 this.Cursor = Cursors.WaitCursor;
@@ -208,6 +209,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
         public void SendReversal(string serializedTransaction, PinDebitReversalFromAuth diffObject)
         {
             ClearStatusArgs();
+            _txnType = "REVERSAL";
             try
             {
                 this.Cursor = Cursors.WaitCursor;
@@ -243,6 +245,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
         public void SendReturn()
         {
             ClearStatusArgs();
+            _txnType = "RETURN";
             try
             {
                 this.Cursor = Cursors.WaitCursor;
@@ -276,6 +279,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
         public void SendReturn(string serializedTransaction, PinDebitReturnFromAuth diffObject)
         {
             ClearStatusArgs();
+            _txnType = "RETURN";
             try
             {
                 this.Cursor = Cursors.WaitCursor;
@@ -306,6 +310,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
         public void SendBalInq()
         {
             ClearStatusArgs();
+            _txnType = "BALINQ";
             try
             {
                 this.Cursor = Cursors.WaitCursor;
@@ -502,7 +507,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
         /// </summary>
         public void UpdateDataRules(string txnType, string industryType)
         {
-            Dictionary<string, XPathDataCopier.DataRule> datarules = PINDEBITPaymentProcessor.GetDataRules(txnType, industryType, (PaymentSolution)_paymentSolution);
+            Dictionary<string, SecurePayments.Schema.Messaging.Service.XPathDataCopier.DataRule> datarules = PINDEBITPaymentProcessor.GetDataRules(txnType, industryType, (PaymentSolution)_paymentSolution);
             // The public entry applies rules to each child container's contents before the
             // container itself. The private overload does the reverse. Controls sharing a Tag all
             // receive the same rule.
@@ -533,7 +538,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
 
         }
 
-        private void UpdateDataRules(Control.ControlCollection controls, Dictionary<string, XPathDataCopier.DataRule> datarules)
+        private void UpdateDataRules(Control.ControlCollection controls, Dictionary<string, SecurePayments.Schema.Messaging.Service.XPathDataCopier.DataRule> datarules)
         {
             foreach (Control c in controls)
             {
@@ -649,7 +654,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
 
 
             cardNumber.DataBindings.Add(new Binding("Text", _paymentData, "PAN"));
-            cardType.SelectedItem = _paymentData.CardType;
+            cardType.SelectedItem = _paymentData.CardType.ToString();
             batchId.DataBindings.Add(new Binding("Text", _paymentData, "BatchId"));
             // _batchId survives SetTransaction replacing _paymentData. Reapplying it here copies
             // it into the new payment data once the batchId binding exists.
@@ -1109,6 +1114,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
         public void SendBatchOpen(BatchOpenPaymentData paymentData)
         {
             ClearStatusArgs();
+            _txnType = "BATCHOPEN";
             // ClearStatusArgs does not reset the batch-open result, so it is cleared here.
             // Otherwise a previous batch open could count as success.
             __batchOpenSuccessArgs = null;
