@@ -95,18 +95,20 @@ namespace SecurePayments.Schema.Messaging.Service.BankCard.PinDebit
     public class PinDebitReversal : PinDebitAction<PINDEBITREVERSALMerchantData> { public override string TxnType { get { return "REVERSAL"; } } }
 
     /// <summary>
-    /// Builds PIN debit messages for one service: new ones start from the service's merchant data;
-    /// a follow-up also copies the card and transaction data of the stored auth and refers to it
-    /// by its key.
+    /// Builds PIN debit messages for one service: new ones start from the service's merchant data and
+    /// the common configuration data saved for them; a follow-up also copies the card and
+    /// transaction data of the stored auth and refers to it by its key.
     /// </summary>
     public class PinDebitActionBuilder
     {
         private readonly string _ippfServiceId;
         private readonly Framework.Configuration.Service _service;
+        private readonly Framework.Configuration.Settings _settings;
 
         internal PinDebitActionBuilder(ApplicationSession session, string ippfServiceId)
         {
             _ippfServiceId = ippfServiceId;
+            _settings = session.Settings;
             _service = session.Settings.GetServicesByServiceId(ippfServiceId)[0];
         }
 
@@ -128,6 +130,7 @@ namespace SecurePayments.Schema.Messaging.Service.BankCard.PinDebit
         {
             T action = new T { ServiceId = _ippfServiceId };
             action.Merchant.CopyFrom(_service.MerchantData);
+            action.Merchant.CopySaved(_settings, action.TxnClass, action.TxnType);
             return action;
         }
 
