@@ -61,8 +61,14 @@ namespace SecurePayments.Framework.Configuration
         /// <summary>The class-wide saved values of one data type, by node name.</summary>
         private Dictionary<string, string> SavedValues(DataType dataType, string txnClass)
         {
-            XElement record = SavedRecords(LoadSavedData(), txnClass).FirstOrDefault(d => (string)d.Attribute("dataType") == dataType.ToString() && (string)d.Attribute("type") == "");
+            XElement record = SavedRecords(LoadSavedData(), txnClass).FirstOrDefault(d => Is(d, "dataType", dataType) && (string)d.Attribute("type") == "");
             return record == null ? new Dictionary<string, string>() : record.Elements("Item").ToDictionary(i => (string)i.Attribute("node"), i => (string)i.Attribute("value"));
+        }
+
+        /// <summary>Whether the element's attribute names the data type (by any of its names).</summary>
+        private static bool Is(XElement element, string attribute, DataType dataType)
+        {
+            return (DataType)Enum.Parse(typeof(DataType), (string)element.Attribute(attribute)) == dataType;
         }
 
         /// <summary>The items a data type holds, as the socket's settings list them.</summary>
@@ -70,7 +76,7 @@ namespace SecurePayments.Framework.Configuration
         {
             XElement socket = FindSocket(IppfSocketId);
             XElement data = socket == null || socket.Element("CommonConfiguration") == null ? null :
-                socket.Element("CommonConfiguration").Elements("Data").FirstOrDefault(d => (string)d.Attribute("type") == dataType.ToString());
+                socket.Element("CommonConfiguration").Elements("Data").FirstOrDefault(d => Is(d, "type", dataType));
             return data == null ? Enumerable.Empty<XElement>() : data.Elements("Item");
         }
 
@@ -199,7 +205,7 @@ namespace SecurePayments.Framework.Configuration
 
         private void Save(XDocument saved, List<CommonConfigurationDataItem> configData, DataType dataType, string txnClass, string txnType)
         {
-            SavedRecords(saved, txnClass).Where(d => (string)d.Attribute("dataType") == dataType.ToString() && (string)d.Attribute("type") == txnType).Remove();
+            SavedRecords(saved, txnClass).Where(d => Is(d, "dataType", dataType) && (string)d.Attribute("type") == txnType).Remove();
             saved.Root.Add(new XElement("Data", new XAttribute("profile", CommonConfigDataProfile ?? ""), new XAttribute("dataType", dataType),
                 new XAttribute("class", txnClass), new XAttribute("type", txnType),
                 configData.Select(i => new XElement("Item", new XAttribute("node", i.NodeName), new XAttribute("value", i.DefaultValue ?? "")))));
@@ -224,10 +230,10 @@ namespace SecurePayments.Framework.Configuration
         public void CopyFromSavedCommonConfigData(string fromTxnClass, string toTxnClass, DataType dataType)
         {
             XDocument saved = LoadSavedData();
-            XElement from = SavedRecords(saved, fromTxnClass).FirstOrDefault(d => (string)d.Attribute("dataType") == dataType.ToString() && (string)d.Attribute("type") == "");
+            XElement from = SavedRecords(saved, fromTxnClass).FirstOrDefault(d => Is(d, "dataType", dataType) && (string)d.Attribute("type") == "");
             if (from == null)
                 return;
-            SavedRecords(saved, toTxnClass).Where(d => (string)d.Attribute("dataType") == dataType.ToString()).Remove();
+            SavedRecords(saved, toTxnClass).Where(d => Is(d, "dataType", dataType)).Remove();
             XElement copy = new XElement(from);
             copy.SetAttributeValue("class", toTxnClass);
             saved.Root.Add(copy);
