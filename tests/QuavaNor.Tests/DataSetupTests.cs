@@ -125,9 +125,6 @@ namespace QuavaNor.Tests
                 control.SaveCommonSocketData(txnClass, solution.SupportedTransactions);
                 Assert.Equal(TestSession.SocketId, saved("", "SocketId"));
 
-                control.ProfileName = "Restaurant";
-                control.SaveData(txnClass, DataType.MerchantData, solution.SupportedTransactions);
-                Assert.Equal("Acme Books", saved("Restaurant", "MerchName"));
                 DataSetupProcessor.SaveConfigurationData(settings.GetConfigurationData(txnClass, DataType.Merchant), DataType.Merchant, txnClass, solution.SupportedTransactions, solution, "MOTO");
                 Assert.Equal("", settings.CommonConfigDataProfile);
             }

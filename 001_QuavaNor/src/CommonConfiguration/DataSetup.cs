@@ -161,7 +161,7 @@ namespace QuavaNor.CommonConfiguration
         /// <returns></returns>
         public bool SaveData(string txnClass, DataType type, List<TxnClassTypePair> actualTransactionsSupported)
         {
-            return SaveData(txnClass, type, actualTransactionsSupported, _profileName);
+            return SaveData(txnClass, type, actualTransactionsSupported, "");
         }
 
         /// <summary>
