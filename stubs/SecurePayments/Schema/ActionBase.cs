@@ -67,8 +67,8 @@ namespace SecurePayments.Schema.Messaging.Service
             get { return TxnStatusCode == SimulatedHost.Approved; }
         }
 
-        /// <summary>The part the data rules are checked against; by default the Request property.</summary>
-        protected internal virtual object RequestBody
+        /// <summary>The part the data rules are checked against: the Request property.</summary>
+        internal object RequestBody
         {
             get
             {
