@@ -43,7 +43,7 @@ namespace SecurePayments.Framework.Configuration
 
         public CredentialManagement.CredentialManager CredentialManager { get; } = new CredentialManagement.CredentialManager();
 
-        public List<Service> Services { get; } = new List<Service>();
+        internal List<Service> Services { get; } = new List<Service>();
 
         public List<Service> GetServices(string txnClass)
         {
@@ -88,7 +88,7 @@ namespace SecurePayments.Framework.Configuration
         public string IppfServiceId { get; set; }
 
         /// <summary>Class -> type -> rules keyed by root aggregate and XPath.</summary>
-        public Dictionary<string, Dictionary<string, Dictionary<string, DataRule>>> Rules { get; } =
+        internal Dictionary<string, Dictionary<string, Dictionary<string, DataRule>>> Rules { get; } =
             new Dictionary<string, Dictionary<string, Dictionary<string, DataRule>>>();
 
         internal bool CertificateRequired
