@@ -40,7 +40,7 @@ namespace QuavaNorExample
             AddButton(buttons, "Return last", () =>
             {
                 decimal amt;
-                decimal.TryParse(control.returnAmt.Text, out amt);
+                decimal.TryParse(control.returnAmt.Text, System.Globalization.NumberStyles.Currency, null, out amt);
                 if (last == null) lastOrNote();
                 else control.SendReturn(last.Transaction, new PinDebitReturnFromAuth { SocketTxnId = newId(), Amt = amt });
             });

@@ -96,6 +96,24 @@ namespace QuavaNor.Tests
         }
 
         [Fact]
+        public void CardTypeChosenInTheBoxGoesWithThePurchase()
+        {
+            SuccessArgs purchase;
+            using (Tab tab = new Tab())
+            {
+                tab.Control.PAN = "3530111333300000"; // no BIN range: the box decides
+                tab.Control.Amt = 10m;
+                tab.Control.cardType.SelectedItem = "DEBIT";
+                purchase = tab.Raise<SuccessArgs>(c => c.SendAuth());
+            }
+            using (Tab reload = new Tab())
+            {
+                reload.Control.SetTransaction(purchase.Transaction);
+                Assert.Equal(TypeCardType.DEBIT, reload.Control.CardType);
+            }
+        }
+
+        [Fact]
         public void ReturnStandaloneAndAgainstAStoredPurchaseCreditTheAccount()
         {
             string pan = NewCard();

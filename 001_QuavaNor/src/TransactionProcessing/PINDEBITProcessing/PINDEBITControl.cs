@@ -633,10 +633,11 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
         {
             // Replaces the payment data object. Values set earlier through the property setters
             // are lost unless the serialized transaction carries them; only BatchId is restored.
-            _paymentData = PINDEBITPaymentProcessor.SetPaymentDataFields(serializedTransaction);
             // DataBindings.Add throws if the Text property is already bound. So the old bindings
-            // must be removed before SetupControlBindings adds them again.
+            // must be removed before SetupControlBindings adds them again; clearing moves the
+            // combos to their first items, which writes into the old model.
             ClearControlBindings();
+            _paymentData = PINDEBITPaymentProcessor.SetPaymentDataFields(serializedTransaction);
             SetupControlBindings();
         }
         public void BuildAndDisplayTransaction(string serializedTransaction)

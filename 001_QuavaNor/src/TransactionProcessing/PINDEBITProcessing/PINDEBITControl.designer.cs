@@ -85,6 +85,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
             this.returnAmt.TabIndex = 81;
             this.returnAmt.Tag = "Amt";
             this.returnAmt.Visible = false;
+            this.returnAmt.Validating += new System.ComponentModel.CancelEventHandler(this.returnAmt_Validating);
             // 
             // cardAmount
             // 
@@ -185,6 +186,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
             this.cardType.Size = new System.Drawing.Size(104, 21);
             this.cardType.TabIndex = 0;
             this.cardType.Tag = "CardType";
+            this.cardType.SelectedIndexChanged += new System.EventHandler(this.cardType_SelectedIndexChanged);
             // 
             // CardGroup
             // 
