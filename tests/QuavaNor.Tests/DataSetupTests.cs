@@ -35,6 +35,22 @@ namespace QuavaNor.Tests
             ((DataView)control.dataGrid.DataSource).Table.Select("NodeName = '" + nodeName + "'")[0]["DefaultValue"] = value;
         }
 
+        /// <summary>A saved value of the class under a profile, read back as the tab reads it.</summary>
+        private static string Saved(PaymentSolution solution, string txnClass, string profile, string node, DataType type = DataType.Merchant)
+        {
+            return DataSetupProcessor.GetConfigurationData(txnClass, type, solution, profile, false, false).First(i => i.NodeName == node).DefaultValue;
+        }
+
+        /// <summary>A new credit sale; its stored transaction holds the merchant data the builder took.</summary>
+        private static string Sale(PaymentSolution solution)
+        {
+            SuccessArgs success;
+            SPErrorArgs error;
+            CCPaymentProcessor.ProcessAuth(new CCPaymentData { PAN = "4111111111111111", Amt = 12m, Expiration = "1230", TransactionId = Guid.NewGuid().ToString("N").Substring(0, 12) },
+                solution, out success, out error);
+            return success.Transaction;
+        }
+
         [Fact]
         public void TabShowsRequiredMerchantDataOfFirstClassAndReloadsOnDataType()
         {
@@ -83,15 +99,9 @@ namespace QuavaNor.Tests
                         Application.DoEvents();
                 }));
                 Assert.NotEmpty(settings.GetCommonConfigurationData(txnClass));
-                TxnClassTypePair pair = solution.SupportedTransactions.Last();
-                Assert.Equal("Acme Books", settings.GetSavedValue(pair.TxnClass, pair.TxnType, "MerchName"));
-
-                SuccessArgs success;
-                SPErrorArgs error;
-                CCPaymentProcessor.ProcessAuth(new CCPaymentData { PAN = "4111111111111111", Amt = 12m, Expiration = "1230", TransactionId = Guid.NewGuid().ToString("N").Substring(0, 12) },
-                    solution, out success, out error);
-                Assert.Contains("<MerchName>Acme Books</MerchName>", success.Transaction);
-                Assert.Contains("<MerchId>M-1001</MerchId>", success.Transaction);
+                string sale = Sale(solution);
+                Assert.Contains("<MerchName>Acme Books</MerchName>", sale);
+                Assert.Contains("<MerchId>M-1001</MerchId>", sale);
             }
         }
 
@@ -104,26 +114,34 @@ namespace QuavaNor.Tests
                 Settings settings = solution.ApplicationSession.Settings;
                 DataSetup control = NewTab(solution, form);
                 string txnClass = (string)control.txnClassProvData.SelectedItem;
+                Enter(control, "MerchName", "Kestrel Cafe");
+                control.SaveData(txnClass, DataType.MerchantData, solution.SupportedTransactions);
                 Enter(control, "MerchName", "Acme Books");
                 Enter(control, "CustServicePhone", "555-0199");
                 Enter(control, "CustServiceInternet", "www.acme.example");
                 control.SupportsRestaurant = false;
                 control.CreateIndustryTypeProfiles(txnClass);
+                Assert.Contains("<MerchName>Kestrel Cafe</MerchName>", Sale(solution));
 
-                Func<string, string, string> saved = (profile, node) => { settings.CommonConfigDataProfile = profile; return settings.GetSavedValue(txnClass, "", node); };
+                Func<string, string, string> saved = (profile, node) => Saved(solution, txnClass, profile, node);
                 Assert.Equal(new[] { "Ecommerce", "www.acme.example", "555-0199" }, new[] { saved("Ecommerce", "IndustryType"), saved("Ecommerce", "CustServiceInternet"), saved("Ecommerce", "CustServicePhone") });
                 Assert.Equal(new[] { "MOTO", "", "555-0199" }, new[] { saved("MOTO", "IndustryType"), saved("MOTO", "CustServiceInternet"), saved("MOTO", "CustServicePhone") });
-                Assert.Equal(new[] { "Retail", "", "Acme Books", "0" }, new[] { saved("Retail", "IndustryType"), saved("Retail", "CustServicePhone"), saved("Retail", "MerchName"), saved("Retail", "TimeZoneDifferential") });
-                Assert.Null(saved("Restaurant", "IndustryType"));
+                Assert.Equal(new[] { "Retail", "", "Acme Books" }, new[] { saved("Retail", "IndustryType"), saved("Retail", "CustServicePhone"), saved("Retail", "MerchName") });
+                Assert.Equal("0", Saved(solution, txnClass, "Retail", "TimeZoneDifferential", DataType.Settlement));
+                Assert.Equal("", saved("Restaurant", "MerchName"));
 
-                control.CopySavedCommonConfigData(txnClass, "CREDIT", "MOTO");
-                Assert.Equal("MOTO", settings.GetSavedValue("CREDIT", "AUTH", "IndustryType"));
+                Enter(control, "MerchName", "Retail Shop");
+                control.SaveData(txnClass, DataType.MerchantData, "Retail");
+                Assert.Equal(new[] { "Retail Shop", "Kestrel Cafe" }, new[] { saved("Retail", "MerchName"), saved("", "MerchName") });
+
+                control.CopySavedCommonConfigData(txnClass, "PINDEBIT", "MOTO");
+                Assert.Equal("MOTO", Saved(solution, "PINDEBIT", "MOTO", "IndustryType"));
 
                 control.SaveCommonSocketData(txnClass, solution.SupportedTransactions);
-                Assert.Null(saved("", "SocketId"));
+                Assert.Equal("", Saved(solution, txnClass, "", "SocketId", DataType.Socket));
                 control.SocketData = new CommonConfigurationSocketData { { "SocketId", TestSession.SocketId } };
                 control.SaveCommonSocketData(txnClass, solution.SupportedTransactions);
-                Assert.Equal(TestSession.SocketId, saved("", "SocketId"));
+                Assert.Equal(TestSession.SocketId, Saved(solution, txnClass, "", "SocketId", DataType.Socket));
 
                 DataSetupProcessor.SaveConfigurationData(settings.GetConfigurationData(txnClass, DataType.Merchant), DataType.Merchant, txnClass, solution.SupportedTransactions, solution, "MOTO");
                 Assert.Equal("", settings.CommonConfigDataProfile);

@@ -216,7 +216,7 @@ namespace QuavaNor.CommonConfiguration
         {
             try
             {
-                DataSetupProcessor.SaveConfigurationDataTable(_configData, type, txnClass, _paymentSolution, _profileName);
+                DataSetupProcessor.SaveConfigurationDataTable(_configData, type, txnClass, _paymentSolution, profileName);
                 return true;
             }
             catch (System.Exception ex)

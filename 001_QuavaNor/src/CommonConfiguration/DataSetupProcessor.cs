@@ -332,6 +332,7 @@ namespace QuavaNor.CommonConfiguration
               paymentSolution.ApplicationSession.Settings.SaveConfigurationData(commonSettings, DataType.Settlement, txnClass);
               if (txnClass.Equals("BANKCARD")) paymentSolution.ApplicationSession.Settings.SaveConfigurationData(commonSettings, DataType.Settlement, "CREDIT");
             }
+            paymentSolution.ApplicationSession.Settings.CommonConfigDataProfile = "";
         }
 
         /// <summary>
@@ -466,6 +467,7 @@ namespace QuavaNor.CommonConfiguration
                     paymentSolution.ApplicationSession.Settings.SaveConfigurationData(configData, DataType.Settlement, "BANKCARD");
                 }
             }
+            paymentSolution.ApplicationSession.Settings.CommonConfigDataProfile = "";
         }
 
         /// <summary>
