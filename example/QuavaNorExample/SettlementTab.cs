@@ -16,8 +16,14 @@ namespace QuavaNorExample
             CCSettlementControl control = new CCSettlementControl { PaymentSolution = solution, Dock = DockStyle.Fill };
             TextBox results = new TextBox { Dock = DockStyle.Bottom, Height = 120, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical };
             FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 35 };
-            control.OnSuccess += (sender, e) => results.AppendText(e == null ? "Batch released." + Environment.NewLine
-                : "Settlement " + e.TxnStatusCode + ": " + e.TxnStatusMessage + " Net amount " + e.Amt + Environment.NewLine);
+            control.OnSuccess += (sender, e) =>
+            {
+                results.AppendText(e == null ? "Batch released." + Environment.NewLine
+                    : "Settlement " + e.TxnStatusCode + ": " + e.TxnStatusMessage + " Net amount " + e.Amt + Environment.NewLine);
+                // What a batch settled is not loaded again.
+                if (e != null && e.SocketTxnId != null)
+                    creditTransactions.RemoveAll(control.TransactionsToSettle.Contains);
+            };
 
             Button refresh = new Button { Text = "Load credit transactions", AutoSize = true };
             refresh.Click += (sender, e) => control.TransactionsToSettle = new List<string>(creditTransactions);

@@ -243,7 +243,7 @@ namespace QuavaNor.Tests
             Assert.Contains("Total Returns:  10", summary);
             Assert.Contains("Batch Net Amt:  40", summary);
             Assert.Matches("Batch Id:  [0-9]+", summary);
-            Assert.Equal(40m, Assert.Single(events).Amt);
+            Assert.Equal(50m, Assert.Single(events).Amt);
 
             string refusal = Assert.Single(TestSession.MessageBoxes(control.SettleTransactions));
             Assert.Contains("SETTLE - The transactions have already been settled.", refusal);
@@ -252,23 +252,21 @@ namespace QuavaNor.Tests
         }
 
         [Fact]
-        public void BatchReleaseAnswersTheTotalsOfTheOpenBatch()
+        public void BatchReleaseAnswersTheTotalsOfTheOpenBatchOnce()
         {
-            PaymentSolution solution = TestSession.LogOn();
-            Assert.Throws<SecurePaymentsTxnTypeNotSupportedException>(() => CCSettlementProcessor.SettleTransactionsWithBatchRelease(solution, Id(), IndustryType.Retail, ""));
-            solution.ApplicationSession.Settings.GetServices("BANKCARD")[0].BankcardConfiguration.SettlementControl.BatchMethod = BCPConfigSettlementControlBatchMethod.BatchRelease;
-            CCSettlementProcessor.SettleTransactionsWithBatchRelease(solution, Id(), IndustryType.Retail, "");
+            Assert.Throws<SecurePaymentsTxnTypeNotSupportedException>(() => CCSettlementProcessor.SettleTransactionsWithBatchRelease(Solution, Id(), IndustryType.Retail, ""));
+            PaymentSolution solution = TestSession.LogOn(socketId: "100002");
             Approved((out SuccessArgs s, out SPErrorArgs e) => CCPaymentProcessor.ProcessAuth(Card(Visa, 30m), solution, out s, out e));
+            Approved((out SuccessArgs s, out SPErrorArgs e) => CCPaymentProcessor.ProcessAuth(Card(MasterCard, 20m), solution, out s, out e));
             Return(solution, 10m);
 
             List<BankCardSettlementResponse> responses = CCSettlementProcessor.SettleTransactionsWithBatchRelease(solution, Id(), IndustryType.Retail, "");
             Assert.Equal(2, responses.Count);
             Assert.Matches("^[0-9]+$", responses[0].SuccessResponseData.BatchId);
             SummaryData totals = responses[1].SuccessResponseData.BatchSummaryData;
-            Assert.Equal(2, totals.BatchCnt);
-            Assert.Equal(30m, totals.BatchTotals.TotalSales.NetAmt);
-            Assert.Equal(10m, totals.BatchTotals.TotalReturns.NetAmt);
-            Assert.Equal(20m, totals.NetAmt);
+            Assert.Equal(new[] { 3m, 50m, 10m, 40m }, new[] { totals.BatchCnt, totals.BatchTotals.TotalSales.NetAmt, totals.BatchTotals.TotalReturns.NetAmt, totals.NetAmt });
+            totals = CCSettlementProcessor.SettleTransactionsWithBatchRelease(solution, Id(), IndustryType.Retail, "")[1].SuccessResponseData.BatchSummaryData;
+            Assert.Equal(new[] { 0m, 0m }, new[] { totals.BatchCnt, totals.NetAmt });
         }
 
         [Fact]

@@ -40,14 +40,14 @@ namespace QuavaNor.Tests
             return new ApplicationDefinition(name, "", "", "", false);
         }
 
-        /// <summary>A logged-on payment solution configured for socket 100001 (ReadyToTransact).</summary>
-        public static PaymentSolution LogOn(ApplicationDefinition application = null)
+        /// <summary>A logged-on payment solution configured for the socket, by default 100001 (ReadyToTransact).</summary>
+        public static PaymentSolution LogOn(ApplicationDefinition application = null, string socketId = SocketId)
         {
             int numDaysRotation, numDaysPassword;
             bool certReq;
             List<TxnClassTypePair> actual;
             PaymentSolution solution = SetupProcessor.Logon(User, Password, application ?? NewApplication(), Expectations(), out numDaysRotation, out numDaysPassword, false);
-            SetupProcessor.ChangeIppfSocketId(SocketId, Expectations(), solution, out certReq, out actual);
+            SetupProcessor.ChangeIppfSocketId(socketId, Expectations(), solution, out certReq, out actual);
             return solution;
         }
 

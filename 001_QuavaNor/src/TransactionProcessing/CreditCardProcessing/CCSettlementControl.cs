@@ -235,7 +235,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                         eventArgs.TxnStatusMessage = response.StatusMsg;
                         if (response.SuccessResponseData != null)
                         {
-                            eventArgs.Amt = response.SuccessResponseData.BatchSummaryData.NetAmt;
+                            eventArgs.Amt = response.SuccessResponseData.BatchSummaryData.BatchTotals.TotalSales.NetAmt;
                             eventArgs.SocketTxnId = response.SuccessResponseData.SocketTxnId;
                         }
                         eventArgs.RequiresSettlement = false;
