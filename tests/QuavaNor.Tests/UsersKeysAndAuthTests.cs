@@ -86,6 +86,18 @@ namespace QuavaNor.Tests
         }
 
         [Fact]
+        public void AuthValidationErrorsAreKeyedByTheirAUTHDataProperty()
+        {
+            PaymentSolution solution = TestSession.LogOn();
+            SecurePaymentMessageValidationException signOn = Assert.Throws<SecurePaymentMessageValidationException>(() =>
+                { SuccessArgs s; SPErrorArgs e; AUTHProcessor.SignOn(new AUTHData { AUTHUserName = "", AUTHUserPassword = "Rdc12345" }, solution, out s, out e); });
+            Assert.Equal(new[] { "AUTHUserName" }, AUTHProcessor.CreateValidationDictionary(signOn.Result).Keys);
+            SecurePaymentMessageValidationException change = Assert.Throws<SecurePaymentMessageValidationException>(() =>
+                { SuccessArgs s; SPErrorArgs e; AUTHProcessor.ChangeRDCPassword(new AUTHData { AUTHUserName = "rdcuser", AUTHUserPassword = "Rdc12345", AUTHNewPassword = "" }, solution, out s, out e); });
+            Assert.Equal(new[] { "AUTHNewPassword" }, AUTHProcessor.CreateValidationDictionary(change.Result).Keys);
+        }
+
+        [Fact]
         public void KeyRotationMovesStoredTransactionsToTheNewKey()
         {
             PaymentSolution solution = TestSession.LogOn();

@@ -24,6 +24,11 @@ namespace SecurePayments.Schema.Messaging.Service.Identity.Authentication
         {
             get { return "AUTH"; }
         }
+
+        protected internal override bool LocationKeepsPrefixes
+        {
+            get { return true; }
+        }
     }
 
     public class AUTHSignOnRequest

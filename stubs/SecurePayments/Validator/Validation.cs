@@ -35,7 +35,8 @@ namespace Ptls.XmlDataValidator.Common
         /// <summary>
         /// The key of a rule such as "TenderData/ppbcp:CardData/ppbcp:PAN" on the message
         /// CreditAuth: nodes "ppbcp:CreditAuth", "TenderData", "CardData", "PAN" (one prefix taken
-        /// off each step unless keepPrefixes).
+        /// off each step unless keepPrefixes). A key that starts with "/" starts at the request, so
+        /// the node "Request" stands before its steps.
         /// </summary>
         public static LocationKey For(string rootName, string ruleKey, bool keepPrefixes)
         {
@@ -43,6 +44,8 @@ namespace Ptls.XmlDataValidator.Common
             string prefix = steps.Where(s => s.Contains(":")).Select(s => s.Substring(0, s.IndexOf(':'))).FirstOrDefault();
             LocationKey key = new LocationKey();
             key._nodes.Add(new Node { Element = prefix == null ? rootName : prefix + ":" + rootName });
+            if (ruleKey.StartsWith("/"))
+                key._nodes.Add(new Node { Element = "Request" });
             foreach (string step in steps)
             {
                 string element = step;
