@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using QuavaNor.Common;
 using QuavaNor.TransactionProcessing.ACHProcessing;
 using SecurePayments.Framework;
+using SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom;
 
 namespace QuavaNorExample
 {
@@ -19,6 +20,8 @@ namespace QuavaNorExample
             List<string> stored = new List<string>();
             string lastCheck = null, lastBatch = null;
             Func<string> newId = () => Guid.NewGuid().ToString("N").Substring(0, 12);
+            // The name, address and phone boxes bind to the objects the host hands in, once the control has loaded.
+            control.Load += (sender, e) => { control.CustomerName = new Name(); control.Address = new Address(); control.ContactInfo = new ContactInfo(); };
 
             control.OnSuccess += (sender, e) =>
             {

@@ -68,6 +68,33 @@ namespace QuavaNor.Tests
         }
 
         [Fact]
+        public void AchNameAddressAndPhoneTypedIntoHandedInObjectsReachTheRequests()
+        {
+            using (Form form = new Form())
+            {
+                ACHControl control = new ACHControl { PaymentSolution = solution };
+                control.Load += (s, e) => { control.CustomerName = new Name(); control.Address = new Address(); control.ContactInfo = new ContactInfo(); };
+                control.OnSuccess += (s, e) => success = e;
+                form.Controls.Add(control);
+                form.Show();
+                control.RoutingNumber = GoodRouting;
+                control.AccountNumber = "123456789";
+                control.Amount = 9m;
+                foreach (string[] entry in new[] { new[] { "firstNameTxtBox", "Jo" }, new[] { "custAddress", "1 Main St" }, new[] { "custPhone", "555-0100" } })
+                {
+                    Control box = control.Controls.Find(entry[0], true)[0];
+                    box.Text = entry[1];
+                    box.DataBindings["Text"].WriteValue();
+                }
+                foreach (Action send in new Action[] { control.SendAcctVal, control.SendCheck })
+                {
+                    string request = Send(send).Transaction;
+                    Assert.All(new[] { "<FirstName>Jo</FirstName>", "<Addr1>1 Main St</Addr1>", "<Telephone>555-0100</Telephone>" }, value => Assert.Contains(value, request));
+                }
+            }
+        }
+
+        [Fact]
         public void AchCheckIsVoidedOnceAndADeclinedCheckReachesOnError()
         {
             SuccessArgs check = Send(ach.SendCheck);
