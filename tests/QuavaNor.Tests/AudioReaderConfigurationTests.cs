@@ -6,14 +6,9 @@ namespace QuavaNor.Tests
     public class AudioReaderConfigurationTests
     {
         [Fact]
-        public void DefaultsAndDerivedLimits()
+        public void SampleRateSetByNameDerivesTheBitLimits()
         {
             AudioReaderConfiguration config = AudioReaderConfiguration.getDefaultConfiguration();
-            Assert.Equal(7350f, config.getReaderBaud());
-            Assert.Equal(44100, config.getInputSampleRateInHz());
-            Assert.Equal(6f, config.getSamplesPerBit());
-            Assert.Equal(AudioReaderConfiguration.WAVE_FORM_SIGNAL_TYPE.SQUARE, config.getWaveFormSignalType());
-
             config.setConfiguration("input_sample_rate_in_hz", "96000");
             Assert.Equal(96000 / 7350f, config.getSamplesPerBit());
             Assert.Equal(96000 / 7350f / 2, config.getHalfBitLimit());

@@ -140,7 +140,7 @@ namespace QuavaNor.Tests
         {
             SuccessArgs check = Send(ach.SendCheck);
             Send(() => ach.SendVoid(check.Transaction, "V1"));
-            Assert.Equal("VOIDED", Answer(Send(() => ach.SendQueryTxn(check.Transaction, "Q1"))).TxnState);
+            Assert.Equal("VOIDED", Assert.Single(Answer(Send(() => ach.SendQueryTxn(check.Transaction, "Q1"))).Txns).TxnState);
 
             Assert.Contains(Answer(Send(ach.SendQueryTxns)).Txns, t => t.ProcTxnId == check.ProcTxnId);
 
@@ -252,7 +252,7 @@ namespace QuavaNor.Tests
             Assert.Equal(2, ((CheckResponse)ECKProcessor.GetResponseBase(batch.Transaction)).SuccessRespData.BatchSummary.Cnt);
             Assert.NotNull(Send(() => eck.SendVoidBatch(batch.Transaction, new ECKVoidBatchFromBatch { SocketTxnId = "VB1" })));
             SuccessArgs query = Send(() => eck.SendQueryBatch(batch.Transaction, new ECKQueryBatchFromBatch { SocketTxnId = "QB1" }));
-            Assert.Equal("VOIDED", ((CheckResponse)ECKProcessor.GetResponseBase(query.Transaction)).SuccessRespData.TxnState);
+            Assert.Equal("VOIDED", Assert.Single(((CheckResponse)ECKProcessor.GetResponseBase(query.Transaction)).SuccessRespData.Txns).TxnState);
         }
 
         [Fact]
@@ -260,7 +260,7 @@ namespace QuavaNor.Tests
         {
             ECKControl eck = NewEck();
             SuccessArgs check = Send(eck.SendCheck);
-            Assert.Equal("APPROVED", ((CheckResponse)ECKProcessor.GetResponseBase(Send(() => eck.SendQueryTxn(check.Transaction, new ECKQueryDiff { SocketTxnId = "Q1" })).Transaction)).SuccessRespData.TxnState);
+            Assert.Equal("APPROVED", Assert.Single(((CheckResponse)ECKProcessor.GetResponseBase(Send(() => eck.SendQueryTxn(check.Transaction, new ECKQueryDiff { SocketTxnId = "Q1" })).Transaction)).SuccessRespData.Txns).TxnState);
             Assert.Contains(((CheckResponse)ECKProcessor.GetResponseBase(Send(eck.SendQueryTxns).Transaction)).SuccessRespData.Txns, t => t.ProcTxnId == check.ProcTxnId);
 
             eck.ShowEventsInfo = EventsDataType.ShowIDonly;

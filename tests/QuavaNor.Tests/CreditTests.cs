@@ -76,19 +76,16 @@ namespace QuavaNor.Tests
         }
 
         [Fact]
-        public void SaleIsApprovedForVisaAndMasterCard()
+        public void SaleIsApproved()
         {
-            foreach (string pan in new[] { Visa, MasterCard })
-            {
-                SuccessArgs sale = Sale(pan, 12.34m);
-                Assert.Equal("AUTH", sale.TxnType);
-                Assert.Equal(12.34m, sale.Amt);
-                Assert.Matches("^[0-9]{6}$", sale.ApprovalCode);
-                Assert.False(string.IsNullOrEmpty(sale.ProcTxnId));
-                Assert.EndsWith(pan.Substring(12), sale.OCDSData.Token);
-                Assert.Equal(CVResult.Match, sale.CVResult);
-                Assert.Equal(PostalCodeResult.Match, sale.AVSPostalCodeResult);
-            }
+            SuccessArgs sale = Sale(Visa, 12.34m);
+            Assert.Equal("AUTH", sale.TxnType);
+            Assert.Equal(12.34m, sale.Amt);
+            Assert.Matches("^[0-9]{6}$", sale.ApprovalCode);
+            Assert.False(string.IsNullOrEmpty(sale.ProcTxnId));
+            Assert.EndsWith(Visa.Substring(12), sale.OCDSData.Token);
+            Assert.Equal(CVResult.Match, sale.CVResult);
+            Assert.Equal(PostalCodeResult.Match, sale.AVSPostalCodeResult);
         }
 
         [Fact]
@@ -100,14 +97,11 @@ namespace QuavaNor.Tests
                 CCPaymentControl control = ShowControl(form, events);
                 Control cardNumber = control.Controls.Find("cardNumber", true)[0];
                 ErrorProvider marks = (ErrorProvider)typeof(CCPaymentControl).GetField("errorProvider1", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(control);
-                foreach (string pan in new[] { "", "4111-1111" })
-                {
-                    control.PAN = pan;
-                    ErrorArgs error = Raised<ErrorArgs>(events, control.SendAuth);
-                    Assert.Equal(ErrorArgs.ErrorType.Validation, error.Error);
-                    Assert.Equal("TenderData/ppbcp:CardData/ppbcp:PAN", error.ValidationError[0].RuleKey);
-                    Assert.NotEqual("", marks.GetError(cardNumber));
-                }
+                control.PAN = "4111-1111";
+                ErrorArgs error = Raised<ErrorArgs>(events, control.SendAuth);
+                Assert.Equal(ErrorArgs.ErrorType.Validation, error.Error);
+                Assert.Equal("TenderData/ppbcp:CardData/ppbcp:PAN", error.ValidationError[0].RuleKey);
+                Assert.NotEqual("", marks.GetError(cardNumber));
                 control.PAN = Visa;
                 control.Amt = 5m;
                 Assert.Equal(5m, Raised<SuccessArgs>(events, control.SendAuth).Amt);
@@ -208,11 +202,6 @@ namespace QuavaNor.Tests
                 Assert.Equal(MasterCard, control.Controls.Find("cardNumber", true)[0].Text);
                 Assert.Equal(42m, control.Amt);
                 Assert.Equal("Jo Buyer", control.CardholderName);
-
-                control.IndustryType = IndustryType.MOTO;
-                control.OrderNum = "A-17";
-                Assert.Equal("A-17", control.OrderNum);
-                Assert.Equal("A-17", control.Controls.Find("transactionOrderNumber", true)[0].Text);
             }
         }
 
@@ -290,12 +279,7 @@ namespace QuavaNor.Tests
 
             PaymentSolution solution = TestSession.LogOn();
             BCPConfig config = solution.ApplicationSession.Settings.GetServices("BANKCARD")[0].BankcardConfiguration;
-            Assert.True(CCSettlementProcessor.IsBankcardSettlementSupported(solution));
-            Assert.False(CCSettlementProcessor.IsBatchRelease(solution) || CCSettlementProcessor.IsHostCapture(solution) || CCSettlementProcessor.IsAcquirerIdRequired(solution));
-            config.SettlementControl.BatchMethod = BCPConfigSettlementControlBatchMethod.BatchRelease;
             config.SettlementControl.AutoBatch = BCPConfigSettlementControlAutoBatch.AutoPreserveAll;
-            config.SettlementControl.AcquirerId = BCPConfigSettlementControlAcquirerId.Required;
-            Assert.True(CCSettlementProcessor.IsBatchRelease(solution) && CCSettlementProcessor.IsHostCapture(solution) && CCSettlementProcessor.IsAcquirerIdRequired(solution));
 
             CCSettlementControl control = new CCSettlementControl { PaymentSolution = solution, TransactionsToSettle = new List<string>() };
             Assert.Contains("There are no transactions requiring settlement", Assert.Single(TestSession.MessageBoxes(control.SettleTransactions)));

@@ -131,7 +131,7 @@ namespace QuavaNor.Tests
             SuccessArgs activation = Activate(card, 50.00M);
             SVAProcessor.ProcessRedeem(activation.Transaction, new SVARedeemFromActivate { Amt = 20.00M, TransactionId = NewId(), AcctNumber = card, ConsumerDataInfo = Manual() }, Solution, out redeem, out error);
             SVAProcessor.ProcessBatch(new SVAPaymentData { TransactionId = NewId() }, Solution, out batch, out error);
-            Assert.Equal(2, Answer(batch).TxnCount);
+            Assert.StartsWith("Approved: 2 transactions", batch.TxnStatusMessage);
             Assert.Equal(30.00M, batch.Amt);
         }
 

@@ -286,7 +286,6 @@ namespace SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom
         public string ApprovalCode { get; set; }
         public string CheckToken { get; set; }
         public decimal Amt { get; set; }
-        public string TxnState { get; set; }
         public string BatchId { get; set; }
         public CTypeSummary BatchSummary { get; set; }
         public List<CheckRecord> Txns { get; set; }

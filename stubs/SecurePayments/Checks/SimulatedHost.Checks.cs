@@ -77,7 +77,7 @@ namespace SecurePayments.Framework
                 CheckRecord target = FindCheck(action.TxnClass, targetTxnId);
                 if (target == null)
                     return Refuse(action, socketTxnId, "Transaction " + targetTxnId + " not found.");
-                return Reply(action, socketTxnId, target.Amt, target.TxnState, new List<CheckRecord> { target.Copy() });
+                return Reply(action, socketTxnId, target.Amt, new List<CheckRecord> { target.Copy() });
             }
         }
 
@@ -89,7 +89,7 @@ namespace SecurePayments.Framework
                 List<CheckRecord> found = _checks.Where(c => c.TxnClass == action.TxnClass && (string.IsNullOrEmpty(id)
                     ? c.TxnDateTime.Date >= startDate.Date && c.TxnDateTime.Date <= endDate.Date : c.ProcTxnId == id))
                     .Select(c => c.Copy()).ToList();
-                return Reply(action, socketTxnId, found.Sum(c => c.Amt), null, found);
+                return Reply(action, socketTxnId, found.Sum(c => c.Amt), found);
             }
         }
 
@@ -104,12 +104,12 @@ namespace SecurePayments.Framework
             CheckRecord record = new CheckRecord { TxnClass = action.TxnClass, TxnType = action.TxnType, ProcTxnId = NewTxnId(), SocketTxnId = socketTxnId, Amt = amt, TxnState = state, TxnDateTime = DateTime.Now };
             lock (Lock)
                 _checks.Add(record);
-            CheckResponse response = Reply(action, socketTxnId, amt, state, null);
+            CheckResponse response = Reply(action, socketTxnId, amt, null);
             response.SuccessRespData.ProcTxnId = record.ProcTxnId;
             return response;
         }
 
-        private static CheckResponse Reply(ActionBase action, string socketTxnId, decimal amt, string state, List<CheckRecord> txns)
+        private static CheckResponse Reply(ActionBase action, string socketTxnId, decimal amt, List<CheckRecord> txns)
         {
             Approve(action, null);
             action.ResponseHeaderData.ServiceHeader.TxnMeta.Amt = amt;
@@ -117,7 +117,7 @@ namespace SecurePayments.Framework
             {
                 StatusCode = action.TxnStatusCode,
                 StatusMsg = action.TxnStatusMsg,
-                SuccessRespData = new CheckSuccessRespData { SocketTxnId = socketTxnId, Amt = amt, TxnState = state, Txns = txns }
+                SuccessRespData = new CheckSuccessRespData { SocketTxnId = socketTxnId, Amt = amt, Txns = txns }
             };
         }
 

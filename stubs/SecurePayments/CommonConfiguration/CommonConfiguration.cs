@@ -10,9 +10,6 @@ using System.Linq;
 using System.Xml.Linq;
 using SecurePayments.Schema.Messaging.Service.XPathDataCopier;
 
-// The tests read the saved values as the builders do.
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("QuavaNor.Tests")]
-
 namespace SecurePayments.Framework.Configuration
 {
     /// <summary>Members that mean the same data share a value.</summary>

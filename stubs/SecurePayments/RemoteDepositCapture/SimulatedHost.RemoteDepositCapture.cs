@@ -61,7 +61,7 @@ namespace SecurePayments.Framework
             lock (Lock)
             {
                 List<CheckRecord> found = _checks.Where(c => c.TxnClass == action.TxnClass && long.Parse(c.ProcTxnId) > after).Select(c => c.Copy()).ToList();
-                return Reply(action, socketTxnId, found.Sum(c => c.Amt), null, found);
+                return Reply(action, socketTxnId, found.Sum(c => c.Amt), found);
             }
         }
     }

@@ -102,9 +102,6 @@ namespace SecurePayments.Schema.Messaging.Service.StoredValue.SVADom
         /// <summary>The card's balance after the transaction.</summary>
         public decimal Balance { get; set; }
 
-        /// <summary>A batch: the number of transactions it closed.</summary>
-        public int TxnCount { get; set; }
-
         public string ApprovalCode { get; set; }
         public string ProcTxnId { get; set; }
         public string RetrievalRefNum { get; set; }

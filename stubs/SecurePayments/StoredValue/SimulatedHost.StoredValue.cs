@@ -134,7 +134,7 @@ namespace SecurePayments.Framework
                 if (entry.Undo != null)
                     _storedValueEntries[id] = entry;
                 decimal balance = entry.Card == null ? 0 : entry.Card.Balance;
-                action.Response.SuccessRespData = new SuccessRespData { Amt = entry.Amt, Balance = balance, TxnCount = count, ApprovalCode = NewApprovalCode(id), ProcTxnId = id, RetrievalRefNum = id };
+                action.Response.SuccessRespData = new SuccessRespData { Amt = entry.Amt, Balance = balance, ApprovalCode = NewApprovalCode(id), ProcTxnId = id, RetrievalRefNum = id };
                 Approve(action, action.TxnType == "BATCH" ? "Approved: " + count + " transactions, net " + entry.Amt.ToString("0.00") + "." : "Approved. Balance " + balance.ToString("0.00") + ".");
             }
         }
