@@ -19,7 +19,7 @@ namespace QuavaNorExample
             control.OnSuccess += (sender, e) =>
             {
                 results.AppendText(e == null ? "Batch released." + Environment.NewLine
-                    : "Settlement " + e.TxnStatusCode + ": " + e.TxnStatusMessage + " Net amount " + e.Amt + Environment.NewLine);
+                    : "Settlement " + e.TxnStatusCode + ": " + e.TxnStatusMessage + " Sales " + e.Amt + Environment.NewLine);
                 // What a batch settled is not loaded again.
                 if (e != null && e.SocketTxnId != null)
                     creditTransactions.RemoveAll(control.TransactionsToSettle.Contains);
