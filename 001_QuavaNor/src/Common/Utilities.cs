@@ -88,7 +88,7 @@ namespace QuavaNor.Common
                     evenSum += int.Parse(creditCardNumber[i].ToString());
                 }
                 // The sum must be a multiple of 10. For "18", 2 + 8 = 10, so it passes.
-                bool ccResult = ((evenSum + unevenSum) % 10) == 0;
+                bool ccResult = checkListODDLen > 0 && ((evenSum + unevenSum) % 10) == 0;
                 if (ccResult == true)
                 {
 
