@@ -43,11 +43,12 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
             {
                 _paymentData.Name = value;
 
-                // Bindings are built on Load, and if Name was null then, the name boxes got none.
+                // Bindings target the Name object present when they were built, so a new Name
+                // needs them rebuilt.
                 // Everything is cleared before rebuilding because SetupControlBindings adds a Text
                 // binding to every box, and Windows Forms rejects a second binding to the same
                 // property.
-                if ((firstNameTxtBox.DataBindings.Count == 0) && (value != null))
+                if (value != null)
                 {
                     ClearControlBindings();
                     SetupControlBindings();
@@ -71,7 +72,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
             {
                 _paymentData.Address = value;
 
-                if ((custAddress.DataBindings.Count == 0) && (value != null))
+                if (value != null)
                 {            
                     ClearControlBindings();
                     SetupControlBindings();
@@ -148,9 +149,9 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
                     return;
 
                 _paymentData.RoutingNumber = value;
-                // Needs the Text binding created on Load; before that the indexer finds no binding
-                // and the call fails.
-                achRoutingNumber.DataBindings["Text"].ReadValue();
+                // Needs the Text binding created on Load; before that there is no binding to read.
+                if (achRoutingNumber.DataBindings.Count > 0)
+                    achRoutingNumber.DataBindings["Text"].ReadValue();
             }
         }
 
@@ -165,7 +166,8 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
                     return;
 
                 _paymentData.AccountNumber = value;
-                achAccountNumber.DataBindings["Text"].ReadValue();
+                if (achAccountNumber.DataBindings.Count > 0)
+                    achAccountNumber.DataBindings["Text"].ReadValue();
             }
         }
 
@@ -180,7 +182,8 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
                     return;
 
                 _paymentData.CheckNumber = value;
-                achCheckNumber.DataBindings["Text"].ReadValue();
+                if (achCheckNumber.DataBindings.Count > 0)
+                    achCheckNumber.DataBindings["Text"].ReadValue();
             }
         }
 
@@ -190,12 +193,11 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
             get { return _paymentData.Amount; }
             set 
             {
-                // Unlike the string setters, this drops the value entirely until Load has bound
-                // the amount box, so an Amount set before the control loads is not kept.
+                // The value is always kept; the amount box is refreshed only once Load has bound it.
+                _paymentData.Amount = value;
                 if (achCheckAmount.DataBindings.Count == 0)
                     return;
 
-                _paymentData.Amount = value;
                 achCheckAmount.DataBindings[0].ReadValue();
             }
         }
@@ -226,7 +228,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
             { 
                 _paymentData.ContactInfo = value;
 
-                if ((custPhone.DataBindings.Count == 0) && (value != null))
+                if (value != null)
                 {
                     ClearControlBindings();
                     SetupControlBindings();
@@ -265,6 +267,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
 
         private void ACHCheckControl_Load(object sender, EventArgs e)
         {
+            ClearControlBindings();
             SetupControlBindings();
         }
 
