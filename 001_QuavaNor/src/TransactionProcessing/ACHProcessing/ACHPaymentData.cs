@@ -183,15 +183,15 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
         }
 
         // these must appear in this order
-        [Payment("ACH", "CHECK|", "TenderData", @"/ppeck:Credit/ppeck:ConsumerInfo/ppeck:ConsumerData/ppeck:ContactInfo/ppeck:Telephone", CheckType = "Credit", Field = "Addr1" )]
+        [Payment("ACH", "CHECK|", "TenderData", @"/ppeck:Credit/ppeck:ConsumerInfo/ppeck:ConsumerData/ppeck:ContactInfo/ppeck:Telephone", CheckType = "Credit", Field = "Telephone" )]
         [Payment("ACH", "CHECK|", "TenderData", @"/ppeck:Credit/ppeck:ConsumerInfo/ppeck:ConsumerData/ppeck:ContactInfo", CheckType = "Credit")]
         [Payment("ACH", "ACCTVAL|", "CustomerData", @"/ppeck:ConsumerInfo/ppeck:ConsumerData/ppeck:ContactInfo")]
-        [Payment("ACH", "CHECK|", "TenderData", @"/ppeck:Credit/ppeck:ConsumerInfo/ppeck:ConsumerData/ppeck:ContactInfo/ppeck:Email", CheckType = "Credit", Field = "Addr2" )]
+        [Payment("ACH", "CHECK|", "TenderData", @"/ppeck:Credit/ppeck:ConsumerInfo/ppeck:ConsumerData/ppeck:ContactInfo/ppeck:Email", CheckType = "Credit", Field = "Email" )]
         [Payment("ACH", "ACCTVAL|", "CustomerData", @"/ppeck:ConsumerInfo/ppeck:ConsumerData/ppeck:ContactInfo/ppeck:Telephone", Field = "Telephone")]
         [Payment("ACH", "ACCTVAL|", "CustomerData", @"/ppeck:ConsumerInfo/ppeck:ConsumerData/ppeck:ContactInfo/ppeck:Email", Field = "Email")]
         [Payment("ACH", "CHECK|", "TenderData", @"/ppeck:Debit/ppeck:ConsumerInfo/ppeck:ConsumerData/ppeck:ContactInfo", CheckType = "Debit")]
-        [Payment("ACH", "CHECK|", "TenderData", @"/ppeck:Debit/ppeck:ConsumerInfo/ppeck:ConsumerData/ppeck:ContactInfo/ppeck:Telephone", CheckType = "Debit", Field = "Addr1")]
-        [Payment("ACH", "CHECK|", "TenderData", @"/ppeck:Debit/ppeck:ConsumerInfo/ppeck:ConsumerData/ppeck:ContactInfo/ppeck:Email", CheckType = "Debit", Field = "Addr2" )]
+        [Payment("ACH", "CHECK|", "TenderData", @"/ppeck:Debit/ppeck:ConsumerInfo/ppeck:ConsumerData/ppeck:ContactInfo/ppeck:Telephone", CheckType = "Debit", Field = "Telephone")]
+        [Payment("ACH", "CHECK|", "TenderData", @"/ppeck:Debit/ppeck:ConsumerInfo/ppeck:ConsumerData/ppeck:ContactInfo/ppeck:Email", CheckType = "Debit", Field = "Email" )]
         public ContactInfo ContactInfo
         {
             // ContactInfo supplies the Telephone and Email elements for both check directions and
