@@ -20,7 +20,6 @@ namespace SecurePayments.Schema.Messaging.Service.ElectronicChecking.AutomatedCl
         public CheckCntryCode CheckCntryCode { get; set; }
         public DateTime EffectiveDate { get; set; }
         public CTypeAccountType ConsumerAcctType { get; set; }
-        public ReceiverAcctInfo ReceiverAcctInfo { get; set; }
         public CTypeBaseCheck Check { get; set; }
         public ConsumerInfo ConsumerInfo { get; set; }
         public List<string> AddendumRecords { get; set; } = new List<string>();

@@ -376,12 +376,21 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
                 }
             }
 
-            // Debits are sent before credits, each as its own transaction, and both calls write to
-            // the same out parameters.
+            // Debits are sent before credits, each as its own transaction. A debit failure is
+            // kept in the out parameters; otherwise the credit result is returned.
             if (debitBatch != null)
                 ProcessTransaction(debitBatch, debitBatch.Request.TxnData.SocketTxnId, paymentSolution, out successArgs, out serviceProviderErrors);
             if (creditBatch != null)
-                ProcessTransaction(creditBatch, creditBatch.Request.TxnData.SocketTxnId, paymentSolution, out successArgs, out serviceProviderErrors);
+            {
+                SuccessArgs creditSuccessArgs;
+                SPErrorArgs creditErrors;
+                ProcessTransaction(creditBatch, creditBatch.Request.TxnData.SocketTxnId, paymentSolution, out creditSuccessArgs, out creditErrors);
+                if (debitBatch == null || serviceProviderErrors == null)
+                {
+                    successArgs = creditSuccessArgs;
+                    serviceProviderErrors = creditErrors;
+                }
+            }
         }
 
         public static void ProcessEvents(ACHPaymentData paymentData,
@@ -690,8 +699,11 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
             // configuration. It is met by either a consumer id or a first name.
             if (socketInfo.ElectronicCheckingConfiguration.ACH.AddtlConsumerData == true)
             {
-                if (string.IsNullOrEmpty(serializedTransaction.Request.CustomerData.ConsumerInfo.ConsumerId)
-                    && string.IsNullOrEmpty(serializedTransaction.Request.CustomerData.ConsumerInfo.ConsumerData.Name.FirstName))
+                ConsumerInfo consumerInfo = serializedTransaction.Request.CustomerData == null ? null : serializedTransaction.Request.CustomerData.ConsumerInfo;
+                if (consumerInfo == null
+                    || (string.IsNullOrEmpty(consumerInfo.ConsumerId)
+                        && (consumerInfo.ConsumerData == null || consumerInfo.ConsumerData.Name == null
+                            || string.IsNullOrEmpty(consumerInfo.ConsumerData.Name.FirstName))))
                 {
                     throw new SecurePaymentsAdditionalDataRequiredException("This service requires additional consumer data.");
                 }
@@ -785,8 +797,11 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
                 // debit's ConsumerInfo.
                 if (socketInfo.ElectronicCheckingConfiguration.ACH.AddtlConsumerData == true)
                 {
-                    if (string.IsNullOrEmpty(serializedTransaction.Request.TenderData.Debit.ConsumerInfo.ConsumerId)
-                        && string.IsNullOrEmpty(serializedTransaction.Request.TenderData.Debit.ConsumerInfo.ConsumerData.Name.FirstName))
+                    ConsumerInfo debitConsumerInfo = serializedTransaction.Request.TenderData.Debit.ConsumerInfo;
+                    if (debitConsumerInfo == null
+                        || (string.IsNullOrEmpty(debitConsumerInfo.ConsumerId)
+                            && (debitConsumerInfo.ConsumerData == null || debitConsumerInfo.ConsumerData.Name == null
+                                || string.IsNullOrEmpty(debitConsumerInfo.ConsumerData.Name.FirstName))))
                     {
                         throw new SecurePaymentsAdditionalDataRequiredException("This service requires additional consumer data.");
                     }
@@ -1385,9 +1400,9 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
                 }
             }
 
-            // This runs only for checks whose response is present and OK. It copies the approval
-            // code and ProcTxnId, then fills OCDSData.
-            if (transaction is ACHCheck && ((ACHCheck)transaction).Response != null && transaction.IsResponseOk && successArgs != null)
+            // This runs only when the response is OK, and for checks only when it is present. It
+            // copies the approval code and ProcTxnId, then fills OCDSData.
+            if ((!(transaction is ACHCheck) || ((ACHCheck)transaction).Response != null) && transaction.IsResponseOk && successArgs != null)
             {
                 //if the txn was successful, the response will have a ProcTxnId field 
                 try
@@ -1792,8 +1807,8 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
                 // If the account type cannot be read, OwnerType and UseType keep their defaults.
                 try
                 {
-                    paymentData.OwnerType = checkTxn.Request.TenderData.Debit.ReceiverAcctInfo.AcctType.OwnerType;
-                    paymentData.UseType = checkTxn.Request.TenderData.Debit.ReceiverAcctInfo.AcctType.UseType;
+                    paymentData.OwnerType = checkTxn.Request.TenderData.Debit.ConsumerAcctType.OwnerType;
+                    paymentData.UseType = checkTxn.Request.TenderData.Debit.ConsumerAcctType.UseType;
                 }
                 catch
                 {
