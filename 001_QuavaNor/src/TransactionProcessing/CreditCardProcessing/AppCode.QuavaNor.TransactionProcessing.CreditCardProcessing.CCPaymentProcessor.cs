@@ -1260,9 +1260,9 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                     paymentData.AVSData.State, paymentData.AVSData.PostalCode, paymentData.AVSData.Country, paymentData.AVSData.Phone);
 
             tx.Request.TxnData.SocketTxnId = paymentData.TransactionId;
-            // A null ApprovalCode is also not equal to "" and takes this branch, so the request
-            // goes out as Store_And_Forward. Only an exact empty string gives TxnCode Normal.
-            if (paymentData.ApprovalCode != "") // don't submit blank AIC/Approval Code
+            // A null or empty ApprovalCode gives TxnCode Normal. Any other value goes out as
+            // Store_And_Forward.
+            if (!String.IsNullOrEmpty(paymentData.ApprovalCode)) // don't submit blank AIC/Approval Code
             {
                 tx.Request.TxnData.ApprovalCode = paymentData.ApprovalCode;
                 tx.Request.TxnData.TxnCode = TypeTxnCode.Store_And_Forward;
@@ -1353,9 +1353,9 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                         tx.Request.ControlParams = new CREDITAUTHControlParams();
                         tx.Request.ControlParams.InstallmentConfig = new InstallmentConfig();
                         tx.Request.ControlParams.InstallmentConfig.DownPayment = extendedPaymentData.RecurringPayment.Setup_DownPayment;
-                        // The installment count passed is RecurringPayment.NumberOfPayments, the
-                        // same value sent as MultiClearSeqCnt when BillPayInd is set.
-                        tx.Request.ControlParams.InstallmentConfig.Installments = new InstallmentConfigInstallments(extendedPaymentData.RecurringPayment.Setup_AmtPerInstallment, extendedPaymentData.RecurringPayment.NumberOfPayments);
+                        // The installment count passed is RecurringPayment.Setup_NumberOfPayments,
+                        // the setup count read back from Installments.Cnt.
+                        tx.Request.ControlParams.InstallmentConfig.Installments = new InstallmentConfigInstallments(extendedPaymentData.RecurringPayment.Setup_AmtPerInstallment, extendedPaymentData.RecurringPayment.Setup_NumberOfPayments);
                         tx.Request.ControlParams.InstallmentConfig.Interval = extendedPaymentData.RecurringPayment.Setup_Interval;
                         tx.Request.ControlParams.InstallmentConfig.Period = extendedPaymentData.RecurringPayment.Setup_Period;
                         tx.Request.ControlParams.InstallmentConfig.StartDate = extendedPaymentData.RecurringPayment.Setup_StartDate;
