@@ -383,7 +383,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 		/// Tagged for AUTHONLY and AUTH but not for RETURN, unlike the restaurant data below.
 		/// </summary>
 		[Payment ( "CREDIT", "AUTHONLY|AUTH|", "TxnData", "/ppbcp:RetailData/ppbcp:ShiftId", Field = "ShiftId" )]
-		[Payment ( "CREDIT", "AUTHONLY|AUTH|", "TxnData", "/ppbcp:RetailData/ppbcp:TipAmt" )]
+		[Payment ( "CREDIT", "AUTHONLY|AUTH|", "TxnData", "/ppbcp:RetailData/ppbcp:TipAmt", Field = "TipAmt" )]
 		[Payment ( "CREDIT", "AUTHONLY|AUTH|", "TxnData", "/ppbcp:RetailData/ppbcp:ClerkId" , Field = "ClerkId")]
 		[Payment ( "CREDIT", "AUTHONLY|AUTH|", "TxnData", "/ppbcp:RetailData")]
 		public RetailData RetailData
