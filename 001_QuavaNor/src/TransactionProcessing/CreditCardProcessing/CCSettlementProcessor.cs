@@ -288,6 +288,13 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 			}
 			BankCardSettlementResponse response = new BankCardSettlementResponse();
 			response.SettlementMessage = releaseAction.Serialize().InnerXml;
+			if (releaseAction.Response == null)
+			{
+				response.ErrorResponseData = new BankCardSettlementErrorResponseData();
+				response.ErrorResponseData.ErrorType = ErrorOnType.BatchRelease;
+				allResponses.Add(response);
+				return allResponses;
+			}
 			response.StatusCode = releaseAction.Response.StatusCode;
 			response.StatusMsg = releaseAction.Response.StatusMsg;
 
@@ -386,6 +393,12 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 
 			BankCardSettlementResponse response = new BankCardSettlementResponse();
 			response.SettlementMessage = batchOpen.Serialize().InnerXml;
+			if (batchOpen.Response == null)
+			{
+				response.ErrorResponseData = new BankCardSettlementErrorResponseData();
+				response.ErrorResponseData.ErrorType = ErrorOnType.BatchRelease;
+				return response;
+			}
 			response.StatusCode = batchOpen.Response.StatusCode;
 			response.StatusMsg = batchOpen.Response.StatusMsg;
 
