@@ -131,7 +131,7 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
 		/// NetworkInfo starts null, like the other consumer detail objects.
 		/// </summary>
 		[Payment("ECK", "ACCTVAL|CHECK", "TenderData", "/ppeck:ECheck/ppeck:ConsumerInfo/ppeck:ConsumerData/ppeck:NetworkInfo")]
-		[Payment("ECK", "ACCTVAL|CHECK", "TenderData", "/ppeck:ECheck/ppeck:ConsumerInfo/ppeck:ConsumerData/ppeck:NetworkInfo/ppeck:/IPAddress")]
+		[Payment("ECK", "ACCTVAL|CHECK", "TenderData", "/ppeck:ECheck/ppeck:ConsumerInfo/ppeck:ConsumerData/ppeck:NetworkInfo/ppeck:IPAddress", Field="IPAddress")]
 		public NetworkInfo NetworkInfo
 		{
 			get { return _networkInfo; }
@@ -205,7 +205,7 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
 		}
 
 		private UseType _useType = UseType.Checking;
-		[Payment("ECK", "ACCTVAL|CHECK", "TenderData", "/ppeck:ECheck/ppeck:AcctType/ppeck:UserType")]
+		[Payment("ECK", "ACCTVAL|CHECK", "TenderData", "/ppeck:ECheck/ppeck:AcctType/ppeck:UseType")]
 		public UseType UseType
 		{
 			get { return _useType; }
@@ -233,7 +233,7 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
 		/// <summary>
 		/// Property: To be obsolete
 		/// </summary>
-		[Payment("ECK", "ACCTVAL|CHECK", "TenderData", "/ppeck:ECheck/ppeck:ConsumerData/ppeck:Name/ppeck:LastName")]
+		[Payment("ECK", "ACCTVAL|CHECK", "TenderData", "/ppeck:ECheck/ppeck:ConsumerInfo/ppeck:ConsumerData/ppeck:Name/ppeck:LastName")]
 		[Obsolete("This property is obsolete.  Set LastName on the Name object")]
 		public string LastName
 		{
