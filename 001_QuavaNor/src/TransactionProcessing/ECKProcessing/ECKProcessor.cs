@@ -160,6 +160,10 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
             if (string.IsNullOrEmpty(ippfServiceId))
                 ippfServiceId = GetFirstServiceId(paymentSolution);
 
+            bool txnTypeSupported = TransactionTypeSupported(paymentSolution, ippfServiceId, "CHECK");
+            if (!txnTypeSupported)
+                throw new SecurePaymentsTxnTypeNotSupportedException("ECK CHECK is not supported by this service provider");
+
             SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKCheck transaction = BuildCheck(paymentData, paymentSolution, ippfServiceId);
             if (merchantData != null)
                 transaction.Request.MerchantData = merchantData;
@@ -825,7 +829,7 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
                 // ConsumerId or a first name.
                 if (transaction.Request.TenderData.ECheck.ConsumerInfo == null ||
                     (string.IsNullOrEmpty(transaction.Request.TenderData.ECheck.ConsumerInfo.ConsumerId) &&
-                    string.IsNullOrEmpty(transaction.Request.TenderData.ECheck.ConsumerInfo.ConsumerData.Name.FirstName)))
+                    (transaction.Request.TenderData.ECheck.ConsumerInfo.ConsumerData.Name == null || string.IsNullOrEmpty(transaction.Request.TenderData.ECheck.ConsumerInfo.ConsumerData.Name.FirstName))))
                     throw new SecurePaymentsAdditionalDataRequiredException("This service requires additional consumer data.");
 
 
@@ -842,7 +846,7 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
         {
             SecurePayments.Schema.Messaging.Service.ElectronicChecking.Diff.ECKVoidFromECKCheck transaction = paymentSolution.ApplicationSession.GetECKActionBuilder(ippfServiceId).BuildECKVoid(check);
 
-            var service = paymentSolution.ApplicationSession.Settings.GetServices("ECK")[0];
+            var service = paymentSolution.ApplicationSession.Settings.GetServicesByServiceId(ippfServiceId)[0];
             // Reference ids are used only when this is configured and at least one of the
             // reference SocketTxnId or ProcTxnId is non-empty. Otherwise the target comes from the
             // original check itself.
