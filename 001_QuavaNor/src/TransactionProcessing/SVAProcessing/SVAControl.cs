@@ -49,7 +49,7 @@ namespace QuavaNor.TransactionProcessing.SVAProcessing
                 // Bindings are cleared before they are set up again because adding a second
                 // binding for the same property of a control throws, so PaymentSolution can be
                 // assigned more than once. The text boxes get their bindings only here, so the
-                // setters that call ReadValue need PaymentSolution to have been set first.
+                // setters that call ReadValue refresh the display only once PaymentSolution is set.
                 _paymentSolution = value;
                 this.ClearControlBindings();
                 this.SetupControlBindings();
@@ -101,7 +101,7 @@ namespace QuavaNor.TransactionProcessing.SVAProcessing
                 _paymentData.Amt = value;
                 // Pushes the new amount into the text box through the Format handler, so it shows
                 // as currency.
-                this.svaCardAmount.DataBindings["Text"].ReadValue();
+                if (this.svaCardAmount.DataBindings["Text"] != null) this.svaCardAmount.DataBindings["Text"].ReadValue();
             }
         }
 
@@ -116,7 +116,7 @@ namespace QuavaNor.TransactionProcessing.SVAProcessing
             {
                 if (String.IsNullOrEmpty(value)) return;
                 _paymentData.ClerkId = value;
-                this.svaClerkID.DataBindings["Text"].ReadValue();
+                if (this.svaClerkID.DataBindings["Text"] != null) this.svaClerkID.DataBindings["Text"].ReadValue();
             }
         }
 
