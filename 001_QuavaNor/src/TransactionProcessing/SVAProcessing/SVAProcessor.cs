@@ -1322,8 +1322,8 @@ namespace QuavaNor.TransactionProcessing.SVAProcessing
                         string txnTypeScope = ((PaymentAttribute)attribute).TxnTypeScope;
                         // TxnTypeScope holds pipe-terminated type names. For example,
                         // "ACTIVATE|REDEEM|" matches txnType REDEEM through the substring
-                        // "REDEEM|". A null scope throws here.
-                        if (txnTypeScope.Contains(txnType + "|"))
+                        // "|REDEEM|" once a leading pipe is added. A null scope throws here.
+                        if (("|" + txnTypeScope).Contains("|" + txnType + "|"))
                         {
                             // The rule key is RootAggregate and XPath joined with no separator. It
                             // must match the keys returned by GetClassTypeDataRules exactly.
@@ -1503,11 +1503,11 @@ namespace QuavaNor.TransactionProcessing.SVAProcessing
             svaPaymentData.ClerkId = SVASample.Request.TxnData.ClerkId;
             svaPaymentData.CurrencyCode = SVASample.Request.TxnData.CurrencyCode;
 
-            if (SVASample.Request.TenderData.ConsumerIds != null && SVASample.Request.TenderData.ConsumerIds.Count > 0)
+            if (SVASample.Request.TenderData.ConsumerIds != null && SVASample.Request.TenderData.ConsumerIds.Count > 0 && SVASample.Request.TenderData.ConsumerIds[0].CardData != null)
             {
                 // Only the first consumer id is read. Its CardData is null for entry codes other
-                // than swiped or manual (BuildActivate leaves it unset), which makes this line
-                // throw. Expiration and the other fields keep SVAPaymentData defaults.
+                // than swiped or manual (BuildActivate leaves it unset), and then no card fields
+                // are copied. Expiration and the other fields keep SVAPaymentData defaults.
                 svaPaymentData.AcctNumber = SVASample.Request.TenderData.ConsumerIds[0].CardData.AcctNum;
                 svaPaymentData.CVData = SVASample.Request.TenderData.ConsumerIds[0].CardData.CVData;
 
