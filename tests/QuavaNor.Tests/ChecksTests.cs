@@ -56,7 +56,7 @@ namespace QuavaNor.Tests
         [Fact]
         public void AchAccountValidationApprovesAGoodRoutingNumberOnly()
         {
-            Assert.NotNull(Send(ach.SendAcctVal));
+            Assert.False(string.IsNullOrEmpty(Send(ach.SendAcctVal).ProcTxnId));
             ach.RoutingNumber = BadRouting;
             Assert.Null(Send(ach.SendAcctVal));
             Assert.Equal(ErrorArgs.ErrorType.ServiceProvider, error.Error);
@@ -91,6 +91,23 @@ namespace QuavaNor.Tests
                     string request = Send(send).Transaction;
                     Assert.All(new[] { "<FirstName>Jo</FirstName>", "<Addr1>1 Main St</Addr1>", "<Telephone>555-0100</Telephone>" }, value => Assert.Contains(value, request));
                 }
+            }
+        }
+
+        [Fact]
+        public void AchAmountAndNameSetBeforeTheControlLoadsAreSent()
+        {
+            using (Form form = new Form())
+            {
+                ACHControl control = new ACHControl { PaymentSolution = solution, Amount = 12m, CustomerName = new Name { FirstName = "Jo" } };
+                control.OnSuccess += (s, e) => success = e;
+                form.Controls.Add(control);
+                form.Show();
+                control.RoutingNumber = GoodRouting;
+                control.AccountNumber = "123456789";
+                SuccessArgs check = Send(control.SendCheck);
+                Assert.Equal(12m, check.Amt);
+                Assert.Contains("<FirstName>Jo</FirstName>", check.Transaction);
             }
         }
 
