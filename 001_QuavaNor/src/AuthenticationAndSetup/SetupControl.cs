@@ -488,13 +488,13 @@ namespace QuavaNor.AuthenticationAndSetup
                 // Logon threw before _paymentSolution was assigned, so after rotating the key the
                 // user has to log on again. The name comes from the definition, or from
                 // ApplicationName when the definition's name is empty.
-                string a = _appDefinition.Name;
+                string offlineAppName = _appDefinition.Name;
 
-                if (String.IsNullOrEmpty(a))
-                    a = _applicationName;
+                if (String.IsNullOrEmpty(offlineAppName))
+                    offlineAppName = _applicationName;
 
                 // Have to get back offline session credentials for rotation of key.
-                OfflineSession os = SetupProcessor.GetOfflineSession(userNameText.Text, passwordText.Text, a, "");
+                OfflineSession os = SetupProcessor.GetOfflineSession(userNameText.Text, passwordText.Text, offlineAppName, "");
 
                 try
                 {
@@ -512,13 +512,13 @@ namespace QuavaNor.AuthenticationAndSetup
             {
                 // This path rotates nothing itself. It reports through OnError and leaves the
                 // expired key to the host.
-                string a = _appDefinition.Name;
+                string offlineAppName = _appDefinition.Name;
 
-                if (String.IsNullOrEmpty(a))
-                    a = _applicationName;
+                if (String.IsNullOrEmpty(offlineAppName))
+                    offlineAppName = _applicationName;
 
                 // Have to get back offline session credentials for rotation of key.
-                SetupProcessor.GetOfflineSession(userNameText.Text, passwordText.Text, a, "");
+                SetupProcessor.GetOfflineSession(userNameText.Text, passwordText.Text, offlineAppName, "");
 
                 System.Guid keyId = ex.KeyId;
 
@@ -617,10 +617,10 @@ namespace QuavaNor.AuthenticationAndSetup
             }
             catch (SecurePaymentMasterKeyExpiredException ex)
             {
-                string a = _appDefinition.Name;
+                string offlineAppName = _appDefinition.Name;
 
-                if (String.IsNullOrEmpty(a))
-                    a = _applicationName;
+                if (String.IsNullOrEmpty(offlineAppName))
+                    offlineAppName = _applicationName;
 
                 // Have to get back offline session credentials for rotation of key.
                 OfflineSession os;
@@ -628,11 +628,11 @@ namespace QuavaNor.AuthenticationAndSetup
                 // the new password; otherwise with the current one.
                 if (populated)
                 {
-                    os = SetupProcessor.GetOfflineSession(userNameText.Text, confirmNewPasswordText.Text, a, "");
+                    os = SetupProcessor.GetOfflineSession(userNameText.Text, confirmNewPasswordText.Text, offlineAppName, "");
                 }
                 else
                 {
-                    os = SetupProcessor.GetOfflineSession(userNameText.Text, passwordText.Text, a, "");
+                    os = SetupProcessor.GetOfflineSession(userNameText.Text, passwordText.Text, offlineAppName, "");
                 }
 
                 try
@@ -665,13 +665,13 @@ namespace QuavaNor.AuthenticationAndSetup
             }
             catch (SecurePaymentEncryptionKeyExpiredException ex)
             {
-                string a = _appDefinition.Name;
+                string offlineAppName = _appDefinition.Name;
 
-                if (String.IsNullOrEmpty(a))
-                    a = _applicationName;
+                if (String.IsNullOrEmpty(offlineAppName))
+                    offlineAppName = _applicationName;
 
                 // Have to get back offline session credentials for rotation of key.
-                SetupProcessor.GetOfflineSession(userNameText.Text, passwordText.Text, a, "");
+                SetupProcessor.GetOfflineSession(userNameText.Text, passwordText.Text, offlineAppName, "");
 
                 System.Guid keyId = ex.KeyId;
 

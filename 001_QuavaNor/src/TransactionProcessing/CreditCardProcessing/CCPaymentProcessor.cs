@@ -820,8 +820,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                         // leading nodes and keep element names as they are. Others skip one and
                         // get a "ppbcp:" prefix. Example: nodes A, B, C give "/ppbcp:B/ppbcp:C";
                         // nodes x:A, B, C, D give "/C/D".
-                        int b = extendedType ? 2 : 1;
-                        for (int k = b; k < nodes.Length; k++)
+                        int startIndex = extendedType ? 2 : 1;
+                        for (int k = startIndex; k < nodes.Length; k++)
                         {
                             if (!extendedType)
                                 xpath += "/" + "ppbcp:" + nodes[k].Element;
