@@ -95,45 +95,45 @@ namespace QuavaNor.Common
                     // The order of the prefix checks matters. Amex (34, 37) and Diners Club
                     // (300-305, 36, 38) must be tested before the catch-all "^(3)" branch, or
                     // those cards would be held to the 16-digit rule.
-                    if (Regex.IsMatch("" + creditCardNumber + "", "^(34|37)"))// AmericanExpress
+                    if (Regex.IsMatch(creditCardNumber, "^(34|37)"))// AmericanExpress
                     {
 
                         return (15 == creditCardNumber.Length);
                     }
-                    if (Regex.IsMatch("" + creditCardNumber + "", "^(51|52|53|54|55)")) // Mastercard
+                    if (Regex.IsMatch(creditCardNumber, "^(51|52|53|54|55)")) // Mastercard
                     {
 
                         return (16 == creditCardNumber.Length);
                     }
-                    if (Regex.IsMatch("" + creditCardNumber + "", "^(4)")) // Visa
+                    if (Regex.IsMatch(creditCardNumber, "^(4)")) // Visa
                     {
 
                         // Visa is accepted with either 13 or 16 digits.
                         return (13 == creditCardNumber.Length || 16 == creditCardNumber.Length);
                     }
-                    if (Regex.IsMatch("" + creditCardNumber + "", "^(300|301|302|303|304|305|36|38)"))// DinersClub
+                    if (Regex.IsMatch(creditCardNumber, "^(300|301|302|303|304|305|36|38)"))// DinersClub
                     {
 
                         return (14 == creditCardNumber.Length);
                     }
-                    if (Regex.IsMatch("" + creditCardNumber + "", "^(2014|2149)"))// enRoute
+                    if (Regex.IsMatch(creditCardNumber, "^(2014|2149)"))// enRoute
                     {
 
                         return (15 == creditCardNumber.Length);
                     }
-                    if (Regex.IsMatch("" + creditCardNumber + "", "^(6011)"))// Discover
+                    if (Regex.IsMatch(creditCardNumber, "^(6011)"))// Discover
                     {
 
                         return (16 == creditCardNumber.Length);
                     }
                     // Any other number starting with 3 that reaches this point must be exactly 16
                     // digits long.
-                    if (Regex.IsMatch("" + creditCardNumber + "", "^(3)"))// JCB
+                    if (Regex.IsMatch(creditCardNumber, "^(3)"))// JCB
                     {
 
                         return (16 == creditCardNumber.Length);
                     }
-                    if (Regex.IsMatch("" + creditCardNumber + "", "^(2131|1800)"))// JCB
+                    if (Regex.IsMatch(creditCardNumber, "^(2131|1800)"))// JCB
                     {
 
                         return (15 == creditCardNumber.Length);
