@@ -65,9 +65,9 @@ namespace QuavaNor.Common
                 if (att is PaymentAttribute)
                 {
                     string paymentAttrTxnTypeScope = ((PaymentAttribute)att).TxnTypeScope;
-                    // TxnTypeScope lists types, each followed by "|". A scope of "Sale|Void|"
-                    // matches txnType "Void". The test is a substring match.
-                    if (paymentAttrTxnTypeScope.Contains(txnType + "|"))
+                    // TxnTypeScope lists types separated by "|". A scope of "Sale|Void|"
+                    // matches txnType "Void"; only a whole entry matches.
+                    if (("|" + paymentAttrTxnTypeScope + "|").Contains("|" + txnType + "|"))
                     {
                         // The rule key is RootAggregate and XPath joined with no separator.
                         // Attributes without a matching rule are skipped.

@@ -1638,10 +1638,10 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
                     if (attrib is QuavaNor.Common.PaymentAttribute)
                     {
                         string scope = ((QuavaNor.Common.PaymentAttribute)attrib).TxnTypeScope;
-                        // TxnTypeScope is a list in which each type ends with a bar. For example,
-                        // "CHECK|ACCTVAL|" matches txnType "CHECK" and "ACCTVAL". A type written
-                        // without its trailing bar never matches.
-                        if (scope.Contains(txnType + "|"))
+                        // TxnTypeScope is a list of types separated by bars. For example,
+                        // "CHECK|ACCTVAL|" matches txnType "CHECK" and "ACCTVAL", and "CHECK"
+                        // matches "CHECK". Only a whole entry matches.
+                        if (("|" + scope + "|").Contains("|" + txnType + "|"))
                         {
                             // Rules are keyed by RootAggregate followed directly by XPath with no
                             // separator, so both parts must concatenate to exactly the key the

@@ -216,9 +216,9 @@ namespace QuavaNor.TransactionProcessing.AUTHProcessing
                     {
                         string scope = ((QuavaNor.Common.PaymentAttribute)att).TxnTypeScope;
 
-                        // Each scope entry ends in "|". Requiring it stops a txnType from matching
-                        // only the start of a longer entry, so "Sign" does not match "SignOn|".
-                        if (scope.Contains(txnType + "|"))
+                        // Scope entries are separated by "|". Only a whole entry matches, so
+                        // "Sign" does not match "SignOn|".
+                        if (("|" + scope + "|").Contains("|" + txnType + "|"))
                         {
                             // Application rules are keyed by RootAggregate and XPath joined with
                             // no separator.

@@ -739,11 +739,10 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                         if (attribute is PaymentAttribute)
                         {
                             String txnTypeScope = ((PaymentAttribute)attribute).TxnTypeScope;
-                            // TxnTypeScope is matched by substring, with txnType followed by "|".
-                            // Each entry in the scope therefore needs a trailing bar. Example:
-                            // scope "AUTH|RETURN|" matches "RETURN", while "AUTH|RETURN" would
-                            // not.
-                            if (txnTypeScope.Contains(txnType + "|"))
+                            // TxnTypeScope is a bar-separated list whose whole entries match.
+                            // Example: scopes "AUTH|RETURN|" and "AUTH|RETURN" match "RETURN",
+                            // while "INCAUTH|" does not match "AUTH".
+                            if (("|" + txnTypeScope + "|").Contains("|" + txnType + "|"))
                             {
                                 if (dataRulesByXpath.ContainsKey(((PaymentAttribute)attribute).RootAggregate + ((PaymentAttribute)attribute).XPath))
                                 {

@@ -1569,10 +1569,9 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
                     if (attr is QuavaNor.Common.PaymentAttribute)
                     {
                         string scope = ((QuavaNor.Common.PaymentAttribute)attr).TxnTypeScope;
-                        // The scope is a pipe-delimited list with a trailing pipe. For example,
-                        // "ACCTVAL|CHECK|" matches txnType "CHECK" through "CHECK|". An entry that
-                        // lacks its trailing pipe never matches.
-                        if (scope.Contains(txnType + "|"))
+                        // The scope is a pipe-delimited list. For example, "ACCTVAL|CHECK"
+                        // matches txnType "CHECK"; only a whole entry matches.
+                        if (("|" + scope + "|").Contains("|" + txnType + "|"))
                         {
                             // Configured rules are keyed by RootAggregate followed directly by
                             // XPath, with no separator between them.

@@ -498,9 +498,9 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
                         if (attr is PaymentAttribute)
                         {
                             string txnTypeScope = ((PaymentAttribute)attr).TxnTypeScope;
-                            // TxnTypeScope is a pipe-terminated list tested by plain substring.
+                            // TxnTypeScope is a pipe-separated list whose whole entries match.
                             // For example, the scope "AUTH|RETURN|" matches the txnType "RETURN".
-                            if (txnTypeScope.Contains(txnType + "|"))
+                            if (("|" + txnTypeScope + "|").Contains("|" + txnType + "|"))
                             {
                                 // Rules are keyed by RootAggregate followed by XPath, concatenated
                                 // with no separator.

@@ -1245,10 +1245,10 @@ namespace QuavaNor.TransactionProcessing.RDCProcessing
                     if (pa is PaymentAttribute)
                     {
                         string txnTypeScope = ((PaymentAttribute)pa).TxnTypeScope;
-                        // This is a substring test on the pipe-terminated scope list. txnType
-                        // "BATCH" matches a scope of "CHECK|BATCH|", and it also matches any scope
-                        // entry that ends in "BATCH|".
-                        if (txnTypeScope.Contains(txnType + "|"))
+                        // The scope is a pipe-separated list whose whole entries match. txnType
+                        // "BATCH" matches a scope of "CHECK|BATCH|", but not an entry such as
+                        // "VOIDBATCH".
+                        if (("|" + txnTypeScope + "|").Contains("|" + txnType + "|"))
                         {
                             // Rules are keyed by RootAggregate followed by XPath. A property whose
                             // concatenated path has no rule for this transaction type is silently

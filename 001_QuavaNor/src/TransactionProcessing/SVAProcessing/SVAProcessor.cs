@@ -1320,10 +1320,10 @@ namespace QuavaNor.TransactionProcessing.SVAProcessing
                     if (attribute is PaymentAttribute)
                     {
                         string txnTypeScope = ((PaymentAttribute)attribute).TxnTypeScope;
-                        // TxnTypeScope holds pipe-terminated type names. For example,
-                        // "ACTIVATE|REDEEM|" matches txnType REDEEM through the substring
-                        // "|REDEEM|" once a leading pipe is added. A null scope throws here.
-                        if (("|" + txnTypeScope).Contains("|" + txnType + "|"))
+                        // TxnTypeScope holds pipe-separated type names. For example,
+                        // "ACTIVATE|REDEEM" matches txnType REDEEM through the substring
+                        // "|REDEEM|" once a pipe is added at each end.
+                        if (("|" + txnTypeScope + "|").Contains("|" + txnType + "|"))
                         {
                             // The rule key is RootAggregate and XPath joined with no separator. It
                             // must match the keys returned by GetClassTypeDataRules exactly.
