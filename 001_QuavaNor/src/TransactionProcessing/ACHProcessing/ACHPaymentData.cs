@@ -345,11 +345,11 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
         // these must appear in this order
         [Payment("ACH", "CHECK", "TenderData", "/ppeck:Debit/ppeck:Check/ppeck:MICRFields/ppeck:AccountNumber", CheckType = "Debit")]
         [Payment("ACH", "CHECK", "TenderData", "/ppeck:Credit/ppeck:ReceiverAcctInfo/ppeck:AcctNum", CheckType = "Credit")]
-        [Payment("ACH", "ACCTVAL", "TenderData", "/ppeck:ReceiverAcctInfo/ppeck:AccountNumber")]
+        [Payment("ACH", "ACCTVAL", "TenderData", "/ppeck:ReceiverAcctInfo/ppeck:AcctNum")]
         public string AccountNumber 
         {
-            // A credit writes ReceiverAcctInfo/AcctNum, while ACCTVAL writes
-            // ReceiverAcctInfo/AccountNumber and a debit writes Check/MICRFields/AccountNumber.
+            // A credit and ACCTVAL write ReceiverAcctInfo/AcctNum, while a debit writes
+            // Check/MICRFields/AccountNumber.
             get { return _accountNumber; }
             set { _accountNumber = value; }
         }
@@ -401,11 +401,11 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
 
         // these must appear in this order
         [Payment("ACH", "CHECK", "TenderData", "/ppeck:Credit/ppeck:Amt", CheckType = "Credit")]
-        [Payment("ACH", "ACCTVAL", "TxnData", "/ppeck:Debit/ppeck:Amt")]
+        [Payment("ACH", "ACCTVAL", "TxnData", "/ppeck:Amt")]
         [Payment("ACH", "CHECK", "TenderData", "/ppeck:Debit/ppeck:Amt", CheckType = "Debit")]
         public decimal Amount 
         {
-            // ACCTVAL puts the amount in TxnData under a Debit element, while a check puts it in
+            // ACCTVAL puts the amount directly in TxnData, while a check puts it in
             // TenderData under Debit or Credit by direction. The default 0 is sent as is when the
             // amount is never set.
             get { return _amount; }

@@ -270,7 +270,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
             this.addressZip.Name = "addressZip";
             this.addressZip.Size = new System.Drawing.Size(75, 20);
             this.addressZip.TabIndex = 43;
-            this.addressZip.Tag = "AVSData.Zip";
+            this.addressZip.Tag = "AVSData.PostalCode";
             // 
             // ZipLabel
             // 
@@ -279,7 +279,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
             this.ZipLabel.Name = "ZipLabel";
             this.ZipLabel.Size = new System.Drawing.Size(22, 13);
             this.ZipLabel.TabIndex = 42;
-            this.ZipLabel.Tag = "AVSData.Zip";
+            this.ZipLabel.Tag = "AVSData.PostalCode";
             this.ZipLabel.Text = "Zip";
             // 
             // StateLabel

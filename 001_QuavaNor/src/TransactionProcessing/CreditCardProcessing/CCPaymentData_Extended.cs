@@ -48,7 +48,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 		[Payment ( "CREDIT", "AUTHONLY|AUTH|RETURN|", "TxnData", "/ppbcp:Level2Data/ppbcp:CustCode" , Field = "CustCode")]
 		[Payment ( "CREDIT", "AUTHONLY|AUTH|RETURN|", "TxnData", "/ppbcp:Level2Data/ppbcp:Desc" , Field = "Desc")]
 		[Payment ( "CREDIT", "AUTHONLY|AUTH|RETURN|", "TxnData", "/ppbcp:Level2Data/ppbcp:DestinationCntryCode" , Field = "DestinationCntryCode")]
-		[Payment ( "CREDIT", "AUTHONLY|AUTH|RETURN|", "TxnData", "/ppbcp:Level2Data/ppbcp:DesinationPostal" , Field = "DesinationPostal")]
+		[Payment ( "CREDIT", "AUTHONLY|AUTH|RETURN|", "TxnData", "/ppbcp:Level2Data/ppbcp:DestinationPostal" , Field = "DestinationPostal")]
 		[Payment ( "CREDIT", "AUTHONLY|AUTH|RETURN|", "TxnData", "/ppbcp:Level2Data/ppbcp:DutyAmt" , Field = "DutyAmt")]
 		[Payment ( "CREDIT", "AUTHONLY|AUTH|RETURN|", "TxnData", "/ppbcp:Level2Data/ppbcp:FreightAmt" , Field = "FreightAmt")]
 		public Level2Data Level2Data

@@ -156,7 +156,7 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
 		private MICRFields _MICRFields = new MICRFields();
 		[Payment("ECK", "ACCTVAL|CHECK", "TenderData", "/ppeck:ECheck/ppeck:MICRFields")]
 		[Payment("ECK", "ACCTVAL|CHECK", "TenderData", "/ppeck:ECheck/ppeck:MICRFields/ppeck:ExtProcCode", Field="ExtProcCode")]
-		[Payment("ECK", "ACCTVAL|CHECK", "TenderData", "/ppeck:ECheck/ppeck:MICRFields//ppeck:RoutingNumber", Field="RoutingNumber")]
+		[Payment("ECK", "ACCTVAL|CHECK", "TenderData", "/ppeck:ECheck/ppeck:MICRFields/ppeck:RoutingNumber", Field="RoutingNumber")]
 		[Payment("ECK", "ACCTVAL|CHECK", "TenderData", "/ppeck:ECheck/ppeck:MICRFields/ppeck:OnUs", Field="OnUs")]
 		[Payment("ECK", "ACCTVAL|CHECK", "TenderData", "/ppeck:ECheck/ppeck:MICRFields/ppeck:CheckNumber", Field="CheckNumber")]
 		[Payment("ECK", "ACCTVAL|CHECK", "TenderData", "/ppeck:ECheck/ppeck:MICRFields/ppeck:AccountNumber", Field="AccountNumber")]
@@ -264,7 +264,7 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
 		/// <summary>
 		/// Property: Start date
 		/// </summary>
-		[Payment("ECK", "EVENTS|QUERYTXN", "TxnData", "/ppeck:StartDate")]
+		[Payment("ECK", "EVENTS|QUERYTXN", "TxnData", "/ppeck:DateRange/ppeck:StartDate")]
 		public DateTime StartDate
 		{
 			get { return _startDate; }
@@ -275,7 +275,7 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
 		/// <summary>
 		/// Property: End date
 		/// </summary>
-		[Payment("ECK", "EVENTS|QUERYTXN", "TxnData", "/ppeck:EndDate")]
+		[Payment("ECK", "EVENTS|QUERYTXN", "TxnData", "/ppeck:DateRange/ppeck:EndDate")]
 		public DateTime EndDate
 		{
 			get { return _endDate; }
