@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using QuavaNor.Common;
 using QuavaNor.TransactionProcessing.ACHProcessing;
+using QuavaNor.TransactionProcessing.AUTHProcessing;
 using QuavaNor.TransactionProcessing.ECKProcessing;
 using SecurePayments.Framework;
 using SecurePayments.Schema.Messaging.Service.PTLSDom;
@@ -65,6 +66,16 @@ namespace QuavaNor.Tests
             Assert.Null(Send(NewAch().SendAcctVal));
             Assert.Equal(ErrorArgs.ErrorType.Validation, error.Error);
             Assert.Equal("TenderData/ppeck:ReceiverAcctInfo/ppeck:AcctNum", error.ValidationError[0].RuleKey);
+        }
+
+        [Fact]
+        public void DataRulesMatchWholeTypeNamesAndNameTheElementsTheBuildersWrite()
+        {
+            Assert.Equal(3, AUTHProcessor.GetDataRules("CHANGECRED", "", solution).Count);
+            Assert.Equal(2, ACHProcessor.GetDataRules("CHECK", "Debit", solution).Count);
+            ach.AccountNumber = "12";
+            Assert.Null(Send(ach.SendAcctVal));
+            Assert.Equal(new[] { "AccountNumber" }, ACHProcessor.CreateValidationDictionary(error.ValidationError).Keys);
         }
 
         [Fact]
