@@ -641,8 +641,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
         {
             ACHAccountValidation serializedTransaction = paymentSolution.ApplicationSession.GetACHActionBuilder(ippfServiceId).BuildAccountValidation();
 
-            // Config comes from the first ACH service, not from ippfServiceId.
-            Service socketInfo = paymentSolution.ApplicationSession.Settings.GetServices("ACH")[0];
+            Service socketInfo = paymentSolution.ApplicationSession.Settings.GetServicesByServiceId(ippfServiceId)[0];
 
             // Customer data is attached only when at least one consumer field is present.
             // Structured objects (Name, Address, ContactInfo) take precedence over the flat
@@ -695,8 +694,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
                     serializedTransaction.Request.CustomerData.ConsumerInfo.ConsumerData.NetworkInfo = paymentData.NetworkInfo;
             }
 
-            // The AddtlConsumerData requirement is read from the first ACH service's
-            // configuration. It is met by either a consumer id or a first name.
+            // The AddtlConsumerData requirement is met by either a consumer id or a first name.
             if (socketInfo.ElectronicCheckingConfiguration.ACH.AddtlConsumerData == true)
             {
                 ConsumerInfo consumerInfo = serializedTransaction.Request.CustomerData == null ? null : serializedTransaction.Request.CustomerData.ConsumerInfo;
@@ -732,7 +730,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
             // The SEC code is set for both debits and credits.
             serializedTransaction.Request.ControlParams.SECCode = paymentData.SECCode;
 
-            Service socketInfo = paymentSolution.ApplicationSession.Settings.GetServices("ACH")[0];
+            Service socketInfo = paymentSolution.ApplicationSession.Settings.GetServicesByServiceId(ippfServiceId)[0];
 
             // A debit carries the consumer's account in MICR fields under ItemChoiceType1.Tag18. A
             // credit carries it in ReceiverAcctInfo under ItemChoiceType.Tag1.
@@ -879,8 +877,6 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
         {
             ACHReversalFromACHCheck newTransaction = paymentSolution.ApplicationSession.GetACHActionBuilder(ippfServiceId).BuildACHReversal(checkTxn);
 
-            // Config is read for the given service id, whereas ProcessTransaction reads the first
-            // ACH service.
             Service socketInfo = paymentSolution.ApplicationSession.Settings.GetServicesByServiceId(ippfServiceId)[0];
 
             // TargetTxnId points the reversal at the original check. MerchantTxnId reuses the
@@ -1163,7 +1159,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
             successArgs = null;
             serviceProviderErrors = null;
 
-            List<Service> servicesList = paymentSolution.ApplicationSession.Settings.GetServices("ACH");
+            List<Service> servicesList = paymentSolution.ApplicationSession.Settings.GetServicesByServiceId(transaction.IppfServiceId);
 
             if (transaction is ACHCheck)
             {
@@ -1175,8 +1171,8 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
                 successArgs.TxnType = transaction.TxnType;
                 successArgs.SocketTxnId = socketTxnId;
 
-                // Check handling is chosen by the BatchType of the first configured ACH service,
-                // whichever service id built the transaction.
+                // Check handling is chosen by the BatchType of the service that built the
+                // transaction.
                 switch (servicesList[0].ElectronicCheckingConfiguration.BatchType)
                 {
                     case ECKConfigBatchType.Sockets:

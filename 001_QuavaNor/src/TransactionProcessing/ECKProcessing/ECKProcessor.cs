@@ -723,7 +723,7 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
                 if (paymentData.NetworkInfo != null)
                     transaction.Request.TenderData.ECheck.ConsumerInfo.ConsumerData.NetworkInfo = paymentData.NetworkInfo;
             }
-            var service = paymentSolution.ApplicationSession.Settings.GetServices("ECK")[0];
+            var service = paymentSolution.ApplicationSession.Settings.GetServicesByServiceId(ippfServiceId)[0];
             if (service.ElectronicCheckingConfiguration.ECK.AddtlConsumerInfo)
             {
                 // When additional consumer info is required, the request fails here unless the

@@ -865,10 +865,8 @@ namespace QuavaNor.TransactionProcessing.RDCProcessing
 
             transaction.RDCQueryBatch.Request.MerchantData.DepositorId = batch.Request.MerchantData.DepositorId;
             transaction.RDCQueryBatch.Request.TxnData.BatchName = batch.Request.TxnData.BatchName;
-            // The lookup mode is taken from the first RDC service, whatever ippfServiceId was
-            // passed.
             SecurePayments.Framework.Configuration.Service service = paymentSolution.ApplicationSession.Settings.GetServicesByServiceId(
-                GetFirstServiceId(paymentSolution))[0];
+                ippfServiceId)[0];
             switch (service.ElectronicCheckingConfiguration.RDC.QueryByTxnId)
             {
                 case SecurePayments.Schema.Messaging.Service.PTLSDom.TypeTxnIdSupport.ProcTxnId:
@@ -905,10 +903,9 @@ namespace QuavaNor.TransactionProcessing.RDCProcessing
             resubmitTransaction.RDCResubmit.Request.MerchantData.DepositorId = check.Request.MerchantData.DepositorId;
             // The resubmit time is the local machine time when the request is built.
             resubmitTransaction.ResubmitDateTime = DateTime.Now;
-            // Resubmit follows ResubmitByTxnId rather than QueryByTxnId, and reads it from the
-            // first RDC service whatever ippfServiceId was passed.
+            // Resubmit follows ResubmitByTxnId rather than QueryByTxnId.
             SecurePayments.Framework.Configuration.Service service = paymentSolution.ApplicationSession.Settings.GetServicesByServiceId(
-                GetFirstServiceId(paymentSolution))[0];
+                ippfServiceId)[0];
             switch (service.ElectronicCheckingConfiguration.RDC.ResubmitByTxnId)
             {
                 case SecurePayments.Schema.Messaging.Service.PTLSDom.TypeTxnIdSupport.ProcTxnId:
