@@ -441,6 +441,8 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
         {
             Utilities.InitializeOutParams(out successArgs, out serviceProviderErrors);
 
+            Utilities.VerifyArgs(serializedTransaction, diffObject, diffObject.SocketTxnId, paymentSolution);
+
             ActionBase serializedTransactionBase = null;
 
             // A query accepts any deserialized transaction type; no type check is made on the
@@ -529,6 +531,8 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
         {
             Utilities.InitializeOutParams(out successArgs, out serviceProviderErrors);
 
+            Utilities.VerifyArgs(serializedTransaction, diffObject, diffObject.SocketTxnId, paymentSolution);
+
             ActionBase serializedTransactionBase = null;
 
             if (!TransactionTypeSupported(paymentSolution, ippfServiceId, "VOIDBATCH"))
@@ -585,6 +589,8 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
                                            out SPErrorArgs serviceProviderErrors)
         {
             Utilities.InitializeOutParams(out successArgs, out serviceProviderErrors);
+
+            Utilities.VerifyArgs(serializedTransaction, diffObject, diffObject.SocketTxnId, paymentSolution);
 
             ActionBase serializedTransactionBase = null;
 
