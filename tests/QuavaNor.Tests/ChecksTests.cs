@@ -287,5 +287,16 @@ namespace QuavaNor.Tests
             eck.StartDate = eck.EndDate = DateTime.Today.AddDays(-1);
             Assert.Empty(((CheckResponse)ECKProcessor.GetResponseBase(Send(eck.SendEvents).Transaction)).SuccessRespData.Txns);
         }
+
+        [Fact]
+        public void AchCreditWithAnAddressOnlyAsksForAdditionalConsumerData()
+        {
+            // No socket in the stand-in's settings turns AddtlConsumerData on.
+            solution.ApplicationSession.Settings.GetServices("ACH")[0].ElectronicCheckingConfiguration.ACH.AddtlConsumerData = true;
+            ACHPaymentData credit = new ACHPaymentData { IsCredit = true, RoutingNumber = GoodRouting, AccountNumber = "123456789", Amount = 5m, Address = new Address() };
+            SuccessArgs args;
+            SPErrorArgs errors;
+            Assert.Throws<SecurePaymentsAdditionalDataRequiredException>(() => ACHProcessor.ProcessCheck(credit, solution, out args, out errors));
+        }
     }
 }

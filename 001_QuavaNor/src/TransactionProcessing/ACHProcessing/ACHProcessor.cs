@@ -866,8 +866,11 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
                 // Same consumer-data requirement, checked against the credit's ConsumerInfo.
                 if (socketInfo.ElectronicCheckingConfiguration.ACH.AddtlConsumerData == true)
                 {
-                    if (string.IsNullOrEmpty(serializedTransaction.Request.TenderData.Credit.ConsumerInfo.ConsumerId)
-                        && string.IsNullOrEmpty(serializedTransaction.Request.TenderData.Credit.ConsumerInfo.ConsumerData.Name.FirstName))
+                    ConsumerInfo creditConsumerInfo = serializedTransaction.Request.TenderData.Credit.ConsumerInfo;
+                    if (creditConsumerInfo == null
+                        || (string.IsNullOrEmpty(creditConsumerInfo.ConsumerId)
+                            && (creditConsumerInfo.ConsumerData == null || creditConsumerInfo.ConsumerData.Name == null
+                                || string.IsNullOrEmpty(creditConsumerInfo.ConsumerData.Name.FirstName))))
                     {
                         throw new SecurePaymentsAdditionalDataRequiredException("This service requires additional consumer data.");
                     }
