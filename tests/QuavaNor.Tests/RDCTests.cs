@@ -103,6 +103,18 @@ namespace QuavaNor.Tests
         }
 
         [Fact]
+        public void BatchCountsTheChecksSentAndSkipsAStoredAccountValidation()
+        {
+            List<string> stored = new List<string> { RDCProcessor.BuildCheck(Check("C1-1", 30m), solution, out success).Serialize().InnerXml };
+            RDCProcessor.ProcessAcctVal(Check("C1-2", 10m), solution, out success, out error);
+            stored.Add(success.Transaction);
+            RDCProcessor.ProcessBatch(Check("C1", 0), stored, solution, out success, out error);
+            RDCBatch batch = (RDCBatch)ActionBase.Deserialize(Xml(success.Transaction));
+            Assert.Single(batch.Request.TenderData.Deposits);
+            Assert.Equal(1, batch.Request.TxnData.BatchSummary.Cnt);
+        }
+
+        [Fact]
         public void FollowUpsAnswerFromTheDepositsTheHostTook()
         {
             RDCCheck check = RDCProcessor.BuildCheck(Check("Q1-1", 40m), solution, out success);

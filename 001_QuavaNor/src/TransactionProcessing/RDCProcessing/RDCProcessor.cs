@@ -280,8 +280,8 @@ namespace QuavaNor.TransactionProcessing.RDCProcessing
             }
 
             rdcBatch.Request.TxnData.BatchSummary.TotalAmt = batchAmt;
-            // Cnt is the number of serialized strings given, counted before any filtering by type.
-            rdcBatch.Request.TxnData.BatchSummary.Cnt = serializedChecks.Count;
+            // Cnt is the number of checks sent, the entries skipped above left out.
+            rdcBatch.Request.TxnData.BatchSummary.Cnt = checks.Count;
             rdcBatch.Request.TxnData.BatchName = paymentData.BatchName;
             // The deposit date is the local machine time at the moment of building.
             rdcBatch.Request.TxnData.DepositDate = DateTime.Now;
