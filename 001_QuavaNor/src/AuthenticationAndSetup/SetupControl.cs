@@ -411,8 +411,8 @@ namespace QuavaNor.AuthenticationAndSetup
             string appName = _applicationName;
 
             // ApplicationName still at its default means the host never set it, so the first-user
-            // check uses the name of the assigned ApplicationDefinition instead.
-            if (appName == _defaultName)
+            // check uses the name of the assigned ApplicationDefinition instead, when there is one.
+            if (appName == _defaultName && _appDefinition != null)
                 appName = _appDefinition.Name;
 
             // Only the first user has to type the password twice, which matches InitializeControl
