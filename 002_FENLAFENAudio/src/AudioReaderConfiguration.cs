@@ -757,11 +757,10 @@ namespace FENLAFEN.Audio
                 {
                     try
                     {
-                        // Decimal values are parsed with the current culture. In a culture that
-                        // uses a comma as the decimal separator, "1.5" does not read as one and a
-                        // half. setConfigurationParams also splits on commas first, so a comma
-                        // decimal cannot arrive here.
-                        float halfBitLimit = (float)Convert.ToDouble(value);
+                        // Decimal values are parsed with the invariant culture, so "1.5" reads as
+                        // one and a half in every culture. setConfigurationParams also splits on
+                        // commas first, so a comma decimal cannot arrive here.
+                        float halfBitLimit = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
                         // A half-bit limit set directly is replaced by the next input sample-rate
                         // change.
                         setHalfBitLimit(halfBitLimit);
@@ -840,7 +839,7 @@ namespace FENLAFEN.Audio
                 {
                     try
                     {
-                        float lower3BitLimit = (float)Convert.ToDouble(value);
+                        float lower3BitLimit = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
                         setLower3BitLimit(lower3BitLimit);
                     }
                     catch (Exception e)
@@ -887,7 +886,7 @@ namespace FENLAFEN.Audio
                 {
                     try
                     {
-                        float samplesPerBit = (float)Convert.ToDouble(value);
+                        float samplesPerBit = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
                         // An explicit samples-per-bit value holds only until the next input
                         // sample-rate change recomputes it. In a parameter string, it therefore
                         // has to come after INPUT_SAMPLE_RATE_IN_HZ.
@@ -901,7 +900,7 @@ namespace FENLAFEN.Audio
                 {
                     try
                     {
-                        float upper3BitLimit = (float)Convert.ToDouble(value);
+                        float upper3BitLimit = (float)Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
                         setUpper3BitLimit(upper3BitLimit);
                     }
                     catch (Exception e)

@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using FENLAFEN.Audio;
 using Xunit;
 
@@ -26,6 +28,23 @@ namespace QuavaNor.Tests
 
             config.setConfigurationParams("HALF_BIT_LIMIT=abc");
             Assert.Equal(3.265f, config.getHalfBitLimit());
+        }
+
+        [Fact]
+        public void DecimalLimitsReadWithAPointUnderACommaCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                AudioReaderConfiguration config = AudioReaderConfiguration.getDefaultConfiguration();
+                config.setConfigurationParams("HALF_BIT_LIMIT=1.5,LOWER_3BIT_LIMIT=2.5,SAMPLES_PER_BIT=6.5,UPPER_3BIT_LIMIT=3.5");
+                Assert.Equal(new[] { 1.5f, 2.5f, 6.5f, 3.5f }, new[] { config.getHalfBitLimit(), config.getLower3BitLimit(), config.getSamplesPerBit(), config.getUpper3BitLimit() });
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
