@@ -441,6 +441,8 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
         {
             Utilities.InitializeOutParams(out successArgs, out serviceProviderErrors);
 
+            Utilities.VerifyArgs(serializedTransaction, diffObject, diffObject.SocketTxnId, paymentSolution);
+
             ActionBase serializedTransactionBase = null;
 
             // A query accepts any deserialized transaction type; no type check is made on the
@@ -529,6 +531,8 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
         {
             Utilities.InitializeOutParams(out successArgs, out serviceProviderErrors);
 
+            Utilities.VerifyArgs(serializedTransaction, diffObject, diffObject.SocketTxnId, paymentSolution);
+
             ActionBase serializedTransactionBase = null;
 
             if (!TransactionTypeSupported(paymentSolution, ippfServiceId, "VOIDBATCH"))
@@ -586,6 +590,8 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
         {
             Utilities.InitializeOutParams(out successArgs, out serviceProviderErrors);
 
+            Utilities.VerifyArgs(serializedTransaction, diffObject, diffObject.SocketTxnId, paymentSolution);
+
             ActionBase serializedTransactionBase = null;
 
             if (!TransactionTypeSupported(paymentSolution, ippfServiceId, "REVBATCH"))
@@ -641,8 +647,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
         {
             ACHAccountValidation serializedTransaction = paymentSolution.ApplicationSession.GetACHActionBuilder(ippfServiceId).BuildAccountValidation();
 
-            // Config comes from the first ACH service, not from ippfServiceId.
-            Service socketInfo = paymentSolution.ApplicationSession.Settings.GetServices("ACH")[0];
+            Service socketInfo = paymentSolution.ApplicationSession.Settings.GetServicesByServiceId(ippfServiceId)[0];
 
             // Customer data is attached only when at least one consumer field is present.
             // Structured objects (Name, Address, ContactInfo) take precedence over the flat
@@ -695,8 +700,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
                     serializedTransaction.Request.CustomerData.ConsumerInfo.ConsumerData.NetworkInfo = paymentData.NetworkInfo;
             }
 
-            // The AddtlConsumerData requirement is read from the first ACH service's
-            // configuration. It is met by either a consumer id or a first name.
+            // The AddtlConsumerData requirement is met by either a consumer id or a first name.
             if (socketInfo.ElectronicCheckingConfiguration.ACH.AddtlConsumerData == true)
             {
                 ConsumerInfo consumerInfo = serializedTransaction.Request.CustomerData == null ? null : serializedTransaction.Request.CustomerData.ConsumerInfo;
@@ -732,7 +736,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
             // The SEC code is set for both debits and credits.
             serializedTransaction.Request.ControlParams.SECCode = paymentData.SECCode;
 
-            Service socketInfo = paymentSolution.ApplicationSession.Settings.GetServices("ACH")[0];
+            Service socketInfo = paymentSolution.ApplicationSession.Settings.GetServicesByServiceId(ippfServiceId)[0];
 
             // A debit carries the consumer's account in MICR fields under ItemChoiceType1.Tag18. A
             // credit carries it in ReceiverAcctInfo under ItemChoiceType.Tag1.
@@ -862,8 +866,11 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
                 // Same consumer-data requirement, checked against the credit's ConsumerInfo.
                 if (socketInfo.ElectronicCheckingConfiguration.ACH.AddtlConsumerData == true)
                 {
-                    if (string.IsNullOrEmpty(serializedTransaction.Request.TenderData.Credit.ConsumerInfo.ConsumerId)
-                        && string.IsNullOrEmpty(serializedTransaction.Request.TenderData.Credit.ConsumerInfo.ConsumerData.Name.FirstName))
+                    ConsumerInfo creditConsumerInfo = serializedTransaction.Request.TenderData.Credit.ConsumerInfo;
+                    if (creditConsumerInfo == null
+                        || (string.IsNullOrEmpty(creditConsumerInfo.ConsumerId)
+                            && (creditConsumerInfo.ConsumerData == null || creditConsumerInfo.ConsumerData.Name == null
+                                || string.IsNullOrEmpty(creditConsumerInfo.ConsumerData.Name.FirstName))))
                     {
                         throw new SecurePaymentsAdditionalDataRequiredException("This service requires additional consumer data.");
                     }
@@ -879,8 +886,6 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
         {
             ACHReversalFromACHCheck newTransaction = paymentSolution.ApplicationSession.GetACHActionBuilder(ippfServiceId).BuildACHReversal(checkTxn);
 
-            // Config is read for the given service id, whereas ProcessTransaction reads the first
-            // ACH service.
             Service socketInfo = paymentSolution.ApplicationSession.Settings.GetServicesByServiceId(ippfServiceId)[0];
 
             // TargetTxnId points the reversal at the original check. MerchantTxnId reuses the
@@ -1163,7 +1168,7 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
             successArgs = null;
             serviceProviderErrors = null;
 
-            List<Service> servicesList = paymentSolution.ApplicationSession.Settings.GetServices("ACH");
+            List<Service> servicesList = paymentSolution.ApplicationSession.Settings.GetServicesByServiceId(transaction.IppfServiceId);
 
             if (transaction is ACHCheck)
             {
@@ -1175,8 +1180,8 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
                 successArgs.TxnType = transaction.TxnType;
                 successArgs.SocketTxnId = socketTxnId;
 
-                // Check handling is chosen by the BatchType of the first configured ACH service,
-                // whichever service id built the transaction.
+                // Check handling is chosen by the BatchType of the service that built the
+                // transaction.
                 switch (servicesList[0].ElectronicCheckingConfiguration.BatchType)
                 {
                     case ECKConfigBatchType.Sockets:
