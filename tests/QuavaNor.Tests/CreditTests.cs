@@ -241,6 +241,27 @@ namespace QuavaNor.Tests
         }
 
         [Fact]
+        public void SettlementOfOnlyAnAuthOnlyShowsTheMessageAndEachGroupRaisesItsOwnAmount()
+        {
+            CCPaymentData moto = Card(Visa, 8m);
+            moto.IndustryType = IndustryType.Moto;
+            string motoSale = Approved((out SuccessArgs s, out SPErrorArgs e) => CCPaymentProcessor.ProcessAuth(moto, Solution, out s, out e)).Transaction;
+            string authOnly = Approved((out SuccessArgs s, out SPErrorArgs e) => CCPaymentProcessor.ProcessAuthOnly(Card(Visa, 6m), Solution, out s, out e)).Transaction;
+            CCSettlementControl control = new CCSettlementControl { PaymentSolution = Solution, TransactionsToSettle = new List<string> { authOnly }, TransactionId = Id() };
+            List<SuccessArgs> events = new List<SuccessArgs>();
+            control.OnSuccess += (s, e) => events.Add(e);
+            Assert.Contains("There are no transactions requiring settlement", Assert.Single(TestSession.MessageBoxes(control.SettleTransactions)));
+
+            control.TransactionsToSettle = new List<string> { motoSale };
+            TestSession.MessageBoxes(control.SettleTransactions);
+            events.Clear();
+            control.TransactionsToSettle = new List<string> { Sale(Visa, 4m).Transaction, motoSale };
+            TestSession.MessageBoxes(control.SettleTransactions);
+            Assert.Equal(new[] { 4m, 0m }, events.ConvertAll(e => e.Amt));
+            Assert.Contains("already been settled", events[1].TxnStatusMessage);
+        }
+
+        [Fact]
         public void BatchReleaseAnswersTheTotalsOfTheOpenBatchOnce()
         {
             Assert.Throws<SecurePaymentsTxnTypeNotSupportedException>(() => CCSettlementProcessor.SettleTransactionsWithBatchRelease(Solution, Id(), IndustryType.Retail, ""));

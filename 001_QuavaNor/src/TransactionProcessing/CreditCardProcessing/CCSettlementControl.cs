@@ -208,15 +208,21 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                 return; // Exit
             }
 
+            // Nothing settleable among the transactions (an auth-only, a voided sale) brings no response.
+            if (bankcardSettlementResponses.Count == 0)
+            {
+                MessageBox.Show("There are no transactions requiring settlement", "Error", 
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
 
             DisplayResults(bankcardSettlementResponses);
 
             // Notify the subscriber of the success event
             if (OnSuccess != null)
             {
-                // This single SuccessArgs instance is overwritten for every response. A subscriber
-                // that keeps values beyond the call must copy them.
-                var eventArgs = new SuccessArgs();
+                // Each response gets its own SuccessArgs.
+                SuccessArgs eventArgs;
 
                 // Only the first response decides the path. For a batch release, subscribers get a
                 // single call with null arguments. Otherwise they get one call per response.
@@ -230,6 +236,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                 {
                     foreach (BankCardSettlementResponse response in bankcardSettlementResponses)
                     {
+                        eventArgs = new SuccessArgs();
                         eventArgs.Transaction = response.SettlementMessage;
                         eventArgs.TxnStatusCode = response.StatusCode;
                         eventArgs.TxnStatusMessage = response.StatusMsg;
