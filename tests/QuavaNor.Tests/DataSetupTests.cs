@@ -8,6 +8,7 @@ using QuavaNor.CommonConfiguration;
 using QuavaNor.TransactionProcessing.CreditCardProcessing;
 using SecurePayments.Framework;
 using SecurePayments.Framework.Configuration;
+using SecurePayments.Framework.Messaging.Service.BCP.BankCard;
 using Xunit;
 
 namespace QuavaNor.Tests
@@ -145,6 +146,32 @@ namespace QuavaNor.Tests
 
                 DataSetupProcessor.SaveConfigurationData(settings.GetConfigurationData(txnClass, DataType.Merchant), DataType.Merchant, txnClass, solution.SupportedTransactions, solution, "MOTO");
                 Assert.Equal("", settings.CommonConfigDataProfile);
+            }
+        }
+
+        [Fact]
+        public void AfterAProfileCopySocketDataAndAnIndustrySettlementASaleCarriesTheDefaultProfile()
+        {
+            using (Form form = new Form())
+            {
+                PaymentSolution solution = TestSession.LogOn();
+                DataSetup control = NewTab(solution, form);
+                Enter(control, "MerchName", "Kestrel Cafe");
+                control.SaveData("CREDIT", DataType.MerchantData);
+                Enter(control, "MerchName", "Moto Shop");
+                control.SaveData("BANKCARD", DataType.MerchantData, "MOTO");
+
+                control.CopySavedCommonConfigData("BANKCARD", "CREDIT", "MOTO");
+                Assert.Contains("<MerchName>Kestrel Cafe</MerchName>", Sale(solution));
+                control.ProfileName = "MOTO";
+                control.SocketData = new CommonConfigurationSocketData { { "SocketId", TestSession.SocketId } };
+                control.SaveCommonSocketData("CREDIT", solution.SupportedTransactions);
+                Assert.Contains("<MerchName>Kestrel Cafe</MerchName>", Sale(solution));
+
+                BankCardSettlement settlement;
+                Dictionary<string, List<SettlementTxn>> groups = CCSettlementProcessor.CreateSettlement(new List<string> { Sale(solution) }, "S1", solution, out settlement);
+                CCSettlementProcessor.SettleTransactions(groups, solution, settlement, "", null, true, 0);
+                Assert.Contains("<MerchName>Kestrel Cafe</MerchName>", Sale(solution));
             }
         }
     }

@@ -198,8 +198,8 @@ namespace QuavaNor.CommonConfiguration
             {
                 List<CommonConfigurationDataItem> items = paymentSolution.ApplicationSession.Settings.GetCommonSocketData(txnClass, socketData);
                 paymentSolution.ApplicationSession.Settings.SaveConfigurationData(items, DataType.Socket, txnClass);
-                paymentSolution.ApplicationSession.Settings.CommonConfigDataProfile = "";
             }
+            paymentSolution.ApplicationSession.Settings.CommonConfigDataProfile = "";
         }
 
         /// <summary>
@@ -471,13 +471,14 @@ namespace QuavaNor.CommonConfiguration
         }
 
         /// <summary>
-        /// Sets the profile before copying and leaves it set afterwards.
+        /// Sets the profile before copying and clears it afterwards.
         /// </summary>
         public static void CopyFromSavedCommonConfigData(string fromTxnClass, string toTxnClass, DataType dataType,
                                                          PaymentSolution paymentSolution, string profileName)
         {
             paymentSolution.ApplicationSession.Settings.CommonConfigDataProfile = profileName;
             paymentSolution.ApplicationSession.Settings.CopyFromSavedCommonConfigData(fromTxnClass, toTxnClass, dataType);
+            paymentSolution.ApplicationSession.Settings.CommonConfigDataProfile = "";
         }
 
         /// <summary>

@@ -128,8 +128,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 					}
 
 					// The session's common profile is switched to each key's industry name before
-					// that key is settled, so after the loop it is left on the last key's
-					// industry.
+					// that key is settled, and cleared after the loop.
 					if (useIndustryTypeProfiles)
 						paymentSolution.ApplicationSession.Settings.CommonConfigDataProfile = indType;
 
@@ -140,6 +139,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 						settlementResponses.Add(response);
 					}
 				}
+				if (useIndustryTypeProfiles)
+					paymentSolution.ApplicationSession.Settings.CommonConfigDataProfile = "";
 			}
 			return settlementResponses;
 		}
