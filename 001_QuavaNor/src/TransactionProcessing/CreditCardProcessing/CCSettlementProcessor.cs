@@ -150,7 +150,11 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 		/// </summary>
 		public static bool IsBatchRelease(PaymentSolution paymentSolution)
 		{
-			string serviceId = GetServiceId(paymentSolution);
+			return IsBatchRelease(paymentSolution, GetServiceId(paymentSolution));
+		}
+
+		private static bool IsBatchRelease(PaymentSolution paymentSolution, string serviceId)
+		{
 			List<Service> services = paymentSolution.ApplicationSession.Settings.GetServicesByServiceId(serviceId);
 			if (services.Count == 0)
 				return false;
@@ -179,21 +183,21 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 		}
 
 		/// <summary>
-		/// Checks that batch release is supported, resolves the service id, opens a batch when the
+		/// Resolves the service id, checks that its service supports batch release, opens a batch when the
 		/// configuration asks for it and no batchId was given, then sends the release. The result
 		/// lists the open response first, if one was sent, and then the release response.
 		/// </summary>
 		public static List<BankCardSettlementResponse> SettleTransactionsWithBatchRelease(PaymentSolution paymentSolution, BANKCARDBATCHRELEASEMerchantData merchantData, string socketTxnId, IndustryType industryType, long batchId, string acquirerId, string ippfServiceId)
 		{
 			List<BankCardSettlementResponse> allResponses = new List<BankCardSettlementResponse>();
-			// Throws when the first bankcard service is not configured for BatchRelease, before
-			// anything is sent.
-			if (!IsBatchRelease(paymentSolution))
-				throw new SecurePaymentsTxnTypeNotSupportedException("This service provider does not accept Batch Release");
-
 			// An empty service id falls back to the first configured bankcard service.
 			if (string.IsNullOrEmpty(ippfServiceId))
 				ippfServiceId = GetServiceId(paymentSolution);
+
+			// Throws when the service sent to is not configured for BatchRelease, before
+			// anything is sent.
+			if (!IsBatchRelease(paymentSolution, ippfServiceId))
+				throw new SecurePaymentsTxnTypeNotSupportedException("This service provider does not accept Batch Release");
 			
 			Service service = paymentSolution.ApplicationSession.Settings.GetServicesByServiceId(ippfServiceId)[0];
 			BCPConfig bankcardConfig = service.BankcardConfiguration;
