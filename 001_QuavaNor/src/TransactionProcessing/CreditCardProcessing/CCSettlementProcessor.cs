@@ -194,10 +194,12 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 			if (string.IsNullOrEmpty(ippfServiceId))
 				ippfServiceId = GetServiceId(paymentSolution);
 
-			// Throws when the service sent to is not configured for BatchRelease, before
-			// anything is sent.
+			// Throws when the service sent to is not configured for BatchRelease, or when no
+			// socketTxnId is given, before anything is sent.
 			if (!IsBatchRelease(paymentSolution, ippfServiceId))
 				throw new SecurePaymentsTxnTypeNotSupportedException("This service provider does not accept Batch Release");
+			if (string.IsNullOrEmpty(socketTxnId))
+				throw new Exception("You must indicate SocketTxnId for the Settlement.");
 			
 			Service service = paymentSolution.ApplicationSession.Settings.GetServicesByServiceId(ippfServiceId)[0];
 			BCPConfig bankcardConfig = service.BankcardConfiguration;
@@ -264,9 +266,6 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 				if (!string.IsNullOrEmpty(acquirerId))
 					releaseAction.Request.TxnData.AcquirerId = acquirerId;
 			}
-			// Release needs a socketTxnId; an empty one throws here.
-			if (string.IsNullOrEmpty(socketTxnId))
-				throw new Exception("You must indicate SocketTxnId for the Settlement.");
 			releaseAction.Request.TxnData.SocketTxnId = socketTxnId;
 			releaseAction.Request.TxnData.TxnCode = TypeTxnCode.BR;
 
