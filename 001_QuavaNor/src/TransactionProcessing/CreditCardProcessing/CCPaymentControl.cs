@@ -170,7 +170,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 
         private void ProcessPayment_Load(object sender, EventArgs e)
         {
-            // Bindings are created here, so the bound property setters only take effect after
+            // Bindings are created here; they show what the bound property setters stored before
             // Load.
             SetupControlBindings();
 
@@ -744,8 +744,6 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 
                 // Account # should be between 0 and 50 digits.
                 if (acctNum.Length < 0 || acctNum.Length > 50) return false;
-                // Goes through the PAN property, so it is dropped when the card number box has no
-                // binding, for example before Load has run.
                 if (!TestMode) PAN = acctNum;
                 else PAN = __dummyPAN;
 
@@ -1026,10 +1024,10 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                // Bound property setters do nothing until SetupControlBindings has run, so values
-                // set before Load, or between a clear and a rebind, are lost.
-                if (cardNumber.DataBindings.Count == 0) return;
+                // Bound property setters store the value at once; the box is refreshed only once
+                // SetupControlBindings has bound it.
                 _paymentData.PAN = value;
+                if (cardNumber.DataBindings.Count == 0) return;
                 // ReadValue pulls the new model value into the text box. Without it, the box keeps
                 // showing the old number.
                 cardNumber.DataBindings["Text"].ReadValue();
@@ -1043,8 +1041,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (cardCVData.DataBindings.Count == 0) return;
                 _paymentData.CVData = value;
+                if (cardCVData.DataBindings.Count == 0) return;
                 cardCVData.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.CVData; }
@@ -1088,8 +1086,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (addressCardholderName.DataBindings.Count == 0) return;
                 _paymentData.AVSData.CardholderName = value;
+                if (addressCardholderName.DataBindings.Count == 0) return;
                 addressCardholderName.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.AVSData.CardholderName; }
@@ -1100,8 +1098,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (addressStreet.DataBindings.Count == 0) return;
                 _paymentData.AVSData.Street = value;
+                if (addressStreet.DataBindings.Count == 0) return;
                 addressStreet.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.AVSData.Street; }
@@ -1112,8 +1110,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (addressCity.DataBindings.Count == 0) return;
                 _paymentData.AVSData.City = value;
+                if (addressCity.DataBindings.Count == 0) return;
                 addressCity.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.AVSData.City; }
@@ -1124,8 +1122,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (addressState.DataBindings.Count == 0) return;
                 _paymentData.AVSData.State = value;
+                if (addressState.DataBindings.Count == 0) return;
                 addressState.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.AVSData.State; }
@@ -1136,8 +1134,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (addressZip.DataBindings.Count == 0) return;
                 _paymentData.AVSData.PostalCode = value;
+                if (addressZip.DataBindings.Count == 0) return;
                 addressZip.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.AVSData.PostalCode; }
@@ -1148,8 +1146,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (addressPhone.DataBindings.Count == 0) return;
                 _paymentData.AVSData.Phone = value;
+                if (addressPhone.DataBindings.Count == 0) return;
                 addressPhone.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.AVSData.Phone; }
@@ -1174,8 +1172,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (cardAmount.DataBindings.Count == 0) return;
                 _paymentData.Amt = value;
+                if (cardAmount.DataBindings.Count == 0) return;
                 cardAmount.DataBindings["Text"].ReadValue();
                 // Runs after ReadValue, so the box ends up with the plain decimal text instead of
                 // the currency format from the binding.
@@ -1219,10 +1217,10 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (transactionOrderNumber.DataBindings.Count == 0) return;
                 // The number is stored only for MOTO. For any other industry type the setter only
                 // refreshes the box, and the getter returns null.
                 if (_industryType == IndustryType.MOTO) _paymentData.MOTOData.OrderNum = value;
+                if (transactionOrderNumber.DataBindings.Count == 0) return;
                 transactionOrderNumber.DataBindings["Text"].ReadValue();
             }
             get
@@ -1247,8 +1245,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (transactionPrintInd.DataBindings.Count == 0) return;
                 _paymentData.PrintInd = value;
+                if (transactionPrintInd.DataBindings.Count == 0) return;
                 transactionPrintInd.DataBindings["Checked"].ReadValue();
             }
             get { return _paymentData.PrintInd; }
@@ -1263,8 +1261,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (customerEmail.DataBindings.Count == 0) return;
                 _paymentData.CustomerEmail = value;
+                if (customerEmail.DataBindings.Count == 0) return;
                 customerEmail.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.CustomerEmail; }
@@ -1275,8 +1273,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (customerPhone.DataBindings.Count == 0) return;
                 _paymentData.CustomerPhone = value;
+                if (customerPhone.DataBindings.Count == 0) return;
                 customerPhone.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.CustomerPhone; ; }
@@ -1287,8 +1285,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (customerPhoneType.DataBindings.Count == 0) return;
                 _paymentData.PhoneType = value;
+                if (customerPhoneType.DataBindings.Count == 0) return;
                 customerPhoneType.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.PhoneType; }
