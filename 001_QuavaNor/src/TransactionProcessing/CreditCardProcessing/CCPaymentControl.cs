@@ -830,10 +830,10 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 
         public void SetTransaction(string serializedTransaction)
         {
-            _paymentData = CCPaymentProcessor.SetPaymentDataFields(serializedTransaction);
-            // The new model must be in place before the bindings are rebuilt, because
-            // SetupControlBindings binds to whatever _paymentData holds at that moment.
+            // Clearing moves the combos to their first items, which writes into the old model; the
+            // new model must be in place before SetupControlBindings binds to it.
             ClearControlBindings();
+            _paymentData = CCPaymentProcessor.SetPaymentDataFields(serializedTransaction);
             SetupControlBindings();
         }
 
@@ -844,11 +844,14 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         private void SetupControlBindings()
         {
             // Expiration is MMYY. "0315" selects month "03" and year "2015". The year is only
-            // selected when it appears in the combo's list.
+            // selected when it appears in the combo's list. The combos' handlers write Expiration,
+            // so the stored value is put back after they move.
             if (!string.IsNullOrEmpty(_paymentData.Expiration))
             {
-                cardExpMonth.SelectedItem = _paymentData.Expiration.Substring(0, 2);
-                cardExpYear.SelectedItem = "20" + _paymentData.Expiration.Substring(2);
+                string expiration = _paymentData.Expiration;
+                cardExpMonth.SelectedItem = expiration.Substring(0, 2);
+                cardExpYear.SelectedItem = "20" + expiration.Substring(2);
+                _paymentData.Expiration = expiration;
             }
             // Binding.Add throws ArgumentException when the property is already bound. Callers
             // must run ClearControlBindings before calling this again. A new model gets the field
@@ -1069,9 +1072,10 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                 // null value throws on Length.
                 if (value.Length == 4)
                 {
-                    _paymentData.Expiration = value;
                     cardExpMonth.SelectedItem = value.Substring(0, 2);
                     cardExpYear.SelectedItem = "20" + value.Substring(2);
+                    // Stored after the combos move, as their handlers write Expiration too.
+                    _paymentData.Expiration = value;
                 }
             }
             get { return _paymentData.Expiration; }
@@ -1328,9 +1332,9 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         public void ResetForNewSale()
         {
             // Replaces the whole model. Old bindings still point at the previous object, so they
-            // are cleared and rebuilt against the new one.
-            _paymentData = new CCPaymentData();
+            // are cleared before it is replaced and rebuilt against the new one.
             ClearControlBindings();
+            _paymentData = new CCPaymentData();
             SetupControlBindings();
         }
 
