@@ -834,6 +834,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
             // new model must be in place before SetupControlBindings binds to it.
             ClearControlBindings();
             _paymentData = CCPaymentProcessor.SetPaymentDataFields(serializedTransaction);
+            _paymentData.IndustryType = _industryType;
+            _paymentData.Token = _token;
             SetupControlBindings();
         }
 
@@ -1334,7 +1336,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
             // Replaces the whole model. Old bindings still point at the previous object, so they
             // are cleared before it is replaced and rebuilt against the new one.
             ClearControlBindings();
-            _paymentData = new CCPaymentData();
+            _paymentData = new CCPaymentData { IndustryType = _industryType, Token = _token };
             SetupControlBindings();
         }
 
