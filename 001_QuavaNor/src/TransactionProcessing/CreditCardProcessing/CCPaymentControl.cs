@@ -2048,7 +2048,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                // Values other than Retail, Restaurant and Ecommerce are stored but leave the
+                // Values other than Retail, Restaurant and MOTO are stored but leave the
                 // transaction fields' visibility unchanged.
                 _paymentData.IndustryType = value;
                 _industryType = value;
@@ -2075,7 +2075,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                     OrderNumberLabel.Visible = false;
                     transactionPrintInd.Visible = false;
                 }
-                else if (value == IndustryType.Ecommerce)
+                else if (value == IndustryType.MOTO)
                 {
                     transactionEmployeeId.Visible = false;
                     EmployeeLabel.Visible = false;
