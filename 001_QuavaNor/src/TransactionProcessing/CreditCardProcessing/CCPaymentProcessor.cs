@@ -970,10 +970,16 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                     paymentData.RecurringPayment.Setup_StartDate = transaction.Request.ControlParams.InstallmentConfig.StartDate;
                 }
             }
-            paymentData.RecurringPayment.BillPayInd = transaction.Request.TxnData.BillPayInd;
-            paymentData.RecurringPayment.ExistingDebt = transaction.Request.TxnData.ExistingDebt;
-            paymentData.RecurringPayment.InstallmentNumber = transaction.Request.TxnData.MultiClearSeqNum;
-            paymentData.RecurringPayment.NumberOfPayments = transaction.Request.TxnData.MultiClearSeqCnt;
+            // Without an installment setup, a bill-pay indicator brings a RecurringPayment of its own.
+            if (paymentData.RecurringPayment == null && transaction.Request.TxnData.BillPayInd != BillPayInd.NotPayment)
+                paymentData.RecurringPayment = new RecurringPayment();
+            if (paymentData.RecurringPayment != null)
+            {
+                paymentData.RecurringPayment.BillPayInd = transaction.Request.TxnData.BillPayInd;
+                paymentData.RecurringPayment.ExistingDebt = transaction.Request.TxnData.ExistingDebt;
+                paymentData.RecurringPayment.InstallmentNumber = transaction.Request.TxnData.MultiClearSeqNum;
+                paymentData.RecurringPayment.NumberOfPayments = transaction.Request.TxnData.MultiClearSeqCnt;
+            }
 
             // Retail vs. Restaurant
             if (transaction.Request.TxnData.Item is RetailData)
