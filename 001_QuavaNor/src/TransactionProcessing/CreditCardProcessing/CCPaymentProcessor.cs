@@ -2765,18 +2765,18 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
             if (!transaction.Response.SuccessRespData.CVResultSpecified && (transaction.Response.SuccessRespData.AVSResult == null))
                 return true;
             CVResult cvResult = transaction.Response.SuccessRespData.CVResult;
-            // When CVResultSpecified is false but an AVS result exists, cvResult still holds
-            // whatever the CVResult property contains, and it is compared against the flags
-            // anyway. Example: CVResult_VoidOnNoMatch is on and cvResult is No_match, so the
-            // method returns false and FailsRiskAssessment returns true.
-            if ((paymentRiskIndicators.CVResult_VoidIOnNotProcessed && cvResult.Equals(CVResult.Not_processed)) ||
+            // The CV flags apply only when the response specifies a CV result. Example:
+            // CVResult_VoidOnNoMatch is on and cvResult is No_match, so the method returns false
+            // and FailsRiskAssessment returns true.
+            if (transaction.Response.SuccessRespData.CVResultSpecified &&
+                ((paymentRiskIndicators.CVResult_VoidIOnNotProcessed && cvResult.Equals(CVResult.Not_processed)) ||
                 (paymentRiskIndicators.CVResult_VoidOnInvalid && cvResult.Equals(CVResult.Invalid)) ||
                 (paymentRiskIndicators.CVResult_VoidOnIssuerNotCertified && cvResult.Equals(CVResult.Issuer_not_certified)) ||
                 (paymentRiskIndicators.CVResult_VoidOnNoCodePresent && cvResult.Equals(CVResult.No_code_present)) ||
                 (paymentRiskIndicators.CVResult_VoidOnNoMatch && cvResult.Equals(CVResult.No_match)) ||
                 (paymentRiskIndicators.CVResult_VoidOnNoResponse && cvResult.Equals(CVResult.No_response)) ||
                 (paymentRiskIndicators.CVResult_VoidOnNotApplicable && cvResult.Equals(CVResult.Not_applicable)) ||
-                (paymentRiskIndicators.CVResult_VoidOnShouldHaveBeenPresent && cvResult.Equals(CVResult.Should_have_been_present)))
+                (paymentRiskIndicators.CVResult_VoidOnShouldHaveBeenPresent && cvResult.Equals(CVResult.Should_have_been_present))))
             {
                 return false;
             }
@@ -2832,14 +2832,15 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
             // Same rules as the CreditAuth overload. Without the inner parentheses, && binds
             // tighter than ||, so each line is still one flag paired with one result.
             CVResult cvResult = transaction.Response.SuccessRespData.CVResult;
-            if (paymentRiskIndicators.CVResult_VoidIOnNotProcessed && cvResult.Equals(CVResult.Not_processed) ||
+            if (transaction.Response.SuccessRespData.CVResultSpecified &&
+                (paymentRiskIndicators.CVResult_VoidIOnNotProcessed && cvResult.Equals(CVResult.Not_processed) ||
                 paymentRiskIndicators.CVResult_VoidOnInvalid && cvResult.Equals(CVResult.Invalid) ||
                 paymentRiskIndicators.CVResult_VoidOnIssuerNotCertified && cvResult.Equals(CVResult.Issuer_not_certified) ||
                 paymentRiskIndicators.CVResult_VoidOnNoCodePresent && cvResult.Equals(CVResult.No_code_present) ||
                 paymentRiskIndicators.CVResult_VoidOnNoMatch && cvResult.Equals(CVResult.No_match) ||
                 paymentRiskIndicators.CVResult_VoidOnNoResponse && cvResult.Equals(CVResult.No_response) ||
                 paymentRiskIndicators.CVResult_VoidOnNotApplicable && cvResult.Equals(CVResult.Not_applicable) ||
-                paymentRiskIndicators.CVResult_VoidOnShouldHaveBeenPresent && cvResult.Equals(CVResult.Should_have_been_present))
+                paymentRiskIndicators.CVResult_VoidOnShouldHaveBeenPresent && cvResult.Equals(CVResult.Should_have_been_present)))
             {
                 return false;
             }
