@@ -1413,11 +1413,13 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                     // IsBatchIdRequired is true for AUTH. In the server-managed branch the value
                     // is only checked, and it reaches the request through the RestaurantData
                     // object assigned above.
+                    // A missing RestaurantData reads as a missing BatchId.
+                    string batchId = paymentData.RestaurantData == null ? null : paymentData.RestaurantData.BatchId;
                     if (IsBatchOpenRequired(paymentSolution, ippfServiceId))
                     {
                         // Client has to supply BatchId obtained from response to a BatchOpen transaction
-                        if (String.IsNullOrEmpty(paymentData.RestaurantData.BatchId))
-                            throw new System.ArgumentNullException(paymentData.RestaurantData.BatchId, "Batch ID cannot be null.  Batch ID should be obtained from response of BATCHOPEN transaction");
+                        if (String.IsNullOrEmpty(batchId))
+                            throw new System.ArgumentNullException(batchId, "Batch ID cannot be null.  Batch ID should be obtained from response of BATCHOPEN transaction");
 
                         // paymentData.RestaurantData is the object already assigned to the request
                         // above, so this writes the same BatchId again.
@@ -1426,8 +1428,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                     else
                     {
                         // Client has to supply BatchId from calling GetNextBatchId()
-                        if (String.IsNullOrEmpty(paymentData.RestaurantData.BatchId))
-                            throw new System.ArgumentNullException(paymentData.RestaurantData.BatchId, "Batch ID cannot be null.  Batch ID should be obtained from GetNextBatchId() ");
+                        if (String.IsNullOrEmpty(batchId))
+                            throw new System.ArgumentNullException(batchId, "Batch ID cannot be null.  Batch ID should be obtained from GetNextBatchId() ");
                     }
                 }
 
@@ -1653,19 +1655,21 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                     // Same rule as in the AUTH builder. When IsBatchIdRequired is true for
                     // AUTHONLY, paymentData.RestaurantData must be present with a non-empty
                     // BatchId.
+                    // A missing RestaurantData reads as a missing BatchId.
+                    string batchId = paymentData.RestaurantData == null ? null : paymentData.RestaurantData.BatchId;
                     if (IsBatchOpenRequired(paymentSolution, ippfServiceId))
                     {
                         // Client has to supply BatchId obtained from response to a BatchOpen transaction
-                        if (String.IsNullOrEmpty(paymentData.RestaurantData.BatchId))
-                            throw new System.ArgumentNullException(paymentData.RestaurantData.BatchId, "Batch ID cannot be null.  Batch ID should be obtained from response of BATCHOPEN transaction");
+                        if (String.IsNullOrEmpty(batchId))
+                            throw new System.ArgumentNullException(batchId, "Batch ID cannot be null.  Batch ID should be obtained from response of BATCHOPEN transaction");
 
                         tx.Request.TxnData.RestaurantData.BatchId = paymentData.RestaurantData.BatchId;
                     }
                     else
                     {
                         // Client has to supply BatchId from calling GetNextBatchId()
-                        if (String.IsNullOrEmpty(paymentData.RestaurantData.BatchId))
-                            throw new System.ArgumentNullException(paymentData.RestaurantData.BatchId, "Batch ID cannot be null.  Batch ID should be obtained from GetNextBatchId() ");
+                        if (String.IsNullOrEmpty(batchId))
+                            throw new System.ArgumentNullException(batchId, "Batch ID cannot be null.  Batch ID should be obtained from GetNextBatchId() ");
                     }
                 }
 
@@ -2064,19 +2068,21 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                 {
                     // Same BatchId rule for RETURN. When a batch ID is required, RestaurantData
                     // with a BatchId must be supplied.
+                    // A missing RestaurantData reads as a missing BatchId.
+                    string batchId = paymentData.RestaurantData == null ? null : paymentData.RestaurantData.BatchId;
                     if (IsBatchOpenRequired(paymentSolution, ippfServiceId))
                     {
                         // Client has to supply BatchId obtained from response to a BatchOpen transaction
-                        if (String.IsNullOrEmpty(paymentData.RestaurantData.BatchId))
-                            throw new System.ArgumentNullException(paymentData.RestaurantData.BatchId, "Batch ID cannot be null.  Batch ID should be obtained from response of BATCHOPEN transaction");
+                        if (String.IsNullOrEmpty(batchId))
+                            throw new System.ArgumentNullException(batchId, "Batch ID cannot be null.  Batch ID should be obtained from response of BATCHOPEN transaction");
 
                         tx.Request.TxnData.RestaurantData.BatchId = paymentData.RestaurantData.BatchId;
                     }
                     else
                     {
                         // Client has to supply BatchId from calling GetNextBatchId()
-                        if (String.IsNullOrEmpty(paymentData.RestaurantData.BatchId))
-                            throw new System.ArgumentNullException(paymentData.RestaurantData.BatchId, "Batch ID cannot be null.  Batch ID should be obtained from GetNextBatchId() ");
+                        if (String.IsNullOrEmpty(batchId))
+                            throw new System.ArgumentNullException(batchId, "Batch ID cannot be null.  Batch ID should be obtained from GetNextBatchId() ");
                     }
                 }
             }
