@@ -367,7 +367,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
             }
             else
             {
-                throw new SecurePaymentsInvalidTxnTypeException("Cannot process REVERSAL as this transaction type is not a Credit AUTH.");
+                throw new SecurePaymentsInvalidTxnTypeException("Cannot process RETURN as this transaction type is not a Credit AUTH.");
             }
 
         }
