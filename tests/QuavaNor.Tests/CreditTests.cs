@@ -52,9 +52,10 @@ namespace QuavaNor.Tests
         }
 
         /// <summary>A loaded control on a shown form, with its events recorded.</summary>
-        private static CCPaymentControl ShowControl(Form form, List<object> events)
+        private static CCPaymentControl ShowControl(Form form, List<object> events, CCPaymentControl control = null)
         {
-            CCPaymentControl control = new CCPaymentControl { PaymentSolution = Solution };
+            control = control ?? new CCPaymentControl();
+            control.PaymentSolution = Solution;
             control.OnSuccess += (s, e) => events.Add(e);
             control.OnError += (s, e) => events.Add(e);
             control.OnBatchOpenSuccess += (s, e) => events.Add(e);
@@ -203,6 +204,41 @@ namespace QuavaNor.Tests
                 Assert.Equal(42m, control.Amt);
                 Assert.Equal("Jo Buyer", control.CardholderName);
             }
+        }
+
+        [Fact]
+        public void ValuesSetBeforeLoadAreSoldAndAResetKeepsTheIndustryTypeAndTheExpiry()
+        {
+            using (Form form = new Form())
+            {
+                List<object> events = new List<object>();
+                CCPaymentControl control = ShowControl(form, events, new CCPaymentControl { PAN = Visa, Amt = 7m, CardholderName = "Jo", IndustryType = IndustryType.Moto });
+                SuccessArgs first = Raised<SuccessArgs>(events, control.SendAuth);
+                Assert.Equal(7m, first.Amt);
+                Assert.Equal("Jo", CCPaymentProcessor.SetPaymentDataFields(first.Transaction).AVSData.CardholderName);
+
+                control.SetTransaction(Sale(MasterCard, 8m).Transaction);
+                Assert.Equal("1230", control.Expiration);
+                control.ResetForNewSale();
+                control.PAN = Visa;
+                control.Amt = 3m;
+                control.Expiration = "1230";
+                SuccessArgs second = Raised<SuccessArgs>(events, control.SendAuth);
+                Assert.Equal("1230", CCPaymentProcessor.SetPaymentDataFields(second.Transaction).Expiration);
+                BankCardSettlement settlement;
+                Assert.Equal(new[] { "201-" + IndustryType.Moto }, CCSettlementProcessor.CreateSettlement(new List<string> { first.Transaction, second.Transaction }, Id(), Solution, out settlement).Keys);
+            }
+        }
+
+        [Fact]
+        public void StoredSaleReadsBackAndAnUnspecifiedCvResultPassesTheCvRule()
+        {
+            CCPaymentData card = Card(Visa, 6m);
+            card.CVDataInd = CVDataInd.NoCVDataPresent;
+            string sale = Approved((out SuccessArgs s, out SPErrorArgs e) => CCPaymentProcessor.ProcessAuth(card, Solution, out s, out e)).Transaction;
+            CCPaymentData_Extended stored = CCPaymentProcessor.SetPaymentDataFields_Extended(sale);
+            Assert.Equal(new object[] { Visa, 6m, "1230" }, new object[] { stored.PAN, stored.Amt, stored.Expiration });
+            Assert.False(CCPaymentProcessor.FailsRiskAssessment(sale, new PaymentRiskIndicators { CVResult_VoidIOnNotProcessed = true }, Solution));
         }
 
         [Fact]
