@@ -170,7 +170,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 
         private void ProcessPayment_Load(object sender, EventArgs e)
         {
-            // Bindings are created here, so the bound property setters only take effect after
+            // Bindings are created here; they show what the bound property setters stored before
             // Load.
             SetupControlBindings();
 
@@ -744,8 +744,6 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 
                 // Account # should be between 0 and 50 digits.
                 if (acctNum.Length < 0 || acctNum.Length > 50) return false;
-                // Goes through the PAN property, so it is dropped when the card number box has no
-                // binding, for example before Load has run.
                 if (!TestMode) PAN = acctNum;
                 else PAN = __dummyPAN;
 
@@ -832,10 +830,12 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 
         public void SetTransaction(string serializedTransaction)
         {
-            _paymentData = CCPaymentProcessor.SetPaymentDataFields(serializedTransaction);
-            // The new model must be in place before the bindings are rebuilt, because
-            // SetupControlBindings binds to whatever _paymentData holds at that moment.
+            // Clearing moves the combos to their first items, which writes into the old model; the
+            // new model must be in place before SetupControlBindings binds to it.
             ClearControlBindings();
+            _paymentData = CCPaymentProcessor.SetPaymentDataFields(serializedTransaction);
+            _paymentData.IndustryType = _industryType;
+            _paymentData.Token = _token;
             SetupControlBindings();
         }
 
@@ -846,11 +846,14 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         private void SetupControlBindings()
         {
             // Expiration is MMYY. "0315" selects month "03" and year "2015". The year is only
-            // selected when it appears in the combo's list.
+            // selected when it appears in the combo's list. The combos' handlers write Expiration,
+            // so the stored value is put back after they move.
             if (!string.IsNullOrEmpty(_paymentData.Expiration))
             {
-                cardExpMonth.SelectedItem = _paymentData.Expiration.Substring(0, 2);
-                cardExpYear.SelectedItem = "20" + _paymentData.Expiration.Substring(2);
+                string expiration = _paymentData.Expiration;
+                cardExpMonth.SelectedItem = expiration.Substring(0, 2);
+                cardExpYear.SelectedItem = "20" + expiration.Substring(2);
+                _paymentData.Expiration = expiration;
             }
             // Binding.Add throws ArgumentException when the property is already bound. Callers
             // must run ClearControlBindings before calling this again. A new model gets the field
@@ -1026,10 +1029,10 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                // Bound property setters do nothing until SetupControlBindings has run, so values
-                // set before Load, or between a clear and a rebind, are lost.
-                if (cardNumber.DataBindings.Count == 0) return;
+                // Bound property setters store the value at once; the box is refreshed only once
+                // SetupControlBindings has bound it.
                 _paymentData.PAN = value;
+                if (cardNumber.DataBindings.Count == 0) return;
                 // ReadValue pulls the new model value into the text box. Without it, the box keeps
                 // showing the old number.
                 cardNumber.DataBindings["Text"].ReadValue();
@@ -1043,8 +1046,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (cardCVData.DataBindings.Count == 0) return;
                 _paymentData.CVData = value;
+                if (cardCVData.DataBindings.Count == 0) return;
                 cardCVData.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.CVData; }
@@ -1071,9 +1074,10 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                 // null value throws on Length.
                 if (value.Length == 4)
                 {
-                    _paymentData.Expiration = value;
                     cardExpMonth.SelectedItem = value.Substring(0, 2);
                     cardExpYear.SelectedItem = "20" + value.Substring(2);
+                    // Stored after the combos move, as their handlers write Expiration too.
+                    _paymentData.Expiration = value;
                 }
             }
             get { return _paymentData.Expiration; }
@@ -1088,8 +1092,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (addressCardholderName.DataBindings.Count == 0) return;
                 _paymentData.AVSData.CardholderName = value;
+                if (addressCardholderName.DataBindings.Count == 0) return;
                 addressCardholderName.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.AVSData.CardholderName; }
@@ -1100,8 +1104,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (addressStreet.DataBindings.Count == 0) return;
                 _paymentData.AVSData.Street = value;
+                if (addressStreet.DataBindings.Count == 0) return;
                 addressStreet.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.AVSData.Street; }
@@ -1112,8 +1116,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (addressCity.DataBindings.Count == 0) return;
                 _paymentData.AVSData.City = value;
+                if (addressCity.DataBindings.Count == 0) return;
                 addressCity.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.AVSData.City; }
@@ -1124,8 +1128,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (addressState.DataBindings.Count == 0) return;
                 _paymentData.AVSData.State = value;
+                if (addressState.DataBindings.Count == 0) return;
                 addressState.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.AVSData.State; }
@@ -1136,8 +1140,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (addressZip.DataBindings.Count == 0) return;
                 _paymentData.AVSData.PostalCode = value;
+                if (addressZip.DataBindings.Count == 0) return;
                 addressZip.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.AVSData.PostalCode; }
@@ -1148,8 +1152,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (addressPhone.DataBindings.Count == 0) return;
                 _paymentData.AVSData.Phone = value;
+                if (addressPhone.DataBindings.Count == 0) return;
                 addressPhone.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.AVSData.Phone; }
@@ -1174,8 +1178,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (cardAmount.DataBindings.Count == 0) return;
                 _paymentData.Amt = value;
+                if (cardAmount.DataBindings.Count == 0) return;
                 cardAmount.DataBindings["Text"].ReadValue();
                 // Runs after ReadValue, so the box ends up with the plain decimal text instead of
                 // the currency format from the binding.
@@ -1219,10 +1223,10 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (transactionOrderNumber.DataBindings.Count == 0) return;
                 // The number is stored only for MOTO. For any other industry type the setter only
                 // refreshes the box, and the getter returns null.
                 if (_industryType == IndustryType.MOTO) _paymentData.MOTOData.OrderNum = value;
+                if (transactionOrderNumber.DataBindings.Count == 0) return;
                 transactionOrderNumber.DataBindings["Text"].ReadValue();
             }
             get
@@ -1247,8 +1251,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (transactionPrintInd.DataBindings.Count == 0) return;
                 _paymentData.PrintInd = value;
+                if (transactionPrintInd.DataBindings.Count == 0) return;
                 transactionPrintInd.DataBindings["Checked"].ReadValue();
             }
             get { return _paymentData.PrintInd; }
@@ -1263,8 +1267,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (customerEmail.DataBindings.Count == 0) return;
                 _paymentData.CustomerEmail = value;
+                if (customerEmail.DataBindings.Count == 0) return;
                 customerEmail.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.CustomerEmail; }
@@ -1275,8 +1279,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (customerPhone.DataBindings.Count == 0) return;
                 _paymentData.CustomerPhone = value;
+                if (customerPhone.DataBindings.Count == 0) return;
                 customerPhone.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.CustomerPhone; ; }
@@ -1287,8 +1291,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                if (customerPhoneType.DataBindings.Count == 0) return;
                 _paymentData.PhoneType = value;
+                if (customerPhoneType.DataBindings.Count == 0) return;
                 customerPhoneType.DataBindings["Text"].ReadValue();
             }
             get { return _paymentData.PhoneType; }
@@ -1330,9 +1334,9 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         public void ResetForNewSale()
         {
             // Replaces the whole model. Old bindings still point at the previous object, so they
-            // are cleared and rebuilt against the new one.
-            _paymentData = new CCPaymentData();
+            // are cleared before it is replaced and rebuilt against the new one.
             ClearControlBindings();
+            _paymentData = new CCPaymentData { IndustryType = _industryType, Token = _token };
             SetupControlBindings();
         }
 
@@ -2044,7 +2048,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         {
             set
             {
-                // Values other than Retail, Restaurant and Ecommerce are stored but leave the
+                // Values other than Retail, Restaurant and MOTO are stored but leave the
                 // transaction fields' visibility unchanged.
                 _paymentData.IndustryType = value;
                 _industryType = value;
@@ -2071,7 +2075,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                     OrderNumberLabel.Visible = false;
                     transactionPrintInd.Visible = false;
                 }
-                else if (value == IndustryType.Ecommerce)
+                else if (value == IndustryType.MOTO)
                 {
                     transactionEmployeeId.Visible = false;
                     EmployeeLabel.Visible = false;

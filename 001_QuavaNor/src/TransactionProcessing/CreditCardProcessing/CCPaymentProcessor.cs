@@ -367,7 +367,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
             }
             else
             {
-                throw new SecurePaymentsInvalidTxnTypeException("Cannot process REVERSAL as this transaction type is not a Credit AUTH.");
+                throw new SecurePaymentsInvalidTxnTypeException("Cannot process RETURN as this transaction type is not a Credit AUTH.");
             }
 
         }
@@ -969,10 +969,16 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                     paymentData.RecurringPayment.Setup_StartDate = transaction.Request.ControlParams.InstallmentConfig.StartDate;
                 }
             }
-            paymentData.RecurringPayment.BillPayInd = transaction.Request.TxnData.BillPayInd;
-            paymentData.RecurringPayment.ExistingDebt = transaction.Request.TxnData.ExistingDebt;
-            paymentData.RecurringPayment.InstallmentNumber = transaction.Request.TxnData.MultiClearSeqNum;
-            paymentData.RecurringPayment.NumberOfPayments = transaction.Request.TxnData.MultiClearSeqCnt;
+            // Without an installment setup, a bill-pay indicator brings a RecurringPayment of its own.
+            if (paymentData.RecurringPayment == null && transaction.Request.TxnData.BillPayInd != BillPayInd.NotPayment)
+                paymentData.RecurringPayment = new RecurringPayment();
+            if (paymentData.RecurringPayment != null)
+            {
+                paymentData.RecurringPayment.BillPayInd = transaction.Request.TxnData.BillPayInd;
+                paymentData.RecurringPayment.ExistingDebt = transaction.Request.TxnData.ExistingDebt;
+                paymentData.RecurringPayment.InstallmentNumber = transaction.Request.TxnData.MultiClearSeqNum;
+                paymentData.RecurringPayment.NumberOfPayments = transaction.Request.TxnData.MultiClearSeqCnt;
+            }
 
             // Retail vs. Restaurant
             if (transaction.Request.TxnData.Item is RetailData)
@@ -1406,11 +1412,13 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                     // IsBatchIdRequired is true for AUTH. In the server-managed branch the value
                     // is only checked, and it reaches the request through the RestaurantData
                     // object assigned above.
+                    // A missing RestaurantData reads as a missing BatchId.
+                    string batchId = paymentData.RestaurantData == null ? null : paymentData.RestaurantData.BatchId;
                     if (IsBatchOpenRequired(paymentSolution, ippfServiceId))
                     {
                         // Client has to supply BatchId obtained from response to a BatchOpen transaction
-                        if (String.IsNullOrEmpty(paymentData.RestaurantData.BatchId))
-                            throw new System.ArgumentNullException(paymentData.RestaurantData.BatchId, "Batch ID cannot be null.  Batch ID should be obtained from response of BATCHOPEN transaction");
+                        if (String.IsNullOrEmpty(batchId))
+                            throw new System.ArgumentNullException(batchId, "Batch ID cannot be null.  Batch ID should be obtained from response of BATCHOPEN transaction");
 
                         // paymentData.RestaurantData is the object already assigned to the request
                         // above, so this writes the same BatchId again.
@@ -1419,8 +1427,8 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                     else
                     {
                         // Client has to supply BatchId from calling GetNextBatchId()
-                        if (String.IsNullOrEmpty(paymentData.RestaurantData.BatchId))
-                            throw new System.ArgumentNullException(paymentData.RestaurantData.BatchId, "Batch ID cannot be null.  Batch ID should be obtained from GetNextBatchId() ");
+                        if (String.IsNullOrEmpty(batchId))
+                            throw new System.ArgumentNullException(batchId, "Batch ID cannot be null.  Batch ID should be obtained from GetNextBatchId() ");
                     }
                 }
 
@@ -1646,19 +1654,21 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                     // Same rule as in the AUTH builder. When IsBatchIdRequired is true for
                     // AUTHONLY, paymentData.RestaurantData must be present with a non-empty
                     // BatchId.
+                    // A missing RestaurantData reads as a missing BatchId.
+                    string batchId = paymentData.RestaurantData == null ? null : paymentData.RestaurantData.BatchId;
                     if (IsBatchOpenRequired(paymentSolution, ippfServiceId))
                     {
                         // Client has to supply BatchId obtained from response to a BatchOpen transaction
-                        if (String.IsNullOrEmpty(paymentData.RestaurantData.BatchId))
-                            throw new System.ArgumentNullException(paymentData.RestaurantData.BatchId, "Batch ID cannot be null.  Batch ID should be obtained from response of BATCHOPEN transaction");
+                        if (String.IsNullOrEmpty(batchId))
+                            throw new System.ArgumentNullException(batchId, "Batch ID cannot be null.  Batch ID should be obtained from response of BATCHOPEN transaction");
 
                         tx.Request.TxnData.RestaurantData.BatchId = paymentData.RestaurantData.BatchId;
                     }
                     else
                     {
                         // Client has to supply BatchId from calling GetNextBatchId()
-                        if (String.IsNullOrEmpty(paymentData.RestaurantData.BatchId))
-                            throw new System.ArgumentNullException(paymentData.RestaurantData.BatchId, "Batch ID cannot be null.  Batch ID should be obtained from GetNextBatchId() ");
+                        if (String.IsNullOrEmpty(batchId))
+                            throw new System.ArgumentNullException(batchId, "Batch ID cannot be null.  Batch ID should be obtained from GetNextBatchId() ");
                     }
                 }
 
@@ -2057,19 +2067,21 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
                 {
                     // Same BatchId rule for RETURN. When a batch ID is required, RestaurantData
                     // with a BatchId must be supplied.
+                    // A missing RestaurantData reads as a missing BatchId.
+                    string batchId = paymentData.RestaurantData == null ? null : paymentData.RestaurantData.BatchId;
                     if (IsBatchOpenRequired(paymentSolution, ippfServiceId))
                     {
                         // Client has to supply BatchId obtained from response to a BatchOpen transaction
-                        if (String.IsNullOrEmpty(paymentData.RestaurantData.BatchId))
-                            throw new System.ArgumentNullException(paymentData.RestaurantData.BatchId, "Batch ID cannot be null.  Batch ID should be obtained from response of BATCHOPEN transaction");
+                        if (String.IsNullOrEmpty(batchId))
+                            throw new System.ArgumentNullException(batchId, "Batch ID cannot be null.  Batch ID should be obtained from response of BATCHOPEN transaction");
 
                         tx.Request.TxnData.RestaurantData.BatchId = paymentData.RestaurantData.BatchId;
                     }
                     else
                     {
                         // Client has to supply BatchId from calling GetNextBatchId()
-                        if (String.IsNullOrEmpty(paymentData.RestaurantData.BatchId))
-                            throw new System.ArgumentNullException(paymentData.RestaurantData.BatchId, "Batch ID cannot be null.  Batch ID should be obtained from GetNextBatchId() ");
+                        if (String.IsNullOrEmpty(batchId))
+                            throw new System.ArgumentNullException(batchId, "Batch ID cannot be null.  Batch ID should be obtained from GetNextBatchId() ");
                     }
                 }
             }
@@ -2758,18 +2770,18 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
             if (!transaction.Response.SuccessRespData.CVResultSpecified && (transaction.Response.SuccessRespData.AVSResult == null))
                 return true;
             CVResult cvResult = transaction.Response.SuccessRespData.CVResult;
-            // When CVResultSpecified is false but an AVS result exists, cvResult still holds
-            // whatever the CVResult property contains, and it is compared against the flags
-            // anyway. Example: CVResult_VoidOnNoMatch is on and cvResult is No_match, so the
-            // method returns false and FailsRiskAssessment returns true.
-            if ((paymentRiskIndicators.CVResult_VoidIOnNotProcessed && cvResult.Equals(CVResult.Not_processed)) ||
+            // The CV flags apply only when the response specifies a CV result. Example:
+            // CVResult_VoidOnNoMatch is on and cvResult is No_match, so the method returns false
+            // and FailsRiskAssessment returns true.
+            if (transaction.Response.SuccessRespData.CVResultSpecified &&
+                ((paymentRiskIndicators.CVResult_VoidIOnNotProcessed && cvResult.Equals(CVResult.Not_processed)) ||
                 (paymentRiskIndicators.CVResult_VoidOnInvalid && cvResult.Equals(CVResult.Invalid)) ||
                 (paymentRiskIndicators.CVResult_VoidOnIssuerNotCertified && cvResult.Equals(CVResult.Issuer_not_certified)) ||
                 (paymentRiskIndicators.CVResult_VoidOnNoCodePresent && cvResult.Equals(CVResult.No_code_present)) ||
                 (paymentRiskIndicators.CVResult_VoidOnNoMatch && cvResult.Equals(CVResult.No_match)) ||
                 (paymentRiskIndicators.CVResult_VoidOnNoResponse && cvResult.Equals(CVResult.No_response)) ||
                 (paymentRiskIndicators.CVResult_VoidOnNotApplicable && cvResult.Equals(CVResult.Not_applicable)) ||
-                (paymentRiskIndicators.CVResult_VoidOnShouldHaveBeenPresent && cvResult.Equals(CVResult.Should_have_been_present)))
+                (paymentRiskIndicators.CVResult_VoidOnShouldHaveBeenPresent && cvResult.Equals(CVResult.Should_have_been_present))))
             {
                 return false;
             }
@@ -2825,14 +2837,15 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
             // Same rules as the CreditAuth overload. Without the inner parentheses, && binds
             // tighter than ||, so each line is still one flag paired with one result.
             CVResult cvResult = transaction.Response.SuccessRespData.CVResult;
-            if (paymentRiskIndicators.CVResult_VoidIOnNotProcessed && cvResult.Equals(CVResult.Not_processed) ||
+            if (transaction.Response.SuccessRespData.CVResultSpecified &&
+                (paymentRiskIndicators.CVResult_VoidIOnNotProcessed && cvResult.Equals(CVResult.Not_processed) ||
                 paymentRiskIndicators.CVResult_VoidOnInvalid && cvResult.Equals(CVResult.Invalid) ||
                 paymentRiskIndicators.CVResult_VoidOnIssuerNotCertified && cvResult.Equals(CVResult.Issuer_not_certified) ||
                 paymentRiskIndicators.CVResult_VoidOnNoCodePresent && cvResult.Equals(CVResult.No_code_present) ||
                 paymentRiskIndicators.CVResult_VoidOnNoMatch && cvResult.Equals(CVResult.No_match) ||
                 paymentRiskIndicators.CVResult_VoidOnNoResponse && cvResult.Equals(CVResult.No_response) ||
                 paymentRiskIndicators.CVResult_VoidOnNotApplicable && cvResult.Equals(CVResult.Not_applicable) ||
-                paymentRiskIndicators.CVResult_VoidOnShouldHaveBeenPresent && cvResult.Equals(CVResult.Should_have_been_present))
+                paymentRiskIndicators.CVResult_VoidOnShouldHaveBeenPresent && cvResult.Equals(CVResult.Should_have_been_present)))
             {
                 return false;
             }
