@@ -781,12 +781,11 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
             }
             set
             {
-                // Ignored until SetupControlBindings has bound cardNumber, which first happens on
-                // Load. ReadValue then pushes the new PAN into the text box before the card type
-                // is rechecked.
+                // Always kept; once SetupControlBindings has bound cardNumber (first on Load),
+                // ReadValue pushes the new PAN into the text box before the card type is rechecked.
+                _paymentData.PAN = value;
                 if (cardNumber.DataBindings.Count == 0)
                     return;
-                _paymentData.PAN = value;
                 if (cardNumber.DataBindings != null)
                     cardNumber.DataBindings["Text"].ReadValue();
                 GetCardType();
@@ -816,13 +815,12 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
                 // Only a four-character MMYY value is applied. Any other length is ignored.
                 if (value.Length == 4)
                 {
-                    _paymentData.Expiration = value;
-                    // Month is set before year, and each SelectedIndexChanged rewrites Expiration
-                    // from both combos. With the year combo already on "2012", applying "0915"
-                    // briefly stores "0912" until the year is set. The final value is "0915" only
-                    // if "2015" is in the year list.
+                    // Each SelectedIndexChanged rewrites Expiration from both combos, e.g. "0912"
+                    // while the year combo still shows "2012", or when "2025" is not in its list.
+                    // So the value given is stored after the combos have moved.
                     cardExpMonth.SelectedItem = value.Substring(0, 2);
                     cardExpYear.SelectedItem = "20" + value.Substring(2);
+                    _paymentData.Expiration = value;
                 }
             }
         }
@@ -851,12 +849,12 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
             get { return _paymentData.Amt; }
             set
             {
-                // Like PAN, ignored before the binding exists. After ReadValue shows the
-                // currency-formatted value, Text is overwritten with the plain decimal, e.g. 12.5
-                // shows as "12.5".
+                // Like PAN, always kept; the box is refreshed only once bound. After ReadValue shows
+                // the currency-formatted value, Text is overwritten with the plain decimal, e.g.
+                // 12.5 shows as "12.5".
+                _paymentData.Amt = value;
                 if (cardAmount.DataBindings.Count == 0)
                     return;
-                _paymentData.Amt = value;
                 cardAmount.DataBindings["Text"].ReadValue();
                 cardAmount.Text = value.ToString();
             }
@@ -1085,8 +1083,8 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
         }
 
         /// <summary>
-        /// Bindings are created on Load, so the bound property setters (PAN, Amt) have no effect
-        /// before the control is loaded.
+        /// Bindings are created on Load, so the boxes show what the bound property setters (PAN,
+        /// Amt) kept before the control was loaded.
         /// </summary>
         private void PINDEBITControl_Load(object sender, EventArgs e)
         {
