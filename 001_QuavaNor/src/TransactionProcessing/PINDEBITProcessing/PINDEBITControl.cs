@@ -349,16 +349,15 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
             this.Cursor = Cursors.Default;
             if (__transactionSuccessful)
             {
-                // Batch-open success reaches OnBatchOpenSuccess only through this branch. So it is
-                // raised only when OnSuccess also has a subscriber and __successArgs is null,
-                // which ClearStatusArgs ensures for SendBatchOpen.
-                if (OnSuccess != null)
+                // Batch-open success reaches OnBatchOpenSuccess through this branch: __successArgs
+                // is null then, which ClearStatusArgs ensures for SendBatchOpen.
+                if (__successArgs != null)
                 {
-                    if (__successArgs != null)
+                    if (OnSuccess != null)
                         OnSuccess(this, __successArgs);
-                    else if (OnBatchOpenSuccess != null)
-                        OnBatchOpenSuccess(this, __batchOpenSuccessArgs);
                 }
+                else if (OnBatchOpenSuccess != null)
+                    OnBatchOpenSuccess(this, __batchOpenSuccessArgs);
             }
             else
             {
