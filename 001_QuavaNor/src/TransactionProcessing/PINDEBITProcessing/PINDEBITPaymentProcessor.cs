@@ -640,6 +640,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
             PinDebitAuth loadedTransaction = (PinDebitAuth)ActionBase.Deserialize(xmlDoc);
 
             PINDEBITPaymentData paymentData = new PINDEBITPaymentData();
+            paymentData.IndustryType = loadedTransaction.Request.MerchantData.IndustryType;
             paymentData.POSEntryMode = loadedTransaction.Request.TenderData.POSEntryMode;
 
             // Without CardData, the card type, PAN and expiration keep their defaults.
