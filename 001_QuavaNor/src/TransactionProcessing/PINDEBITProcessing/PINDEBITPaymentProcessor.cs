@@ -394,7 +394,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
             }
             else
             {
-                throw new SecurePaymentsInvalidTxnTypeException("Cannot process REVERSAL as this transaction type is not a PinDebit AUTH.");
+                throw new SecurePaymentsInvalidTxnTypeException("Cannot process RETURN as this transaction type is not a PinDebit AUTH.");
             }
         }
 
