@@ -129,10 +129,10 @@ namespace QuavaNor.TransactionProcessing.SVAProcessing
             }
             set
             {
-                // Before PaymentSolution has been set there are no bindings and the value is
-                // discarded. ClerkId differs: it only ignores null or empty values.
-                if (svaAccountNumber.DataBindings.Count == 0) return;
+                // Always kept, as Amount is; before PaymentSolution has been set there are no
+                // bindings to refresh.
                 _paymentData.AcctNumber = value;
+                if (svaAccountNumber.DataBindings.Count == 0) return;
                 this.svaAccountNumber.DataBindings[0].ReadValue();
             }
         }
