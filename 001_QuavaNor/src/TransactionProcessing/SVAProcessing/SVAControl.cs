@@ -35,6 +35,7 @@ namespace QuavaNor.TransactionProcessing.SVAProcessing
         public SVAControl()
         {
             InitializeComponent();
+            _paymentData.CVDataInd = (CVDataInd)Enum.Parse(typeof(CVDataInd), cardCVDataInd.Text);
         }
 
         [Category("Payment Processing")]
@@ -923,8 +924,8 @@ namespace QuavaNor.TransactionProcessing.SVAProcessing
         private void cardCVDataInd_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Enum.Parse requires each item's text to match a CVDataInd member name exactly. The
-            // designer sets the initial text before this handler is attached, so CVDataInd keeps
-            // its previous value until a later selection.
+            // designer sets the initial text before this handler is attached, so the constructor
+            // copies that text into CVDataInd.
             this._paymentData.CVDataInd = (CVDataInd)Enum.Parse(typeof(CVDataInd), ((ComboBox)sender).SelectedItem.ToString());
         }
 
