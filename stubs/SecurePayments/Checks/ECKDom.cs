@@ -15,7 +15,7 @@ namespace SecurePayments.Schema.Messaging.Service.ElectronicChecking.ECKDom
     public enum OwnerType { Personal, Business }
 
     /// <summary>The account's use; the names the controls offer in their account-type lists.</summary>
-    public enum UseType { ECheck, Cash, Checking, Government, Null, Payroll, Savings, Travelers }
+    public enum UseType { ECheck, Cash, Checking, Government, Null, Payroll, Savings, Travelers, TwoParty }
 
     /// <summary>Tells which element a receiver account number is sent as.</summary>
     public enum ItemChoiceType { Tag1 }

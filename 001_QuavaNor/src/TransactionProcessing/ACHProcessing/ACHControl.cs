@@ -946,8 +946,8 @@ namespace QuavaNor.TransactionProcessing.ACHProcessing
 
         private void acctUserType_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // Enum.Parse throws on text that is not a UseType member name.
-            _paymentData.UseType = (UseType)Enum.Parse(typeof(UseType), ((ComboBox)sender).SelectedItem.ToString());
+            // The item is parsed without its hyphen: "Two-Party" is the UseType member TwoParty.
+            _paymentData.UseType = (UseType)Enum.Parse(typeof(UseType), ((ComboBox)sender).SelectedItem.ToString().Replace("-", ""));
         }
 
         #endregion
