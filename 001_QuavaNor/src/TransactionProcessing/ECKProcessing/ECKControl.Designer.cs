@@ -323,6 +323,7 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
             this.acctUserType.Name = "acctUserType";
             this.acctUserType.Size = new System.Drawing.Size(99, 23);
             this.acctUserType.TabIndex = 38;
+            this.acctUserType.SelectedIndexChanged += new System.EventHandler(this.acctUserType_SelectedIndexChanged);
             // 
             // eckCheckAmount
             // 

@@ -568,6 +568,14 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
             }
         }
 
+        private void acctUserType_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            // The item is parsed without its hyphen: "Two-Party" is the UseType member TwoParty.
+            // No selection (AccountType given a value the list lacks) leaves UseType as set.
+            if (acctUserType.SelectedIndex < 0) return;
+            _paymentData.UseType = (UseType)Enum.Parse(typeof(UseType), ((ComboBox)sender).SelectedItem.ToString().Replace("-", ""));
+        }
+
         /// <summary>
         /// Submit an AcctVal using information from this control
         /// </summary>
