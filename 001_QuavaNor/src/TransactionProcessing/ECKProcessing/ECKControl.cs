@@ -67,8 +67,8 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
             set
             {
                 _paymentData.Name = value;
-                //populate if not present
-                if (firstNameTxtBox.DataBindings.Count == 0 && value != null)
+                // The bindings are rebuilt onto the new Name object.
+                if (value != null)
                 {
                     ClearControlBindings();
                     SetupControlBindings();
@@ -138,6 +138,9 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
                 // Null is ignored and the previous MICR lines are kept.
                 if (value == null) return;
                 _paymentData.MICRLines = value;
+                // The bindings are rebuilt onto the new object.
+                ClearControlBindings();
+                SetupControlBindings();
             }
         }
 
@@ -150,6 +153,9 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
                 // Null is ignored and the previous MICR fields are kept.
                 if (value == null) return;
                 _paymentData.MICRFields = value;
+                // The bindings are rebuilt onto the new object.
+                ClearControlBindings();
+                SetupControlBindings();
             }
         }
 
