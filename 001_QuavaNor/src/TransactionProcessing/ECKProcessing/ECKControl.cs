@@ -570,7 +570,7 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
                 // A bad image is reported to the user instead of being rethrown, so the caller
                 // carries on.
                 MessageBox.Show(ex.Message, "Error displaying scanned check", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                checkFrontImg.Visible = false;
+                (front ? checkFrontImg : checkBackImg).Visible = false;
             }
         }
 
