@@ -112,6 +112,33 @@ namespace QuavaNor.Tests
         }
 
         [Fact]
+        public void AchTwoPartyPickedInTheAccountTypeBoxIsSent()
+        {
+            ((ComboBox)ach.Controls.Find("acctUserType", true)[0]).SelectedItem = "Two-Party";
+            Assert.Contains("<UseType>TwoParty</UseType>", Send(ach.SendCheck).Transaction);
+        }
+
+        [Fact]
+        public void EckAccountTypePickedAndNameAndRoutingTypedIntoObjectsHandedInAfterLoadAreSent()
+        {
+            ECKControl eck = NewEck();
+            Action<string, string> type = (name, text) =>
+            {
+                Control box = eck.Controls.Find(name, true)[0];
+                box.Text = text;
+                box.DataBindings["Text"].WriteValue();
+            };
+            eck.MICRFields = new MICRFields { AccountNumber = "987654321" };
+            type("micrF_routingNum", GoodRouting);
+            eck.CustomerName = new Name { FirstName = "Jo" };
+            eck.CustomerName = new Name();
+            type("firstNameTxtBox", "Al");
+            ((ComboBox)eck.Controls.Find("acctUserType", true)[0]).SelectedItem = "Savings";
+            string request = Send(eck.SendCheck).Transaction;
+            Assert.All(new[] { "<UseType>Savings</UseType>", "<FirstName>Al</FirstName>", "<RoutingNumber>" + GoodRouting + "</RoutingNumber>" }, value => Assert.Contains(value, request));
+        }
+
+        [Fact]
         public void AchCheckIsVoidedOnceAndADeclinedCheckReachesOnError()
         {
             SuccessArgs check = Send(ach.SendCheck);

@@ -50,8 +50,10 @@ namespace QuavaNor.Tests
             private readonly List<EventArgs> _events = new List<EventArgs>();
             public readonly PINDEBITControl Control = new PINDEBITControl { PaymentSolution = Solution };
 
-            public Tab()
+            public Tab(Action<PINDEBITControl> beforeLoad = null)
             {
+                if (beforeLoad != null)
+                    beforeLoad(Control);
                 Control.OnSuccess += (s, e) => _events.Add(e);
                 Control.OnError += (s, e) => _events.Add(e);
                 Control.OnBatchOpenSuccess += (s, e) => _events.Add(e);
@@ -161,6 +163,25 @@ namespace QuavaNor.Tests
         {
             using (Tab tab = new Tab())
                 Assert.Matches("^[0-9]+$", tab.Raise<BatchOpenSuccessArgs>(c => c.SendBatchOpen(new BatchOpenPaymentData { SocketTxnId = Id() })).BatchId);
+        }
+
+        [Fact]
+        public void CardAndAmountSetBeforeLoadALaterExpirationAndAReloadedPurchasesIndustryAreSent()
+        {
+            SuccessArgs purchase;
+            using (Tab tab = new Tab(c => { c.PAN = NewCard(); c.Amt = 12m; c.IndustryType = IndustryType.RETAIL; }))
+            {
+                tab.Control.Expiration = "0312";
+                tab.Control.Expiration = "0925";
+                purchase = tab.Raise<SuccessArgs>(c => c.SendAuth());
+                Assert.Equal(12m, purchase.Amt);
+                Assert.Contains("<Expiration>0925</Expiration>", purchase.Transaction);
+            }
+            using (Tab reload = new Tab())
+            {
+                reload.Control.SetTransaction(purchase.Transaction);
+                Assert.Contains("<IndustryType>Retail</IndustryType>", reload.Raise<SuccessArgs>(c => c.SendAuth()).Transaction);
+            }
         }
 
         [Fact]

@@ -58,6 +58,16 @@ namespace QuavaNor.Tests
         }
 
         [Fact]
+        public void CardNumberSetBeforeThePaymentSolutionAndTheShownCvIndicatorAreSent()
+        {
+            List<SuccessArgs> successes = new List<SuccessArgs>();
+            SVAControl control = new SVAControl { AccountNumber = NewCard(), Amount = 20.00M, PaymentSolution = Solution, ConsumerDataInfoList = Manual(), TransactionId = NewId() };
+            control.OnSuccess += (s, e) => successes.Add(e);
+            control.SendActivate();
+            Assert.Contains("<CVDataInd>" + control.cardCVDataInd.Text + "</CVDataInd>", Assert.Single(successes).Transaction);
+        }
+
+        [Fact]
         public void RedeemReloadAndBalanceInquiryFollowTheBalance()
         {
             string card = NewCard();
