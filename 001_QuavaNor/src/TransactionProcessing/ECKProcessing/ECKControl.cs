@@ -67,8 +67,8 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
             set
             {
                 _paymentData.Name = value;
-                //populate if not present
-                if (firstNameTxtBox.DataBindings.Count == 0 && value != null)
+                // The bindings are rebuilt onto the new Name object.
+                if (value != null)
                 {
                     ClearControlBindings();
                     SetupControlBindings();
@@ -138,6 +138,9 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
                 // Null is ignored and the previous MICR lines are kept.
                 if (value == null) return;
                 _paymentData.MICRLines = value;
+                // The bindings are rebuilt onto the new object.
+                ClearControlBindings();
+                SetupControlBindings();
             }
         }
 
@@ -150,6 +153,9 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
                 // Null is ignored and the previous MICR fields are kept.
                 if (value == null) return;
                 _paymentData.MICRFields = value;
+                // The bindings are rebuilt onto the new object.
+                ClearControlBindings();
+                SetupControlBindings();
             }
         }
 
@@ -564,8 +570,16 @@ namespace QuavaNor.TransactionProcessing.ECKProcessing
                 // A bad image is reported to the user instead of being rethrown, so the caller
                 // carries on.
                 MessageBox.Show(ex.Message, "Error displaying scanned check", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                checkFrontImg.Visible = false;
+                (front ? checkFrontImg : checkBackImg).Visible = false;
             }
+        }
+
+        private void acctUserType_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            // The item is parsed without its hyphen: "Two-Party" is the UseType member TwoParty.
+            // No selection (AccountType given a value the list lacks) leaves UseType as set.
+            if (acctUserType.SelectedIndex < 0) return;
+            _paymentData.UseType = (UseType)Enum.Parse(typeof(UseType), ((ComboBox)sender).SelectedItem.ToString().Replace("-", ""));
         }
 
         /// <summary>

@@ -394,7 +394,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
             }
             else
             {
-                throw new SecurePaymentsInvalidTxnTypeException("Cannot process REVERSAL as this transaction type is not a PinDebit AUTH.");
+                throw new SecurePaymentsInvalidTxnTypeException("Cannot process RETURN as this transaction type is not a PinDebit AUTH.");
             }
         }
 
@@ -640,6 +640,7 @@ namespace QuavaNor.TransactionProcessing.PINDEBITProcessing
             PinDebitAuth loadedTransaction = (PinDebitAuth)ActionBase.Deserialize(xmlDoc);
 
             PINDEBITPaymentData paymentData = new PINDEBITPaymentData();
+            paymentData.IndustryType = loadedTransaction.Request.MerchantData.IndustryType;
             paymentData.POSEntryMode = loadedTransaction.Request.TenderData.POSEntryMode;
 
             // Without CardData, the card type, PAN and expiration keep their defaults.
