@@ -19,9 +19,9 @@ namespace QuavaNorExample
         {
             TabPage page = new TabPage("Stored value");
             List<ConsumerDataInfo> Manual() => new List<ConsumerDataInfo> { new ConsumerDataInfo(EntryCode.Manual, IdType.CardNumber, "") };
-            SVAControl control = new SVAControl { PaymentSolution = solution, ConsumerDataInfoList = Manual(), Left = 10, Top = 10 };
-            TextBox results = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical, Left = 460, Top = 10, Width = 400, Height = 280 };
-            FlowLayoutPanel buttons = new FlowLayoutPanel { Left = 10, Top = 300, Width = 850, Height = 70 };
+            SVAControl control = new SVAControl { PaymentSolution = solution, ConsumerDataInfoList = Manual(), Left = 10, Top = 70 };
+            TextBox results = new TextBox { Dock = DockStyle.Bottom, Height = 160, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical };
+            FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 60 };
             List<SuccessArgs> done = new List<SuccessArgs>();
             control.OnSuccess += (sender, e) =>
             {
