@@ -83,6 +83,9 @@ namespace QuavaNor.Tests
 
             AUTHProcessor.SignOff(data, solution, out success, out error);
             Assert.Equal("0", success.TxnStatusCode);
+            AUTHProcessor.SignOff(data, solution, out success, out error);
+            Assert.Null(success);
+            Assert.Equal("Unknown token.", error.TxnStatusMessage);
         }
 
         [Fact]

@@ -125,7 +125,7 @@ namespace QuavaNor.TransactionProcessing.AUTHProcessing
 
             paymentSolution.ApplicationSession.SendTxn(transaction);
 
-            // A sign-on or credential change counts as successful only when the response is OK.
+            // A sign-on, credential change or sign-off counts as successful only when the response is OK.
             if ((transaction is AUTHSignOn || transaction is AUTHChangeCredentials) && transaction.IsResponseOk)
             {
                 successArgs = new SuccessArgs();
@@ -140,7 +140,7 @@ namespace QuavaNor.TransactionProcessing.AUTHProcessing
                 successArgs.TxnGUID = transaction.TxnGUID;
                 successArgs.TxnDateTime = transaction.ResponseHeaderData.PtlsHeader.SocketTime.Value;
             }
-            else if (transaction is AUTHSignOff)
+            else if (transaction is AUTHSignOff && transaction.IsResponseOk)
             {
                 successArgs = new SuccessArgs();
                 successArgs.Transaction = transaction.Serialize().InnerXml;
