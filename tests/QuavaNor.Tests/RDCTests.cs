@@ -23,7 +23,7 @@ namespace QuavaNor.Tests
 
         private static RDCPaymentData Check(string id, decimal amount, string routing = GoodRouting)
         {
-            return new RDCPaymentData("D1001", "", "123456789", routing, "", "", "1001", DateTime.Today, amount, id, "Deposits", DocType.False,
+            return new RDCPaymentData("D1001", "", "123456789", routing, "", "0042", "1001", DateTime.Today, amount, id, "Deposits", DocType.False,
                 ImgFormatType.TIFFG4_CONT, ImgCompressionType.NONE, new byte[] { 1, 2 }, new byte[] { 3 }, "") { FirstName = "Ann", LastName = "Lee" };
         }
 
@@ -97,6 +97,7 @@ namespace QuavaNor.Tests
             Assert.Equal("B1-2", deposit.DepositId);
             Assert.Equal("Ann", deposit.CheckImg.Name.FirstName);
             Assert.Equal("Lee", deposit.CheckImg.Name.LastName);
+            Assert.Equal("0042", deposit.CheckImg.MICRFields.AuxOnUs);
 
             Assert.Null(Batch("B2", Check("B2-1", 5m, BadRouting)));
             Assert.Contains("B2-1", error.TxnStatusMessage);

@@ -987,6 +987,7 @@ namespace QuavaNor.TransactionProcessing.RDCProcessing
             deposit.CheckImg.MICRFields.AccountNumber = check.Request.TenderData.Deposit.CheckImg.MICRFields.AccountNumber;
             deposit.CheckImg.MICRFields.RoutingNumber = check.Request.TenderData.Deposit.CheckImg.MICRFields.RoutingNumber;
             deposit.CheckImg.MICRFields.OnUs = check.Request.TenderData.Deposit.CheckImg.MICRFields.OnUs;
+            deposit.CheckImg.MICRFields.AuxOnUs = check.Request.TenderData.Deposit.CheckImg.MICRFields.AuxOnUs;
             deposit.CheckImg.MICRFields.CheckNumber = check.Request.TenderData.Deposit.CheckImg.MICRFields.CheckNumber;
             deposit.CheckImg.Amt = check.Request.TenderData.Deposit.CheckImg.Amt;
             deposit.CheckImg.Date = check.Request.TenderData.Deposit.CheckImg.Date;
