@@ -110,6 +110,38 @@ namespace QuavaNor.Tests
         }
 
         [Fact]
+        public void TwoControlsReportTheirOwnSalesAndASwipeWaitsForTheRunningSale()
+        {
+            using (Form form = new Form())
+            {
+                List<object> first = new List<object>(), second = new List<object>();
+                CCPaymentControl one = ShowControl(form, first), two = ShowControl(form, second);
+                one.PAN = Visa;
+                one.Amt = 3m;
+                two.PAN = MasterCard;
+                two.Amt = 4m;
+                one.SendAuth();
+                two.SendAuth();
+                System.Threading.Thread.Sleep(1000);
+                Stopwatch watch = Stopwatch.StartNew();
+                while ((first.Count == 0 || second.Count == 0) && watch.Elapsed < TimeSpan.FromSeconds(10))
+                    Application.DoEvents();
+                Assert.Equal(3m, Assert.IsType<SuccessArgs>(Assert.Single(first)).Amt);
+                Assert.Equal(4m, Assert.IsType<SuccessArgs>(Assert.Single(second)).Amt);
+
+                first.Clear();
+                one.SendAuth();
+                one.Controls.Find("swipedCardData", true)[0].Text = "%B5500000000000004^BUYER/JO^3012101?";
+                typeof(CCPaymentControl).GetMethod("_swipeTimer_Tick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(one, new object[] { null, EventArgs.Empty });
+                watch.Restart();
+                while (first.Count < 2 && watch.Elapsed < TimeSpan.FromSeconds(10))
+                    Application.DoEvents();
+                Assert.Equal(2, first.Count);
+                Assert.EndsWith("0004", Assert.IsType<SuccessArgs>(first[1]).OCDSData.Token);
+            }
+        }
+
+        [Fact]
         public void AuthOnlyIsCapturedOnceForAtMostItsAmount()
         {
             SuccessArgs authOnly = Approved((out SuccessArgs s, out SPErrorArgs e) => CCPaymentProcessor.ProcessAuthOnly(Card(Visa, 50m), Solution, out s, out e));

@@ -38,30 +38,30 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
         private QuavaNor.Common.PaymentRiskIndicators _paymentRiskIndicators = null;
 
         /// <summary>
-        /// These fields are static, so every instance of this control shares them. DoWork writes
-        /// them on the worker thread, and RunWorkerCompleted reads them back on the UI thread.
+        /// Each instance of this control has its own set. DoWork writes them on the worker thread,
+        /// and RunWorkerCompleted reads them back on the UI thread.
         /// </summary>
-        private static bool __transactionSuccessful = false;
-        private static SuccessArgs __successArgs = null;
-        private static SPErrorArgs __serviceProviderErrors = null;
-        private static List<string> __sendErrors = null;
-        private static Ptls.XmlDataValidator.Engine.ValidationResult __validationErrors = null;
-        private static string __serializedTransaction = "";
-        private static ReturnFromAuth __returnDiffObject = new ReturnFromAuth();
-        private static VoidFromAuth __voidDiffObject = new VoidFromAuth();
-        private static VoidFromAuthOnly __voidAuthOnlyDiffObject = new VoidFromAuthOnly();
-        private static RevAuthFromAuth __revAuthDiffObject = new RevAuthFromAuth();
-        private static IncAuthFromAuth __incAuthDiffObject = new IncAuthFromAuth();
-        private static AuthFromAuthOnly __authDiffObject = new AuthFromAuthOnly();
-        private static BatchOpenSuccessArgs __batchOpenSuccessArgs = new BatchOpenSuccessArgs();
-        private static BatchOpenPaymentData __batchOpenPaymentData = null;
+        private bool __transactionSuccessful = false;
+        private SuccessArgs __successArgs = null;
+        private SPErrorArgs __serviceProviderErrors = null;
+        private List<string> __sendErrors = null;
+        private Ptls.XmlDataValidator.Engine.ValidationResult __validationErrors = null;
+        private string __serializedTransaction = "";
+        private ReturnFromAuth __returnDiffObject = new ReturnFromAuth();
+        private VoidFromAuth __voidDiffObject = new VoidFromAuth();
+        private VoidFromAuthOnly __voidAuthOnlyDiffObject = new VoidFromAuthOnly();
+        private RevAuthFromAuth __revAuthDiffObject = new RevAuthFromAuth();
+        private IncAuthFromAuth __incAuthDiffObject = new IncAuthFromAuth();
+        private AuthFromAuthOnly __authDiffObject = new AuthFromAuthOnly();
+        private BatchOpenSuccessArgs __batchOpenSuccessArgs = new BatchOpenSuccessArgs();
+        private BatchOpenPaymentData __batchOpenPaymentData = null;
 
         /// <summary>
         /// Token passed to every request built from an earlier serialized transaction (void,
-        /// return, incremental, reversal, auth from auth-only). It is static, so the most recent
-        /// SecureSessionToken set on any instance is the one used.
+        /// return, incremental, reversal, auth from auth-only). It is this instance's most recent
+        /// SecureSessionToken.
         /// </summary>
-        private static string __idtAuthToken = null;
+        private string __idtAuthToken = null;
 
         private string _txnType = null;
 
@@ -111,7 +111,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
             set
             {
                 _secureSessionToken = value;
-                // Also copied into the shared static token that DoWork sends.
+                // Also copied into the token that DoWork sends.
                 __idtAuthToken = _secureSessionToken;
             }
         }
@@ -214,7 +214,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
 
             SwipeStatusLabel.Text = _processingMessage;
 
-            // Copies only these three fields into a new object held in a static field, so later
+            // Copies only these three fields into a new object held in a field, so later
             // changes to the caller's diffObject do not reach the request.
             __authDiffObject = new AuthFromAuthOnly();
             __authDiffObject.SocketTxnId = diffObject.SocketTxnId;
@@ -422,7 +422,7 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
             {
                 // Every other exception is kept as a single send error message. Because DoWork
                 // never rethrows, RunWorkerCompleted's e.Error is always null, and results travel
-                // only through these static fields.
+                // only through these fields.
                 __transactionSuccessful = false;
                 __sendErrors = new List<string>();
                 __sendErrors.Add(ex.Message);
@@ -647,6 +647,14 @@ namespace QuavaNor.TransactionProcessing.CreditCardProcessing
             // Stops first so each swipe is handled exactly once, even when the parse fails or
             // shows a message box.
             _swipeTimer.Stop();
+
+            // A swipe that comes while an earlier request is still running stays in the box
+            // until a later tick, when the request has completed.
+            if (backgroundWorker1.IsBusy)
+            {
+                _swipeTimer.Start();
+                return;
+            }
 
             if (!IsValidCardSwipe())
             {
